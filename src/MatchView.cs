@@ -1,0 +1,392 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using BariBariFutsal;
+
+/// <summary>
+/// Draws one live-match frame: pitch, players, ball, cursor, clock, both team panels and the
+/// message box.
+/// </summary>
+internal sealed class MatchView : FrameRenderer
+{
+	private Rectangle clockArea;
+
+	private Rectangle pitchArea;
+
+	private Rectangle messageArea;
+
+	private Rectangle[] teamAreas;
+
+	public Mover Ball;
+
+	public Team[] Teams;
+
+	public int ElapsedSeconds;
+
+	private int playerSize = 50;
+
+	private int ballSize = 20;
+
+	public List<string> Messages;
+
+	public bool ShowScoreTotals;
+
+	private bool cursorVisible;
+
+	private int cursorX;
+
+	private int cursorY;
+
+	public MatchView()
+	{
+		this.Messages = new List<string>();
+	}
+
+	~MatchView()
+	{
+	}
+
+	/// <summary>
+	/// Initialize must run first, because the first rectangle here is placed below messageArea.
+	/// </summary>
+	public override void ResetMatchState()
+	{
+		this.aoh = new Rectangle(this.ank.Width / 2, this.messageArea.Bottom, this.ank.Width / 3, this.ank.Bottom / 3);
+		this.aog = new Rectangle(this.ank.Width / 4, 50, this.ank.Width / 2, this.ank.Bottom / 3 * 2 - 50);
+		// A new match starts with the cursor hidden at cell (-1, -1) until ShowCursor places it.
+		this.cursorVisible = false;
+		this.cursorX = -1;
+		this.cursorY = -1;
+		this.aop(StringTable.arc(125151065));
+		this.aoo(StringTable.arc(125151060));
+		this.aoo(StringTable.arc(125151098));
+		this.aoo(StringTable.arc(125150859));
+		this.aoo(StringTable.arc(125150874));
+		this.aoo(StringTable.arc(125150889));
+		this.aoo(StringTable.arc(125150906));
+		this.aoo(StringTable.arc(125150920));
+		this.aoo(StringTable.arc(125150942));
+		this.aoo(StringTable.arc(125150947));
+		this.aoo(StringTable.arc(125150972));
+		this.aoo(StringTable.arc(125150735));
+		this.aoo(StringTable.arc(125150751));
+		this.aoo(StringTable.arc(125150760));
+		this.aoo(StringTable.arc(125150781));
+		this.aoo(StringTable.arc(125150786));
+	}
+
+	public override void Initialize(UserControl x)
+	{
+		// Base setup must run first so the surface fields used below are ready. ResetMatchState
+		// runs last because it reads messageArea.
+		base.Initialize(x);
+		this.clockArea = new Rectangle(x.Width / 6, 0, x.Width / 3 * 2, 50);
+		this.pitchArea = new Rectangle(x.Width / 6, 50, x.Width / 3 * 2, x.Bottom / 3 * 2 - 50);
+		this.aof = new Rectangle(0, 50, x.Width / 2, x.Bottom / 3 * 2 - 50);
+		this.messageArea = new Rectangle(x.Width / 2, 50, x.Width / 2, x.Bottom / 3 - 50);
+		this.teamAreas = new Rectangle[2];
+		// Panels are one sixth of the width at the left and right edges. Clock and pitch take the
+		// middle two thirds. For an 1200 px wide control, the panels start at x = 10 and x = 1010,
+		// and the pitch starts at x = 200 and is 800 px wide.
+		this.teamAreas[0] = new Rectangle(10, 10, x.Width / 6 - 20, x.Bottom / 3 * 2);
+		this.teamAreas[1] = new Rectangle(x.Width / 6 * 5 + 10, 10, x.Width / 6 - 20, x.Bottom / 3 * 2);
+		this.ResetMatchState();
+	}
+
+	public override bool DrawFrame()
+	{
+		// With no surface, or before it is marked ready, or when the base frame fails, nothing is
+		// drawn and the caller gets false.
+		if (this.ani == null)
+		{
+			return false;
+		}
+		if (!this.aoa)
+		{
+			return false;
+		}
+		if (!base.DrawFrame())
+		{
+			return false;
+		}
+		if (this.Teams != null)
+		{
+			// Index 0 is always the left panel and index 1 the right, so Teams must hold at least
+			// two entries when it is not null.
+			this.DrawTeamPanel(this.teamAreas[0], this.Teams[0]);
+			this.DrawTeamPanel(this.teamAreas[1], this.Teams[1]);
+		}
+		this.DrawClock(this.clockArea);
+		// Later draws paint over earlier ones: pitch first, then players, ball and cursor, so the
+		// cursor stays visible over a player.
+		this.DrawGoal(this.pitchArea);
+		this.DrawPlayers(this.pitchArea);
+		this.DrawBall(this.pitchArea);
+		this.DrawCursor(this.pitchArea);
+		this.DrawMessages(this.messageArea);
+		this.aop(1);
+		this.aoo(this.aof);
+		this.aor();
+		this.aot();
+		this.aoo(1);
+		this.ani.Render();
+		return true;
+	}
+
+	public void DrawMessages(Rectangle x)
+	{
+		if (this.Messages == null)
+		{
+			return;
+		}
+		if (this.Messages.Count == 0)
+		{
+			return;
+		}
+		this.ani.Graphics.FillRectangle(this.anw, x);
+		this.ani.Graphics.DrawRectangle(this.amy, x.Left, x.Top, x.Width, x.Height);
+		// Each message is placed 70 px below the previous one. The box is drawn at a fixed size
+		// whatever the count.
+		for (int i = 0; i < this.Messages.Count; i++)
+		{
+			this.ani.Graphics.DrawString(this.Messages[i], this.anl, this.ant, (float)x.Left, (float)(x.Top + i * 70));
+		}
+	}
+
+	public void DrawClock(Rectangle x)
+	{
+		// ElapsedSeconds counts tenths of a second. For example, 754 gives 754 / 600 = 1 minute
+		// and 754 / 10 % 60 = 15 seconds.
+		int num = this.ElapsedSeconds / 600;
+		int num2 = this.ElapsedSeconds / 10 % 60;
+		string text = num.ToString() + StringTable.arc(125150807) + num2.ToString(StringTable.arc(125150831));
+		this.ani.Graphics.FillRectangle(this.anw, x);
+		this.ani.Graphics.DrawRectangle(this.amy, x.Left, x.Top, x.Width, x.Height);
+		this.ani.Graphics.DrawString(text, this.ano, this.anq, (float)x.Left, (float)x.Top);
+	}
+
+	public void DrawGoal(Rectangle x)
+	{
+		// (num, num2) is the pitch centre. The halfway line, the 100 px centre circle and the two
+		// 50 x 120 boxes are laid out from it.
+		float num = (float)x.Left + (float)x.Width / 2f;
+		float num2 = (float)x.Top + (float)x.Height / 2f;
+		this.ani.Graphics.FillRectangle(this.anz, x);
+		this.ani.Graphics.DrawRectangle(this.amz, x.Left, x.Top, x.Width, x.Height);
+		this.ani.Graphics.DrawLine(this.amz, num, (float)x.Top, num, (float)x.Bottom);
+		this.ani.Graphics.DrawEllipse(this.amz, num - 50f, num2 - 50f, 100f, 100f);
+		this.ani.Graphics.DrawRectangle(this.amz, (float)x.Left, num2 - 60f, 50f, 120f);
+		this.ani.Graphics.DrawRectangle(this.amz, (float)(x.Right - 50), num2 - 60f, 50f, 120f);
+	}
+
+	public void DrawPlayers(Rectangle x)
+	{
+		if (this.Teams == null)
+		{
+			return;
+		}
+		// Only team 0's roster is null-checked here, but the loop also reads team 1's roster.
+		if (this.Teams[0].players == null)
+		{
+			return;
+		}
+		int left = (int)((float)x.Left + (float)x.Width / 2f);
+		int top = (int)((float)x.Top + (float)x.Height / 2f);
+		for (int i = 0; i < 2; i++)
+		{
+			for (int j = 0; j < this.Teams[i].players.Length; j++)
+			{
+				PlayerData playerData = this.Teams[i].players[j].Data;
+				if (playerData.reguler)
+				{
+					// Field units map to pixels so that ±goalDepth reaches the left and right
+					// edges and ±sideWidth reaches the top and bottom, with 0 at the centre.
+					int num = left + (int)((float)x.Width / 2f / FieldConstants.goalDepth * (float)playerData.x);
+					int num2 = top + (int)((float)x.Height / 2f / FieldConstants.sideWidth * (float)playerData.z);
+					Rectangle rect = new Rectangle(num - this.playerSize / 2, num2 - this.playerSize / 2, this.playerSize, this.playerSize);
+					// Colour follows tacticIndex rather than the side: 0 is blue and any other
+					// value is red.
+					if (this.Teams[i].tacticIndex == 0)
+					{
+						this.ani.Graphics.FillEllipse(Brushes.Blue, rect);
+					}
+					else
+					{
+						this.ani.Graphics.FillEllipse(Brushes.Red, rect);
+					}
+					// The label is nudged 5 px up and left from the centre so it sits inside the
+					// 50 px disc.
+					this.ani.Graphics.DrawString(playerData.position.ToString(), this.ann, this.anu, (float)(num - 5), (float)(num2 - 5));
+				}
+			}
+		}
+	}
+
+	public void DrawBall(Rectangle x)
+	{
+		if (this.Ball == null)
+		{
+			return;
+		}
+		int left = (int)((float)x.Left + (float)x.Width / 2f);
+		int top = (int)((float)x.Top + (float)x.Height / 2f);
+		// Uses the same centre-origin scaling as DrawPlayers, so the ball and players stay
+		// aligned.
+		int num = left + (int)((float)x.Width / 2f / FieldConstants.goalDepth * (float)this.Ball.PosX);
+		int num2 = top + (int)((float)x.Height / 2f / FieldConstants.sideWidth * (float)this.Ball.PosZ);
+		Rectangle rect = new Rectangle(num - this.ballSize / 2, num2 - this.ballSize / 2, this.ballSize, this.ballSize);
+		this.ani.Graphics.FillEllipse(this.any, rect);
+	}
+
+	public void DrawTeamPanel(Rectangle x, Team y)
+	{
+		if (y == null)
+		{
+			return;
+		}
+		if (y.players == null)
+		{
+			return;
+		}
+		if (y.data == null)
+		{
+			return;
+		}
+		int top = x.Top;
+		this.ani.Graphics.FillRectangle(this.anx, x);
+		this.ani.Graphics.DrawString(y.data.name, this.ann, this.anq, (float)(x.Left + 10), (float)top);
+		top += 80;
+		// The second line shows either the SumValues total or the stored tokuten, depending on
+		// ShowScoreTotals.
+		if (this.ShowScoreTotals)
+		{
+			this.ani.Graphics.DrawString(y.SumValues().ToString(), this.ann, this.anq, (float)(x.Left + 10), (float)top);
+		}
+		else
+		{
+			this.ani.Graphics.DrawString(y.data.tokuten.ToString(), this.ann, this.anq, (float)(x.Left + 10), (float)top);
+		}
+		top += 80;
+		for (int i = 0; i < y.players.Length; i++)
+		{
+			PlayerData playerData = y.players[i].Data;
+			if (playerData.reguler)
+			{
+				// The roster line matches by reference against Program.Audio.Target, and the
+				// matching player is drawn in the highlight brush.
+				if ((object)Program.Audio.Target == (object)y.players[i])
+				{
+					this.ani.Graphics.DrawString(playerData.position.ToString() + StringTable.arc(125149434) + playerData.name, this.ann, this.ant, (float)(x.Left + 10), (float)top);
+				}
+				else
+				{
+					this.ani.Graphics.DrawString(playerData.position.ToString() + StringTable.arc(125149434) + playerData.name, this.ann, this.anq, (float)(x.Left + 10), (float)top);
+				}
+				// Only regular players take a row, so benched players leave no gaps.
+				top += 50;
+			}
+		}
+	}
+
+	public void DrawCursor(Rectangle x)
+	{
+		if (!this.cursorVisible)
+		{
+			return;
+		}
+		int num = (int)((float)x.Left + (float)x.Width / 2f);
+		int num2 = (int)((float)x.Top + (float)x.Height / 2f);
+		// Cell size uses integer division, so the cursor grid can be slightly smaller than the
+		// pitch. For an 800 px pitch with goalDepth 10, each cell is 40 px.
+		int num3 = x.Width / (FieldConstants.goalDepth * 2);
+		int num4 = x.Height / (FieldConstants.sideWidth * 2);
+		// The cursor cell's top-left corner is offset from the centre, so cell 0 starts at the
+		// centre and grows right and down.
+		int num5 = num + this.cursorX * num3;
+		int num6 = num2 + this.cursorY * num4;
+		this.ani.Graphics.DrawRectangle(this.anb, num5, num6, num3, num4);
+	}
+
+	public void UpdateSelection()
+	{
+		if (Program.Audio == null)
+		{
+			return;
+		}
+		if (Program.Audio.Target == null)
+		{
+			return;
+		}
+	}
+
+	public void HideCursor()
+	{
+		this.cursorVisible = false;
+	}
+
+	public void ShowCursor(int x, int y)
+	{
+		this.cursorVisible = true;
+		this.cursorX = x;
+		this.cursorY = y;
+	}
+
+	/// <summary>
+	/// Any positive argument steps one cell right, and zero or negative steps one cell left. The
+	/// result is clamped to ±goalDepth and returned.
+	/// </summary>
+	public int MoveCursorX(int x)
+	{
+		if (x > 0)
+		{
+			this.cursorX++;
+		}
+		else
+		{
+			this.cursorX--;
+		}
+		if (this.cursorX < -FieldConstants.goalDepth)
+		{
+			this.cursorX = -FieldConstants.goalDepth;
+		}
+		if (this.cursorX > FieldConstants.goalDepth)
+		{
+			this.cursorX = FieldConstants.goalDepth;
+		}
+		return this.cursorX;
+	}
+
+	/// <summary>
+	/// Same stepping as MoveCursorX, but vertical and clamped to ±sideWidth.
+	/// </summary>
+	public int MoveCursorY(int x)
+	{
+		if (x > 0)
+		{
+			this.cursorY++;
+		}
+		else
+		{
+			this.cursorY--;
+		}
+		if (this.cursorY < -FieldConstants.sideWidth)
+		{
+			this.cursorY = -FieldConstants.sideWidth;
+		}
+		if (this.cursorY > FieldConstants.sideWidth)
+		{
+			this.cursorY = FieldConstants.sideWidth;
+		}
+		return this.cursorY;
+	}
+
+	public void AddMessage(string x)
+	{
+		this.Messages.Add(x);
+	}
+
+	public void ClearMessages()
+	{
+		this.Messages.Clear();
+	}
+}
