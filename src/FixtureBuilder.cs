@@ -563,7 +563,7 @@ internal sealed class FixtureBuilder
 	/// </summary>
 	public int RollRange(int rand)
 	{
-		return (Geometry.RandomRange(rand));
+		return (Geometry.Random(rand));
 	}
 	/// <summary>
 	/// Writes one line per player for all 32 teams to PlayerName.txt in the working directory. The

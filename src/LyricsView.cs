@@ -85,7 +85,7 @@ public sealed class LyricsView : UserControl
 
 	public void AddItemFromArray(string[] values)
 	{
-		this.AddItem(values[0], values[1], Geometry.aug(values[2]));
+		this.AddItem(values[0], values[1], Geometry.ParseInt(values[2]));
 	}
 
 	public void AddItem(string title, string detail, int id)
@@ -168,7 +168,7 @@ public sealed class LyricsView : UserControl
 			this.chosenHandler(-1);
 			return;
 		}
-		if (Geometry.oq(e.KeyCode))
+		if (Geometry.IsConfirmKey(e.KeyCode))
 		{
 			// Only acts when a KeyDown reached this control first, so a key released here after
 			// being pressed elsewhere does not choose an entry.
@@ -184,11 +184,11 @@ public sealed class LyricsView : UserControl
 		else
 		{
 			this.keyDownPending = false;
-			if (Geometry.oh(e.KeyCode))
+			if (Geometry.IsUpKey(e.KeyCode))
 			{
 				this.SelectedIndex--;
 			}
-			if (Geometry.oi(e.KeyCode))
+			if (Geometry.IsDownKey(e.KeyCode))
 			{
 				this.SelectedIndex++;
 			}

@@ -1340,27 +1340,27 @@ public sealed partial class MainForm : MainWindow
                     int teamIndex = this.FindTeamIndex(table, team);
                     int opponentIndex = this.FindTeamIndex(table, opponent);
                     // Lower team numbers get higher simulated scores: the base is (32 - team) * r
-                    // / 10 + r with r from Geometry.oi(2); team 2 with r = 1 scores 30 / 10 + 1 =
+                    // / 10 + r with r from Geometry.Random(2); team 2 with r = 1 scores 30 / 10 + 1 =
                     // 4, while team 31 scores 1 / 10 + 1 = 1 in integer division.
-                    int teamScore = (32 - team) * Geometry.oi(2) / 10 + Geometry.oi(2);
-                    int opponentScore = (32 - opponent) * Geometry.oi(2) / 10 + Geometry.oi(2);
+                    int teamScore = (32 - team) * Geometry.Random(2) / 10 + Geometry.Random(2);
+                    int opponentScore = (32 - opponent) * Geometry.Random(2) / 10 + Geometry.Random(2);
                     // The rival returned for the third group match is only rigged when it is not
                     // one of the two playing teams; roll 0 to 2 makes the rival lose by 1 or more,
                     // roll 3 to 6 forces a 0-0 draw, and higher rolls keep the normal scores.
                     if (rivalTeam != this.teamNos[0] && rivalTeam != this.teamNos[1] && (rivalTeam == team || rivalTeam == opponent))
                     {
-                        int roll = Geometry.oi(10);
+                        int roll = Geometry.Random(10);
                         if (roll < 3)
                         {
                             teamScore = 0;
                             opponentScore = 0;
                             if (rivalTeam == team)
                             {
-                                opponentScore = Geometry.oi(2) + 1;
+                                opponentScore = Geometry.Random(2) + 1;
                             }
                             if (rivalTeam == opponent)
                             {
-                                teamScore = Geometry.oi(2) + 1;
+                                teamScore = Geometry.Random(2) + 1;
                             }
                         }
                         else if (roll < 7)
@@ -1565,8 +1565,8 @@ public sealed partial class MainForm : MainWindow
 				{
 					','
 				});
-            this.teamNos[0] = Geometry.aug(array[0]);
-            this.teamNos[1] = Geometry.aug(array[1]);
+            this.teamNos[0] = Geometry.ParseInt(array[0]);
+            this.teamNos[1] = Geometry.ParseInt(array[1]);
         }
         else
         {

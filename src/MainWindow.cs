@@ -772,7 +772,7 @@ public class MainWindow : Form
                 // The number is the file name up to the first dot, so "12.ext" gives 12; a name
                 // without a dot throws, and the empty catch keeps the highest number found so far.
                 name = name.Substring(0, name.IndexOf('.'));
-                current = Geometry.aug(name);
+                current = Geometry.ParseInt(name);
                 if (latest < current)
                 {
                     latest = current;

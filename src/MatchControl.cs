@@ -287,7 +287,7 @@ public class MatchControl : UserControl
                 // Indices up to 4 are read, so a line with 2 to 4 fields throws
                 // IndexOutOfRangeException. The inner loop enqueues the same event once per field,
                 // so a 5-field line adds 5 copies.
-                this.Secondary.Enqueue((CueKind) Geometry.aug(fields[0]), Geometry.aug(fields[1]), Geometry.aug(fields[2]), Geometry.aug(fields[3]), Geometry.aug(fields[4]));
+                this.Secondary.Enqueue((CueKind) Geometry.ParseInt(fields[0]), Geometry.ParseInt(fields[1]), Geometry.ParseInt(fields[2]), Geometry.ParseInt(fields[3]), Geometry.ParseInt(fields[4]));
                 imported = true;
             }
         }

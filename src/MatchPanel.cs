@@ -166,7 +166,7 @@ public sealed partial class MatchPanel : MatchControl
   /// </summary>
   public override void OnKeyPressed(Keys key)
   {
-    if (Geometry.IsDecisionKey(key))
+    if (Geometry.IsConfirmKey(key))
     {
       if (HandlerEvent != null) HandlerEvent(C_UPDATE_START);
     }

@@ -1,4 +1,5 @@
 using System;
+using BariBariFutsal;
 
 internal sealed partial class Mover
 {

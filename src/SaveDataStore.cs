@@ -119,19 +119,19 @@ internal sealed class SaveDataStore
 				}
 				if (k == 14)
 				{
-					teamData.rahu = Geometry.aug(b);
+					teamData.rahu = Geometry.ParseInt(b);
 				}
 				if (k == 15)
 				{
-					teamData.tokuten = Geometry.aug(b);
+					teamData.tokuten = Geometry.ParseInt(b);
 				}
 				if (k == 16)
 				{
-					teamData.tokutenbk = Geometry.aug(b);
+					teamData.tokutenbk = Geometry.ParseInt(b);
 				}
 				if (k == 17)
 				{
-					teamData.tokutenpk = Geometry.aug(b);
+					teamData.tokutenpk = Geometry.ParseInt(b);
 				}
 			}
 			this.Teams[i] = teamData;
@@ -330,7 +330,7 @@ internal sealed class SaveDataStore
 			return 0;
 		}
 		x = x.Substring(0, num);
-		return Geometry.aug(x);
+		return Geometry.ParseInt(x);
 	}
 
 	public bool ParseFlag(string x)

@@ -1,4 +1,5 @@
 using System;
+using BariBariFutsal;
 using System.Collections.Generic;
 using System.Text;
 using System.IO;
@@ -74,10 +75,10 @@ class ScheduleParser
             // For example, "1,2,x" gives aqo=1, aqp=2, aqq=aqr=-1 and the name "x".
             if (index >= (fields.Length - 1)) { break; }
 
-            if (index == 0) { record.aqo = Geometry.aug(fields[0]); }
-            if (index == 1) { record.aqp = Geometry.aug(fields[1]); }
-            if (index == 2) { record.aqq = Geometry.aug(fields[2]); }
-            if (index == 3) { record.aqr = Geometry.aug(fields[3]); }
+            if (index == 0) { record.aqo = Geometry.ParseInt(fields[0]); }
+            if (index == 1) { record.aqp = Geometry.ParseInt(fields[1]); }
+            if (index == 2) { record.aqq = Geometry.ParseInt(fields[2]); }
+            if (index == 3) { record.aqr = Geometry.ParseInt(fields[3]); }
         }
 
         record.aqs = fields[index];
@@ -114,7 +115,7 @@ class ScheduleParser
             return 1;
         }
 
-        int pick = Geometry.oi(candidates.Count);
+        int pick = Geometry.Random(candidates.Count);
         
         return candidates[pick];
     }

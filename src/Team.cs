@@ -1,3 +1,4 @@
+using BariBariFutsal;
 /// <summary>
 /// Holds one side's five players and its match state, and resolves actions between its players and
 /// those of the team in opponent.
@@ -387,19 +388,19 @@ internal sealed class Team
 			bool forced = false;
 			// With chances = 4, the shot is forced when oi(10) returns less than 4. chances is
 			// then cleared, so it applies to one shot only.
-			if (this.chances > 0 && Geometry.oi(10) < this.chances)
+			if (this.chances > 0 && Geometry.Random(10) < this.chances)
 			{
 				forced = true;
 			}
 			this.chances = 0;
-			if ((this.opponent.FindByPosition(0).ActionCooldown > 0 && Geometry.oi(10) > 5) || forced)
+			if ((this.opponent.FindByPosition(0).ActionCooldown > 0 && Geometry.Random(10) > 5) || forced)
 			{
 				Program.Audio.jj(this);
 				return 10;
 			}
 			// The keeper's technique plus twice a random roll up to rand must be beaten by shot
 			// power plus a random roll up to shoot.
-			if (opponentKeeper.teqnic + Geometry.oi(opponentKeeper.rand) * 2 < power + Geometry.oi(ballHolder.shoot) || forced)
+			if (opponentKeeper.teqnic + Geometry.Random(opponentKeeper.rand) * 2 < power + Geometry.Random(ballHolder.shoot) || forced)
 			{
 				Program.Audio.jj(this);
 				return 10;
@@ -699,7 +700,7 @@ internal sealed class Team
 		// higher teqnic makes success less likely.
 		if (action == 15 || action == 11)
 		{
-			return Geometry.oi(100) >= this.activePlayer.Data.teqnic;
+			return Geometry.Random(100) >= this.activePlayer.Data.teqnic;
 		}
 		return this.activePlayer.RollDuel(0, this.passTarget);
 	}
@@ -746,7 +747,7 @@ internal sealed class Team
 		else
 		{
 			// With actions 16 and 12, a roll under teqnic keeps the ball moving and returns false.
-			if (Geometry.oi(100) < this.activePlayer.Data.teqnic)
+			if (Geometry.Random(100) < this.activePlayer.Data.teqnic)
 			{
 				if (target == null)
 				{

@@ -266,7 +266,7 @@ public sealed class WebApiClient
         // parts[0] is the next cursor and the rest are records. An empty reply gives one empty
         // part and no records.
         string[] parts = this.FetchWithRetry(url).Split(new char[] { '\\' });
-        this.cursor = Geometry.aug(parts[0]);
+        this.cursor = Geometry.ParseInt(parts[0]);
         if (parts.Length < 2)
         {
             return records;
@@ -390,7 +390,7 @@ public sealed class WebApiClient
             int comma = response.IndexOf(',');
             if (comma > 0)
             {
-                int length = Geometry.aug(response.Substring(0, comma));
+                int length = Geometry.ParseInt(response.Substring(0, comma));
                 response = response.Substring(comma + 1);
                 if (length == response.Length)
                 {

@@ -285,10 +285,10 @@ namespace BariBariFutsal
                         PlayerData other = team.players[j].Data;
                         if (other.reguler && other.x == this.Data.x && other.z == this.Data.z)
                         {
-                            // Geometry.oi(2) - 1 is used as a random offset on each axis; its
+                            // Geometry.Random(2) - 1 is used as a random offset on each axis; its
                             // range depends on Geometry.oi.
-                            this.Data.x += Geometry.oi(2) - 1f;
-                            this.Data.z += Geometry.oi(2) - 1f;
+                            this.Data.x += Geometry.Random(2) - 1f;
+                            this.Data.z += Geometry.Random(2) - 1f;
                         }
                     }
                 }
@@ -374,7 +374,7 @@ namespace BariBariFutsal
                 {
                     if (self.Data.position <= 0 || self.DistanceToOpponentGoal() <= candidate.DistanceToOpponentGoal())
                     {
-                        if (this.Distance(candidate.Data.GoalX, 0f, candidate.Data.x, candidate.Data.z) <= (float)candidate.Data.shoot + (float)Geometry.oi(candidate.Data.rand))
+                        if (this.Distance(candidate.Data.GoalX, 0f, candidate.Data.x, candidate.Data.z) <= (float)candidate.Data.shoot + (float)Geometry.Random(candidate.Data.rand))
                         {
                             num = candidate.DistanceToBall();
                             if (num2 > num)
@@ -489,7 +489,7 @@ namespace BariBariFutsal
         {
             Program.Audio.Target = this;
             Program.Audio.SetPosition(this.Data.x, this.Data.y, this.Data.z);
-            int num = Geometry.oi(2);
+            int num = Geometry.Random(2);
             if (this.IsBallCentral())
             {
                 num = 0;
@@ -690,7 +690,7 @@ namespace BariBariFutsal
                 this.TargetZ = this.Data.zk;
                 // -GoalX is MyGoalX only if the two are mirrored. The roll must beat 7, so rand
                 // must be large enough for that to be possible.
-                if (Math.Abs(-this.Data.GoalX - this.Data.x) < 3.0 && Geometry.oi(5 + this.Data.rand) > 7)
+                if (Math.Abs(-this.Data.GoalX - this.Data.x) < 3.0 && Geometry.Random(5 + this.Data.rand) > 7)
                 {
                     FutsalPlayerAi nearest = this.Opponents.FindNearestOutfield();
                     if (nearest != null && !this.BallLocked && this.Data.type < 8 && !this.TryTrickShot())
@@ -710,7 +710,7 @@ namespace BariBariFutsal
             }
             if (this.Data.position == 4)
             {
-                if (Math.Abs(-this.Data.GoalX - this.Data.x) < 3.0 && Geometry.oi(5 + this.Data.rand) > 7)
+                if (Math.Abs(-this.Data.GoalX - this.Data.x) < 3.0 && Geometry.Random(5 + this.Data.rand) > 7)
                 {
                     FutsalPlayerAi nearest3 = this.Opponents.FindNearestOutfield();
                     if (nearest3 != null && !this.BallLocked && this.Data.type < 8)
@@ -771,7 +771,7 @@ namespace BariBariFutsal
                 return;
             }
             // Random idle: on low rolls the player keeps the ball this tick.
-            if (Geometry.oi(this.Data.rand) <= 4 && Geometry.oi(10) >= 3)
+            if (Geometry.Random(this.Data.rand) <= 4 && Geometry.Random(10) >= 3)
             {
                 return;
             }
@@ -780,7 +780,7 @@ namespace BariBariFutsal
             {
                 // Shoot range shrinks with the random divisor. shoot 20 with a divisor of 2 plus a
                 // roll of 2 gives 5 plus a roll.
-                if (flag || this.Distance(this.Data.GoalX, 0f, this.Data.x, this.Data.z) < (float)this.Data.shoot / (float)(2 + Geometry.oi(this.Data.rand)) + (float)Geometry.oi(this.Data.rand))
+                if (flag || this.Distance(this.Data.GoalX, 0f, this.Data.x, this.Data.z) < (float)this.Data.shoot / (float)(2 + Geometry.Random(this.Data.rand)) + (float)Geometry.Random(this.Data.rand))
                 {
                     this.ShootAt(this.Data.GoalX, 0f, 0f);
                     return;
@@ -1006,14 +1006,14 @@ namespace BariBariFutsal
             this.ActionCooldown = 5;
             Program.Audio.SetGoal(txpos, y, tzpos, this.Data.pass * 2);
             Program.Audio.Approach(null);
-            Program.Audio.State = MoveState.jm;
+            Program.Audio.State = Mover.MoveState.Passing;
         }
         /// <summary>
         /// Half the shoot stat plus a random bonus; for shoot 20 that is 10 plus a roll.
         /// </summary>
         public bool CanShoot()
         {
-            if (this.Distance(this.Data.GoalX, 0f, this.Data.x, this.Data.z) < (float)this.Data.shoot / 2f + (float)Geometry.oi(this.Data.rand))
+            if (this.Distance(this.Data.GoalX, 0f, this.Data.x, this.Data.z) < (float)this.Data.shoot / 2f + (float)Geometry.Random(this.Data.rand))
             {
                 return true;
             }
@@ -1037,7 +1037,7 @@ namespace BariBariFutsal
             float tzpos = z;
             Program.Audio.SetGoal(txpos, y, tzpos, this.Data.shoot * 2);
             Program.Audio.Chase(null);
-            Program.Audio.State = MoveState.jr;
+            Program.Audio.State = Mover.MoveState.Shooting;
         }
         public float DistanceTo(FutsalPlayerAi x)
         {
@@ -1095,11 +1095,11 @@ namespace BariBariFutsal
             // The player who just passed or shot cannot retake the ball during its first 10 steps.
             if (Program.Audio.PreviousTarget == this)
             {
-                if (Program.Audio.Step < 10 && Program.Audio.State == MoveState.jr)
+                if (Program.Audio.Step < 10 && Program.Audio.State == Mover.MoveState.Shooting)
                 {
                     return false;
                 }
-                if (Program.Audio.Step < 10 && Program.Audio.State == MoveState.jm)
+                if (Program.Audio.Step < 10 && Program.Audio.State == Mover.MoveState.Passing)
                 {
                     return false;
                 }
@@ -1114,7 +1114,7 @@ namespace BariBariFutsal
             {
                 return false;
             }
-            if (Program.Audio.State == MoveState.it)
+            if (Program.Audio.State == Mover.MoveState.OutOfBounds)
             {
                 return false;
             }
@@ -1149,7 +1149,7 @@ namespace BariBariFutsal
                 {
                     return false;
                 }
-                if (Program.Audio.State == MoveState.jm || Program.Audio.State == MoveState.jr)
+                if (Program.Audio.State == Mover.MoveState.Passing || Program.Audio.State == Mover.MoveState.Shooting)
                 {
                     if (Program.Audio.Step <= 10)
                     {
@@ -1184,7 +1184,7 @@ namespace BariBariFutsal
                     {
                         flag2 = true;
                     }
-                    else if (Geometry.oi(10) <= this.Data.rand)
+                    else if (Geometry.Random(10) <= this.Data.rand)
                     {
                         flag2 = true;
                     }
@@ -1243,27 +1243,27 @@ namespace BariBariFutsal
             {
                 return true;
             }
-            if (Geometry.oi(10) < 4)
+            if (Geometry.Random(10) < 4)
             {
                 return true;
             }
-            if (Geometry.oi(10) > 7)
+            if (Geometry.Random(10) > 7)
             {
                 return false;
             }
-            if (x == 0 && (float)this.Data.keep + (float)Geometry.oi(this.Data.rand) > (float)y.Data.teqnic - (float)Geometry.oi(y.Data.rand))
+            if (x == 0 && (float)this.Data.keep + (float)Geometry.Random(this.Data.rand) > (float)y.Data.teqnic - (float)Geometry.Random(y.Data.rand))
             {
                 return true;
             }
-            if (x == 1 && (float)this.Data.pass + (float)Geometry.oi(this.Data.rand) > (float)y.Data.teqnic + (float)Geometry.oi(y.Data.rand) + (float)(Program.Audio.Step / 3))
+            if (x == 1 && (float)this.Data.pass + (float)Geometry.Random(this.Data.rand) > (float)y.Data.teqnic + (float)Geometry.Random(y.Data.rand) + (float)(Program.Audio.Step / 3))
             {
                 return true;
             }
-            if (x == 2 && (float)this.Data.tkkle + (float)Geometry.oi(this.Data.rand) > (float)y.Data.teqnic - (float)Geometry.oi(y.Data.rand))
+            if (x == 2 && (float)this.Data.tkkle + (float)Geometry.Random(this.Data.rand) > (float)y.Data.teqnic - (float)Geometry.Random(y.Data.rand))
             {
                 return true;
             }
-            return x == 3 && (float)this.Data.teqnic + (float)Geometry.oi(this.Data.rand) + (float)Program.Audio.Step - (float)(Geometry.oi(this.Data.teqnic * 2) + 1) > (float)y.Data.shoot + (float)Geometry.oi(y.Data.rand);
+            return x == 3 && (float)this.Data.teqnic + (float)Geometry.Random(this.Data.rand) + (float)Program.Audio.Step - (float)(Geometry.Random(this.Data.teqnic * 2) + 1) > (float)y.Data.shoot + (float)Geometry.Random(y.Data.rand);
         }
         /// <summary>
         /// The keeper recovers ten times faster: the default 70 becomes 7.
