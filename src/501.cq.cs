@@ -163,7 +163,7 @@ public sealed partial class MatchScreen : MatchControl
         {
             otherSide = 0;
         }
-        BariBariFutsal.TeamData[] allTeams = Program.Session.AllTeams;
+        BariBariFutsal.TeamData[] allTeams = Program.Session.Teams;
         int[] teamNos = new int[2];
         teamNos[0] = firstTeamNo;
         teamNos[1] = secondTeamNo;
@@ -188,7 +188,7 @@ public sealed partial class MatchScreen : MatchControl
             }
             teams[i].tacticIndex = i;
             teams[i].SetData(data);
-            FutsalPlayerAi[] players = Program.Session.GetPlayers(data.no);
+            FutsalPlayerAi[] players = Program.Session.LoadPlayers(data.no);
             teams[i].AssignPlayers(players);
         }
         teams[0].opponent = teams[1];
@@ -212,16 +212,16 @@ public sealed partial class MatchScreen : MatchControl
         int delay = 0;
         int minutes = RemainingTicks / 600 / 5 + 60;
         string caption = teams[0].data.name + StringTable.Get(125149811);
-        caption = caption + Program.CommentaryLibrary.GetText(200) + StringTable.Get(125149811);
+        caption = caption + Program.CommentaryLibrary.DescribeCategoryZeroFallback(200) + StringTable.Get(125149811);
         caption = caption + teams[1].data.name + StringTable.Get(125149811);
-        caption = caption + Program.CommentaryLibrary.GetText(60) + Program.CommentaryLibrary.GetText(minutes) + StringTable.Get(125149811);
+        caption = caption + Program.CommentaryLibrary.DescribeCategoryZeroFallback(60) + Program.CommentaryLibrary.DescribeCategoryZeroFallback(minutes) + StringTable.Get(125149811);
         if (IsSecondHalf)
         {
-            caption = caption + Program.CommentaryLibrary.GetText(70) + StringTable.Get(125149811);
+            caption = caption + Program.CommentaryLibrary.DescribeCategoryZeroFallback(70) + StringTable.Get(125149811);
         }
         else
         {
-            caption = caption + Program.CommentaryLibrary.GetText(71) + StringTable.Get(125149811);
+            caption = caption + Program.CommentaryLibrary.DescribeCategoryZeroFallback(71) + StringTable.Get(125149811);
         }
         view.SetCaption(caption);
         if (IsOnline)
@@ -293,16 +293,16 @@ public sealed partial class MatchScreen : MatchControl
         int delay = 0;
         int minutes = ElapsedTicks / 600 / 5 + 60;
         caption = teams[0].data.name + StringTable.Get(125149811);
-        caption = caption + Program.CommentaryLibrary.GetText(200) + StringTable.Get(125149811);
+        caption = caption + Program.CommentaryLibrary.DescribeCategoryZeroFallback(200) + StringTable.Get(125149811);
         caption = caption + teams[1].data.name + StringTable.Get(125149811);
-        caption = caption + Program.CommentaryLibrary.GetText(60) + Program.CommentaryLibrary.GetText(minutes) + StringTable.Get(125149811);
+        caption = caption + Program.CommentaryLibrary.DescribeCategoryZeroFallback(60) + Program.CommentaryLibrary.DescribeCategoryZeroFallback(minutes) + StringTable.Get(125149811);
         if (IsSecondHalf)
         {
-            caption = caption + Program.CommentaryLibrary.GetText(70) + StringTable.Get(125149811);
+            caption = caption + Program.CommentaryLibrary.DescribeCategoryZeroFallback(70) + StringTable.Get(125149811);
         }
         else
         {
-            caption = caption + Program.CommentaryLibrary.GetText(71) + StringTable.Get(125149811);
+            caption = caption + Program.CommentaryLibrary.DescribeCategoryZeroFallback(71) + StringTable.Get(125149811);
         }
         view.SetCaption(caption);
         if (KickoffState < 0)
@@ -900,7 +900,7 @@ public sealed partial class MatchScreen : MatchControl
             }
             if (kind == CueKind.実況2)
             {
-                voice = Program.CommentaryLibrary.GetPhrase(code, arg1, ref text);
+                voice = Program.CommentaryLibrary.DescribeRangeWithText(code, arg1, ref text);
                 view.SetSubtitle(text);
                 AppState.Navigation.Speak(text, voice);
             }
@@ -926,7 +926,7 @@ public sealed partial class MatchScreen : MatchControl
                 }
                 if (code == 1)
                 {
-                    voice = Program.CommentaryLibrary.GetPhrase(arg1, arg2, ref text);
+                    voice = Program.CommentaryLibrary.DescribeRangeWithText(arg1, arg2, ref text);
                     view.SetSubtitle(text);
                     AppState.Navigation.Speak(text, voice);
                 }
@@ -935,11 +935,11 @@ public sealed partial class MatchScreen : MatchControl
                     string[] parts = new string[3];
                     string part = string.Empty;
                     string joined = string.Empty;
-                    parts[0] = Program.CommentaryLibrary.GetNamePhrase(arg1, ref part);
+                    parts[0] = Program.CommentaryLibrary.DescribeCategoryFiveText(arg1, ref part);
                     joined += part;
-                    parts[1] = Program.CommentaryLibrary.GetNumberPhrase(200, ref part);
+                    parts[1] = Program.CommentaryLibrary.DescribeCategoryZeroText(200, ref part);
                     joined += part;
-                    parts[2] = Program.CommentaryLibrary.GetNamePhrase(arg2, ref part);
+                    parts[2] = Program.CommentaryLibrary.DescribeCategoryFiveText(arg2, ref part);
                     joined += part;
                     AppState.Navigation.SpeakParts(joined, parts);
                 }
@@ -948,30 +948,30 @@ public sealed partial class MatchScreen : MatchControl
                     string[] parts = new string[3];
                     string part = string.Empty;
                     string joined = string.Empty;
-                    parts[0] = Program.CommentaryLibrary.GetNumberPhrase(60, ref part);
+                    parts[0] = Program.CommentaryLibrary.DescribeCategoryZeroText(60, ref part);
                     joined += part;
-                    parts[1] = Program.CommentaryLibrary.GetNumberPhrase(arg1, ref part);
+                    parts[1] = Program.CommentaryLibrary.DescribeCategoryZeroText(arg1, ref part);
                     joined += part;
                     if (arg2 != 0)
                     {
-                        parts[2] = Program.CommentaryLibrary.GetNumberPhrase(70, ref part);
+                        parts[2] = Program.CommentaryLibrary.DescribeCategoryZeroText(70, ref part);
                     }
                     else
                     {
-                        parts[2] = Program.CommentaryLibrary.GetNumberPhrase(71, ref part);
+                        parts[2] = Program.CommentaryLibrary.DescribeCategoryZeroText(71, ref part);
                     }
                     joined += part;
                     AppState.Navigation.SpeakParts(joined, parts);
                 }
                 if (code == 11)
                 {
-                    voice = Program.CommentaryLibrary.GetNamePhrase(arg1, ref text);
+                    voice = Program.CommentaryLibrary.DescribeCategoryFiveText(arg1, ref text);
                     view.SetSubtitle(text);
                     AppState.Navigation.Speak(text, voice);
                 }
                 if (code == 12)
                 {
-                    voice = Program.CommentaryLibrary.GetPhrase(arg1, arg2, ref text);
+                    voice = Program.CommentaryLibrary.DescribeRangeWithText(arg1, arg2, ref text);
                     if (text != string.Empty)
                     {
                         view.SetSubtitle(text);
@@ -982,7 +982,7 @@ public sealed partial class MatchScreen : MatchControl
                 {
                     if (arg3 > 0)
                     {
-                        voice = Program.CommentaryLibrary.GetPlayerPhrase(arg3, ref text);
+                        voice = Program.CommentaryLibrary.DescribeCategoryFiveText(arg3, ref text);
                     }
                     if (text != string.Empty)
                     {
@@ -1109,12 +1109,12 @@ public sealed partial class MatchScreen : MatchControl
                     if (phase == MatchPhase.Shootout)
                     {
                         scoreText = teams[0].SumValues().ToString() + StringTable.Get(125149405) + teams[1].SumValues().ToString();
-                        voice = Program.CommentaryLibrary.GetScorePhrase(teams[0].SumValues(), teams[1].SumValues(), ref scoreText);
+                        voice = Program.CommentaryLibrary.DescribeCategoryThreeRange(teams[0].SumValues(), teams[1].SumValues(), ref scoreText);
                     }
                     else
                     {
                         scoreText = teams[0].data.tokuten.ToString() + StringTable.Get(125149405) + teams[1].data.tokuten.ToString();
-                        voice = Program.CommentaryLibrary.GetScorePhrase(teams[0].data.tokuten, teams[1].data.tokuten, ref scoreText);
+                        voice = Program.CommentaryLibrary.DescribeCategoryThreeRange(teams[0].data.tokuten, teams[1].data.tokuten, ref scoreText);
                     }
                     view.SetScoreText(scoreText);
                     if (!skipped)
@@ -2197,10 +2197,10 @@ public sealed partial class MatchScreen : MatchControl
             string[] texts = new string[3];
             parts = new string[1];
             view.AddMessage(Program.Audio.Target.Data.name);
-            view.AddMenuItem(Program.CommentaryLibrary.GetCommandLabel(11));
-            view.AddMenuItem(Program.CommentaryLibrary.GetCommandLabel(12));
+            view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryZero(11));
+            view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryZero(12));
             view.SetMode(0);
-            parts[0] = Program.CommentaryLibrary.GetPlayerPhrase(Program.Audio.Target.Data.no, ref texts[0]);
+            parts[0] = Program.CommentaryLibrary.DescribeCategoryFiveText(Program.Audio.Target.Data.no, ref texts[0]);
             text += texts[0];
             attackPlan = AttackPlan.Kickoff;
             awaitingRemote = true;
@@ -2213,15 +2213,15 @@ public sealed partial class MatchScreen : MatchControl
             {
                 view.AddMessage(Program.Audio.Target.Data.name);
             }
-            view.AddMenuItem(Program.CommentaryLibrary.GetCommandLabel(12));
+            view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryZero(12));
             if (menu == 30)
             {
-                view.AddMenuItem(Program.CommentaryLibrary.GetCommandLabel(14));
+                view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryZero(14));
             }
             view.SetMode(0);
             if (Program.Audio.Target != null)
             {
-                parts[0] = Program.CommentaryLibrary.GetPlayerPhrase(Program.Audio.Target.Data.no, ref texts[0]);
+                parts[0] = Program.CommentaryLibrary.DescribeCategoryFiveText(Program.Audio.Target.Data.no, ref texts[0]);
                 text += texts[0];
             }
         }
@@ -2235,9 +2235,9 @@ public sealed partial class MatchScreen : MatchControl
             FutsalPlayerAi active = teams[ownSide].activePlayer;
             parts = new string[5];
             string[] texts = new string[5];
-            parts[0] = Program.CommentaryLibrary.GetPlayerPhrase(active.Data.no, ref texts[0]);
-            parts[1] = Program.CommentaryLibrary.GetPhrase(2, 1, ref texts[1]);
-            parts[2] = Program.CommentaryLibrary.GetPlayerPhrase(teams[ownSide].passTarget.Data.no, ref texts[2]);
+            parts[0] = Program.CommentaryLibrary.DescribeCategoryFiveText(active.Data.no, ref texts[0]);
+            parts[1] = Program.CommentaryLibrary.DescribeRangeWithText(2, 1, ref texts[1]);
+            parts[2] = Program.CommentaryLibrary.DescribeCategoryFiveText(teams[ownSide].passTarget.Data.no, ref texts[2]);
             text += texts[0];
             text += texts[1];
             text += texts[2];
@@ -2246,55 +2246,55 @@ public sealed partial class MatchScreen : MatchControl
             int zCount = 0;
             int zWord = 10;
             GetPlayerCoordinates(active, ref xWord, ref xCount, ref zWord, ref zCount);
-            parts[3] = Program.CommentaryLibrary.GetPhrase(xWord, xCount, ref texts[3]);
-            parts[4] = Program.CommentaryLibrary.GetPhrase(zWord, zCount, ref texts[4]);
+            parts[3] = Program.CommentaryLibrary.DescribeRangeWithText(xWord, xCount, ref texts[3]);
+            parts[4] = Program.CommentaryLibrary.DescribeRangeWithText(zWord, zCount, ref texts[4]);
             text += texts[3];
             text += texts[4];
             view.AddMessage(texts[0]);
             view.AddMessage(texts[1]);
             view.AddMessage(texts[2]);
             view.AddMessage(texts[3] + StringTable.Get(125149434) + texts[4]);
-            view.AddMenuItem(Program.CommentaryLibrary.GetCommandLabel(10));
+            view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryZero(10));
             int bonus = active.GetHissatsuBonus();
             int luck = Roll(10);
             if (bonus == 1 && luck > 8)
             {
-                view.AddMenuItem(Program.CommentaryLibrary.GetCommandLabel(51));
+                view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryZero(51));
             }
             else
             {
-                view.AddMenuItem(Program.CommentaryLibrary.GetCommandLabel(11));
+                view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryZero(11));
             }
             if (bonus == 2 && luck > 8)
             {
-                view.AddMenuItem(Program.CommentaryLibrary.GetCommandLabel(52));
+                view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryZero(52));
             }
             else
             {
-                view.AddMenuItem(Program.CommentaryLibrary.GetCommandLabel(12));
+                view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryZero(12));
             }
             if (active.CanShoot())
             {
                 if (bonus == 4 && luck > 8)
                 {
-                    view.AddMenuItem(Program.CommentaryLibrary.GetCommandLabel(54));
+                    view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryZero(54));
                 }
                 else
                 {
-                    view.AddMenuItem(Program.CommentaryLibrary.GetCommandLabel(14));
+                    view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryZero(14));
                 }
             }
             if (active.Data.rahu > 15 && Roll(10) > 6)
             {
-                view.AddMenuItem(Program.CommentaryLibrary.GetCommandLabel(30));
+                view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryZero(30));
             }
             if (active.IsStar() && Roll(10) > 8)
             {
-                view.AddMenuItem(Program.CommentaryLibrary.GetCommandLabel(40));
+                view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryZero(40));
             }
             if (Roll(100) > 97)
             {
-                view.AddMenuItem(Program.CommentaryLibrary.GetCommandLabel(70));
+                view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryZero(70));
             }
             view.SetMode(0);
             attackPlan = AttackPlan.Attack;
@@ -2309,9 +2309,9 @@ public sealed partial class MatchScreen : MatchControl
             FutsalPlayerAi active = teams[ownSide].activePlayer;
             string[] texts = new string[5];
             parts = new string[5];
-            parts[0] = Program.CommentaryLibrary.GetPlayerPhrase(teams[ownSide].passTarget.Data.no, ref texts[0]);
-            parts[1] = Program.CommentaryLibrary.GetPhrase(2, 1, ref texts[1]);
-            parts[2] = Program.CommentaryLibrary.GetPlayerPhrase(active.Data.no, ref texts[2]);
+            parts[0] = Program.CommentaryLibrary.DescribeCategoryFiveText(teams[ownSide].passTarget.Data.no, ref texts[0]);
+            parts[1] = Program.CommentaryLibrary.DescribeRangeWithText(2, 1, ref texts[1]);
+            parts[2] = Program.CommentaryLibrary.DescribeCategoryFiveText(active.Data.no, ref texts[2]);
             text += texts[0];
             text += texts[1];
             text += texts[2];
@@ -2320,32 +2320,32 @@ public sealed partial class MatchScreen : MatchControl
             int zCount = 0;
             int zWord = 10;
             GetPlayerCoordinates(active, ref xWord, ref xCount, ref zWord, ref zCount);
-            parts[3] = Program.CommentaryLibrary.GetPhrase(xWord, xCount, ref texts[3]);
-            parts[4] = Program.CommentaryLibrary.GetPhrase(zWord, zCount, ref texts[4]);
+            parts[3] = Program.CommentaryLibrary.DescribeRangeWithText(xWord, xCount, ref texts[3]);
+            parts[4] = Program.CommentaryLibrary.DescribeRangeWithText(zWord, zCount, ref texts[4]);
             text += texts[3];
             text += texts[4];
             view.AddMessage(teams[ownSide].passTarget.Data.name);
             view.AddMessage(texts[1]);
             view.AddMessage(active.Data.name);
             view.AddMessage(texts[3] + StringTable.Get(125149434) + texts[4]);
-            view.AddMenuItem(Program.CommentaryLibrary.GetCommandLabel(10));
-            view.AddMenuItem(Program.CommentaryLibrary.GetCommandLabel(15));
-            view.AddMenuItem(Program.CommentaryLibrary.GetCommandLabel(16));
+            view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryZero(10));
+            view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryZero(15));
+            view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryZero(16));
             if (active.Data.rahu > 15 && Roll(10) > 6)
             {
-                view.AddMenuItem(Program.CommentaryLibrary.GetCommandLabel(31));
+                view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryZero(31));
             }
             if (active.IsStar() && Roll(10) > 8)
             {
-                view.AddMenuItem(Program.CommentaryLibrary.GetCommandLabel(41));
+                view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryZero(41));
             }
             if (active.GetHissatsuBonus() > 2 && Roll(10) > 8)
             {
-                view.AddMenuItem(Program.CommentaryLibrary.GetCommandLabel(60));
+                view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryZero(60));
             }
             if (Roll(100) > 97)
             {
-                view.AddMenuItem(Program.CommentaryLibrary.GetCommandLabel(71));
+                view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryZero(71));
             }
             view.SetMode(0);
             attackPlan = AttackPlan.Defend;
@@ -2353,13 +2353,13 @@ public sealed partial class MatchScreen : MatchControl
         if (menu == 3)
         {
             parts = new string[1];
-            parts[0] = Program.CommentaryLibrary.GetPlayerPhrase(teams[ownSide].activePlayer.Data.no, ref guideText);
+            parts[0] = Program.CommentaryLibrary.DescribeCategoryFiveText(teams[ownSide].activePlayer.Data.no, ref guideText);
             text += guideText;
             view.AddMessage(teams[ownSide].activePlayer.Data.name);
-            view.AddMenuItem(Program.CommentaryLibrary.GetCommandLabel(10));
-            view.AddMenuItem(Program.CommentaryLibrary.GetCommandLabel(11));
-            view.AddMenuItem(Program.CommentaryLibrary.GetCommandLabel(12));
-            view.AddMenuItem(Program.CommentaryLibrary.GetCommandLabel(14));
+            view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryZero(10));
+            view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryZero(11));
+            view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryZero(12));
+            view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryZero(14));
             view.SetMode(0);
             attackPlan = AttackPlan.Attack;
         }
@@ -2367,25 +2367,25 @@ public sealed partial class MatchScreen : MatchControl
         {
             string roleText = string.Empty;
             parts = new string[3];
-            parts[0] = Program.CommentaryLibrary.GetGuideVoice(102, ref guideText);
+            parts[0] = Program.CommentaryLibrary.DescribeDefault(102, ref guideText);
             text += guideText;
             if (shootoutTurn == ownSide)
             {
-                parts[1] = Program.CommentaryLibrary.GetPlayerPhrase(teams[shootoutTurn].GetNextPlayer().Data.no, ref guideText);
-                parts[2] = Program.CommentaryLibrary.GetGuideVoice(100, ref roleText);
+                parts[1] = Program.CommentaryLibrary.DescribeCategoryFiveText(teams[shootoutTurn].GetNextPlayer().Data.no, ref guideText);
+                parts[2] = Program.CommentaryLibrary.DescribeDefault(100, ref roleText);
                 view.AddMessage(teams[shootoutTurn].GetNextPlayer().Data.name);
             }
             else
             {
-                parts[1] = Program.CommentaryLibrary.GetPlayerPhrase(teams[ownSide].FindByPosition(0).Data.no, ref guideText);
-                parts[2] = Program.CommentaryLibrary.GetGuideVoice(101, ref roleText);
+                parts[1] = Program.CommentaryLibrary.DescribeCategoryFiveText(teams[ownSide].FindByPosition(0).Data.no, ref guideText);
+                parts[2] = Program.CommentaryLibrary.DescribeDefault(101, ref roleText);
                 view.AddMessage(teams[ownSide].FindByPosition(0).Data.name);
             }
             text += guideText;
             text += roleText;
-            view.AddMenuItem(Program.CommentaryLibrary.GetCommandLabel(110));
-            view.AddMenuItem(Program.CommentaryLibrary.GetCommandLabel(111));
-            view.AddMenuItem(Program.CommentaryLibrary.GetCommandLabel(112));
+            view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryZero(110));
+            view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryZero(111));
+            view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryZero(112));
             view.SetMode(0);
             view.SetSubtitle(roleText);
             attackPlan = AttackPlan.Kickoff;
@@ -2393,7 +2393,7 @@ public sealed partial class MatchScreen : MatchControl
         if (menu == 40)
         {
             parts = new string[1];
-            parts[0] = Program.CommentaryLibrary.GetGuideVoice(300, ref guideText);
+            parts[0] = Program.CommentaryLibrary.DescribeDefault(300, ref guideText);
             text += guideText;
             ShowPlayerList(2);
         }
@@ -2404,13 +2404,13 @@ public sealed partial class MatchScreen : MatchControl
             {
                 allParts[i] = parts[i];
             }
-            allParts[parts.Length] = Program.CommentaryLibrary.GetGuideVoice(1, ref guideText);
+            allParts[parts.Length] = Program.CommentaryLibrary.DescribeDefault(1, ref guideText);
             AppState.Navigation.SpeakParts(text + guideText, allParts);
         }
         else
         {
-            Program.CommentaryLibrary.GetGuideVoice(1, ref guideText);
-            AppState.Navigation.Speak(guideText, Program.CommentaryLibrary.GetGuideVoice(1, ref guideText));
+            Program.CommentaryLibrary.DescribeDefault(1, ref guideText);
+            AppState.Navigation.Speak(guideText, Program.CommentaryLibrary.DescribeDefault(1, ref guideText));
         }
         if (IsReadOnly)
         {
@@ -2510,8 +2510,8 @@ public sealed partial class MatchScreen : MatchControl
                         string zText = string.Empty;
                         string[] parts = new string[2];
                         GetPlayerMoveCoordinates(mover, ref xWord, ref xCount, ref zWord, ref zCount);
-                        parts[0] = Program.CommentaryLibrary.GetPhrase(xWord, xCount, ref xText);
-                        parts[1] = Program.CommentaryLibrary.GetPhrase(zWord, zCount, ref zText);
+                        parts[0] = Program.CommentaryLibrary.DescribeRangeWithText(xWord, xCount, ref xText);
+                        parts[1] = Program.CommentaryLibrary.DescribeRangeWithText(zWord, zCount, ref zText);
                         view.SetSubtitle(xText + StringTable.Get(125149434) + zText);
                         AppState.Navigation.SpeakParts(xText + StringTable.Get(125149434) + zText, parts);
                         return;
@@ -2591,7 +2591,7 @@ public sealed partial class MatchScreen : MatchControl
                     {
                         teams[ownSide].SetAllMode(0);
                         string clearText = string.Empty;
-                        string clearVoice = Program.CommentaryLibrary.GetPhrase(20, 7, ref clearText);
+                        string clearVoice = Program.CommentaryLibrary.DescribeRangeWithText(20, 7, ref clearText);
                         view.SetSubtitle(clearText);
                         AppState.Navigation.Enqueue(clearVoice);
                         if (IsGuestOnline())
@@ -2641,8 +2641,8 @@ public sealed partial class MatchScreen : MatchControl
                         {
                             if (GetControllingSide() != 1)
                             {
-                                nameVoice = Program.CommentaryLibrary.GetPlayerPhrase(chosen.Data.no);
-                                orderVoice = Program.CommentaryLibrary.GetPhrase(20, 9, ref orderText);
+                                nameVoice = Program.CommentaryLibrary.DescribeCategoryFiveSimple(chosen.Data.no);
+                                orderVoice = Program.CommentaryLibrary.DescribeRangeWithText(20, 9, ref orderText);
                                 view.SetSubtitle(chosen.Data.name + StringTable.Get(125149434) + orderText);
                                 AppState.Navigation.Enqueue(nameVoice);
                                 AppState.Navigation.Enqueue(orderVoice);
@@ -2658,9 +2658,9 @@ public sealed partial class MatchScreen : MatchControl
                             {
                                 teams[ownSide].SetModeByNo(11, chosen.Data.no);
                                 teams[ownSide].SetLinkedPlayer(chosen.Data.no, marked);
-                                nameVoice = Program.CommentaryLibrary.GetPlayerPhrase(chosen.Data.no);
-                                string markedVoice = Program.CommentaryLibrary.GetPlayerPhrase(marked.Data.no);
-                                orderVoice = Program.CommentaryLibrary.GetPhrase(20, 6, ref orderText);
+                                nameVoice = Program.CommentaryLibrary.DescribeCategoryFiveSimple(chosen.Data.no);
+                                string markedVoice = Program.CommentaryLibrary.DescribeCategoryFiveSimple(marked.Data.no);
+                                orderVoice = Program.CommentaryLibrary.DescribeRangeWithText(20, 6, ref orderText);
                                 view.SetSubtitle(chosen.Data.name + StringTable.Get(125149434) + orderText + StringTable.Get(125149434) + marked.Data.name);
                                 AppState.Navigation.Enqueue(nameVoice);
                                 AppState.Navigation.Enqueue(orderVoice);
@@ -2673,11 +2673,11 @@ public sealed partial class MatchScreen : MatchControl
                         {
                             if (chosen != null)
                             {
-                                nameVoice = Program.CommentaryLibrary.GetPlayerPhrase(chosen.Data.no);
-                                orderVoice = Program.CommentaryLibrary.GetPhrase(20, 3, ref orderText);
+                                nameVoice = Program.CommentaryLibrary.DescribeCategoryFiveSimple(chosen.Data.no);
+                                orderVoice = Program.CommentaryLibrary.DescribeRangeWithText(20, 3, ref orderText);
                                 if (GetControllingSide() == 1)
                                 {
-                                    orderVoice = Program.CommentaryLibrary.GetPhrase(20, 2, ref orderText);
+                                    orderVoice = Program.CommentaryLibrary.DescribeRangeWithText(20, 2, ref orderText);
                                     PlaySound(StringTable.Get(125149352));
                                 }
                                 else
@@ -2700,8 +2700,8 @@ public sealed partial class MatchScreen : MatchControl
                             if (chosen != null)
                             {
                                 teams[ownSide].SetModeByNo(12, chosen.Data.no);
-                                nameVoice = Program.CommentaryLibrary.GetPlayerPhrase(chosen.Data.no);
-                                orderVoice = Program.CommentaryLibrary.GetPhrase(20, 4, ref orderText);
+                                nameVoice = Program.CommentaryLibrary.DescribeCategoryFiveSimple(chosen.Data.no);
+                                orderVoice = Program.CommentaryLibrary.DescribeRangeWithText(20, 4, ref orderText);
                                 view.SetSubtitle(chosen.Data.name + StringTable.Get(125149434) + orderText);
                                 AppState.Navigation.Enqueue(nameVoice);
                                 AppState.Navigation.Enqueue(orderVoice);
@@ -2714,8 +2714,8 @@ public sealed partial class MatchScreen : MatchControl
                             if (chosen != null)
                             {
                                 teams[ownSide].SetModeByNo(0, chosen.Data.no);
-                                nameVoice = Program.CommentaryLibrary.GetPlayerPhrase(chosen.Data.no);
-                                orderVoice = Program.CommentaryLibrary.GetPhrase(20, 5, ref orderText);
+                                nameVoice = Program.CommentaryLibrary.DescribeCategoryFiveSimple(chosen.Data.no);
+                                orderVoice = Program.CommentaryLibrary.DescribeRangeWithText(20, 5, ref orderText);
                                 view.SetSubtitle(chosen.Data.name + StringTable.Get(125149434) + orderText);
                                 AppState.Navigation.Enqueue(nameVoice);
                                 AppState.Navigation.Enqueue(orderVoice);
@@ -2736,9 +2736,9 @@ public sealed partial class MatchScreen : MatchControl
                             return;
                         }
                         teams[ownSide].SetModeByNo(10, movedPlayer.Data.no);
-                        nameVoice = Program.CommentaryLibrary.GetPlayerPhrase(movedPlayer.Data.no);
-                        orderVoice = Program.CommentaryLibrary.GetPhrase(xWord, xCount, ref orderText);
-                        string secondVoice = Program.CommentaryLibrary.GetPhrase(zWord, zCount, ref secondText);
+                        nameVoice = Program.CommentaryLibrary.DescribeCategoryFiveSimple(movedPlayer.Data.no);
+                        orderVoice = Program.CommentaryLibrary.DescribeRangeWithText(xWord, xCount, ref orderText);
+                        string secondVoice = Program.CommentaryLibrary.DescribeRangeWithText(zWord, zCount, ref secondText);
                         view.SetSubtitle(movedPlayer.Data.name + StringTable.Get(125149434) + orderText + StringTable.Get(125149434) + secondText);
                         AppState.Navigation.Enqueue(nameVoice);
                         AppState.Navigation.Enqueue(orderVoice);
@@ -2768,15 +2768,15 @@ public sealed partial class MatchScreen : MatchControl
                         string xText = string.Empty;
                         string zText = string.Empty;
                         GetBallCoordinates(ref xWord, ref xCount, ref zWord, ref zCount);
-                        string xVoice = Program.CommentaryLibrary.GetPhrase(xWord, xCount, ref xText);
-                        string zVoice = Program.CommentaryLibrary.GetPhrase(zWord, zCount, ref zText);
+                        string xVoice = Program.CommentaryLibrary.DescribeRangeWithText(xWord, xCount, ref xText);
+                        string zVoice = Program.CommentaryLibrary.DescribeRangeWithText(zWord, zCount, ref zText);
                         if (holder == null)
                         {
                             view.SetSubtitle(xText + StringTable.Get(125149434) + zText);
                         }
                         else
                         {
-                            string holderVoice = Program.CommentaryLibrary.GetPlayerPhrase(holder.Data.no);
+                            string holderVoice = Program.CommentaryLibrary.DescribeCategoryFiveSimple(holder.Data.no);
                             AppState.Navigation.Enqueue(holderVoice);
                             view.SetSubtitle(holder.Data.name + StringTable.Get(125149434) + xText + StringTable.Get(125149434) + zText);
                         }
@@ -2845,15 +2845,15 @@ public sealed partial class MatchScreen : MatchControl
                 string xText = string.Empty;
                 string zText = string.Empty;
                 GetBallCoordinates(ref xWord, ref xCount, ref zWord, ref zCount);
-                string xVoice = Program.CommentaryLibrary.GetPhrase(xWord, xCount, ref xText);
-                string zVoice = Program.CommentaryLibrary.GetPhrase(zWord, zCount, ref zText);
+                string xVoice = Program.CommentaryLibrary.DescribeRangeWithText(xWord, xCount, ref xText);
+                string zVoice = Program.CommentaryLibrary.DescribeRangeWithText(zWord, zCount, ref zText);
                 if (holder == null)
                 {
                     view.SetSubtitle(xText + StringTable.Get(125149434) + zText);
                 }
                 else
                 {
-                    string holderVoice = Program.CommentaryLibrary.GetPlayerPhrase(holder.Data.no);
+                    string holderVoice = Program.CommentaryLibrary.DescribeCategoryFiveSimple(holder.Data.no);
                     AppState.Navigation.Enqueue(holderVoice);
                     view.SetSubtitle(holder.Data.name + StringTable.Get(125149434) + xText + StringTable.Get(125149434) + zText);
                 }
@@ -4655,8 +4655,8 @@ public sealed partial class MatchScreen : MatchControl
         view.ClearSelection();
         if (mode == 3)
         {
-            view.AddMenuItem(Program.CommentaryLibrary.GetPhrase(30, 10));
-            view.AddMenuItem(Program.CommentaryLibrary.GetPhrase(20, 7));
+            view.AddMenuItem(Program.CommentaryLibrary.DescribeRange(30, 10));
+            view.AddMenuItem(Program.CommentaryLibrary.DescribeRange(20, 7));
             int ballXCount = 0;
             int ballXWord = 10;
             int ballZCount = 0;
@@ -4665,11 +4665,11 @@ public sealed partial class MatchScreen : MatchControl
             FutsalPlayerAi holder = Program.Audio.GetCurrentOrPrevious();
             if (holder == null)
             {
-                view.AddMenuItem(Program.CommentaryLibrary.GetPhrase(30, 20), Program.CommentaryLibrary.GetPhrase(ballXWord, ballXCount), Program.CommentaryLibrary.GetPhrase(ballZWord, ballZCount));
+                view.AddMenuItem(Program.CommentaryLibrary.DescribeRange(30, 20), Program.CommentaryLibrary.DescribeRange(ballXWord, ballXCount), Program.CommentaryLibrary.DescribeRange(ballZWord, ballZCount));
             }
             else
             {
-                view.AddMenuItem(Program.CommentaryLibrary.GetPhrase(30, 20), Program.CommentaryLibrary.GetNamePhrase(holder.Data.no));
+                view.AddMenuItem(Program.CommentaryLibrary.DescribeRange(30, 20), Program.CommentaryLibrary.DescribeCategoryFive(holder.Data.no));
             }
         }
         for (int pass = 0; pass < 2; pass++)
@@ -4710,11 +4710,11 @@ public sealed partial class MatchScreen : MatchControl
                                 {
                                     orderWord = 5;
                                 }
-                                view.AddMenuItem(Program.CommentaryLibrary.GetNamePhrase(player.Data.no), Program.CommentaryLibrary.GetPhrase(xWord, xCount), Program.CommentaryLibrary.GetPhrase(zWord, zCount), Program.CommentaryLibrary.GetPhrase(30, orderWord));
+                                view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryFive(player.Data.no), Program.CommentaryLibrary.DescribeRange(xWord, xCount), Program.CommentaryLibrary.DescribeRange(zWord, zCount), Program.CommentaryLibrary.DescribeRange(30, orderWord));
                             }
                             else if (player.Command == 11)
                             {
-                                view.AddMenuItem(Program.CommentaryLibrary.GetNamePhrase(player.Data.no), Program.CommentaryLibrary.GetPhrase(xWord, xCount), Program.CommentaryLibrary.GetPhrase(zWord, zCount), Program.CommentaryLibrary.GetPhrase(30, 3), Program.CommentaryLibrary.GetNamePhrase(player.FollowTarget.Data.no));
+                                view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryFive(player.Data.no), Program.CommentaryLibrary.DescribeRange(xWord, xCount), Program.CommentaryLibrary.DescribeRange(zWord, zCount), Program.CommentaryLibrary.DescribeRange(30, 3), Program.CommentaryLibrary.DescribeCategoryFive(player.FollowTarget.Data.no));
                             }
                             else
                             {
@@ -4723,12 +4723,12 @@ public sealed partial class MatchScreen : MatchControl
                                 int moveZCount = 0;
                                 int moveZWord = 10;
                                 GetPlayerMoveCoordinates(player, ref moveXWord, ref moveXCount, ref moveZWord, ref moveZCount);
-                                view.AddMenuItem(Program.CommentaryLibrary.GetNamePhrase(player.Data.no), Program.CommentaryLibrary.GetPhrase(xWord, xCount), Program.CommentaryLibrary.GetPhrase(zWord, zCount), Program.CommentaryLibrary.GetPhrase(30, 2), Program.CommentaryLibrary.GetPhrase(moveXWord, moveXCount), Program.CommentaryLibrary.GetPhrase(moveZWord, moveZCount));
+                                view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryFive(player.Data.no), Program.CommentaryLibrary.DescribeRange(xWord, xCount), Program.CommentaryLibrary.DescribeRange(zWord, zCount), Program.CommentaryLibrary.DescribeRange(30, 2), Program.CommentaryLibrary.DescribeRange(moveXWord, moveXCount), Program.CommentaryLibrary.DescribeRange(moveZWord, moveZCount));
                             }
                         }
                         else
                         {
-                            view.AddMenuItem(Program.CommentaryLibrary.GetNamePhrase(player.Data.no), Program.CommentaryLibrary.GetPhrase(xWord, xCount), Program.CommentaryLibrary.GetPhrase(zWord, zCount));
+                            view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryFive(player.Data.no), Program.CommentaryLibrary.DescribeRange(xWord, xCount), Program.CommentaryLibrary.DescribeRange(zWord, zCount));
                         }
                     }
                 }
@@ -4749,7 +4749,7 @@ public sealed partial class MatchScreen : MatchControl
         view.ClearSelection();
         for (int i = 1; i < 6; i++)
         {
-            view.AddMenuItem(Program.CommentaryLibrary.GetPhrase(30, i));
+            view.AddMenuItem(Program.CommentaryLibrary.DescribeRange(30, i));
         }
         view.SetMode(0);
         view.DrawFrame();

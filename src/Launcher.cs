@@ -42,7 +42,7 @@ public sealed class Launcher
 			return false;
 		}
 		AppState.zz = new dr();
-		AppState.aaa = new aw();
+		AppState.Logger = new aw();
 		AppState.aah();
 		bool needsDefault = false;
 		// An empty profile falls back to the first listed data folder; if none exist, it stays
@@ -76,10 +76,14 @@ public sealed class Launcher
 		AppState.Session.abk = AppState.yz + "\\";
 		AppState.zv.abk = AppState.zc + "\\image\\";
 		AppState.Navigation.abk = AppState.zc + "\\voice\\";
+		AppState.TeamVoice = new cl();
+		AppState.TeamVoice.abk = AppState.Navigation.abk;
+		AppState.Commentator = new cl();
+		AppState.Commentator.abk = AppState.Navigation.abk;
 		AppState.aae = new dv();
 		AppState.aae.aql(AppState.Navigation.abk);
-		AppState.zw = new bq();
-		AppState.zw.tc(AppState.zc + "\\text\\strings_system.utf");
+		AppState.Messages = new bq();
+		AppState.Messages.tc(AppState.zc + "\\text\\strings_system.utf");
 		AppState.zf = CreateAppDataFolder(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData));
 		AppState.zg = AppState.zf + "\\game_config.xml";
 		AppState.zv.abn();
@@ -91,7 +95,7 @@ public sealed class Launcher
 			if ((Control.ModifierKeys & Keys.Shift) == Keys.Shift)
 			{
 				AppState.aab = 1;
-				System.Windows.Forms.MessageBox.Show(AppState.zw.tc(13, 1));
+				System.Windows.Forms.MessageBox.Show(AppState.Messages.GetText(13, 1));
 			}
 			else
 			{
@@ -101,19 +105,20 @@ public sealed class Launcher
 		}
 		// The question is asked only while PlayCount is still 0, before it is overwritten with the
 		// mode.
-		if (AppState.ScrollState.PlayCount == 0 && System.Windows.Forms.MessageBox.Show(AppState.zw.tc(9, 1), string.Empty, System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question, System.Windows.Forms.MessageBoxDefaultButton.Button2) == System.Windows.Forms.DialogResult.Yes)
+		if (AppState.ScrollState.PlayCount == 0 && System.Windows.Forms.MessageBox.Show(AppState.Messages.GetText(9, 1), string.Empty, System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question, System.Windows.Forms.MessageBoxDefaultButton.Button2) == System.Windows.Forms.DialogResult.Yes)
 		{
 			AppState.ScrollState.AutoRestore = true;
 		}
 		AppState.ScrollState.PlayCount = AppState.zy;
 		AppState.za = CreateTempFolder();
 		AppState.zb = CreateBgmConfigFolder();
+		AppState.DataPath = AppState.zb + "\\";
 		if (AppState.aab == 1)
 		{
-			AppState.aaa.pg(AppState.zg);
+			AppState.Logger.pg(AppState.zg);
 		}
-		AppState.aaa.ph("./u/" + Profile.pi);
-		AppState.zx = InputMode.pk;
+		AppState.Logger.Write("./u/" + Profile.pi);
+		AppState.CurrentInputMode = InputMode.Keyboard;
 		AppState.zz.apm = "game_title";
 		return true;
 	}
@@ -168,7 +173,7 @@ public sealed class Launcher
 	/// </summary>
 	private string GetTextOrDefault(int group, int index, string fallback)
 	{
-		string text = AppState.zw.tc(group, index);
+		string text = AppState.Messages.GetText(group, index);
 		if (text == string.Empty)
 		{
 			text = fallback;

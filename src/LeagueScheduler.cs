@@ -124,7 +124,7 @@ public sealed class LeagueScheduler
         // Holds at most 4 teams; a fifth team in the same group would throw.
         LeagData[] result = new LeagData[4];
         LeagData[] all = null;
-        all = Program.Session.arp();
+        all = Program.Session.GetCurrentLeague();
         for (int i = 0; i < all.Length; i++)
         {
             // Unlike the sorted variants, this does not skip null entries, so a null element in
@@ -143,7 +143,7 @@ public sealed class LeagueScheduler
         int count = 0;
         LeagData[] result = new LeagData[4];
         LeagData[] all = null;
-        all = Program.Session.arr(stage);
+        all = Program.Session.GetLeague(stage);
         for (int i = 0; i < all.Length; i++)
         {
             if ((all[i] != null) && (all[i].Group == group))
@@ -166,7 +166,7 @@ public sealed class LeagueScheduler
         int count = 0;
         LeagData[] result = new LeagData[4];
         LeagData[] all = null;
-        all = Program.Session.arr(stage);
+        all = Program.Session.GetLeague(stage);
         for (int i = 0; i < all.Length; i++)
         {
             if ((all[i] != null) && (all[i].Group == group))
@@ -200,7 +200,7 @@ public sealed class LeagueScheduler
     public int FindGroupOf(int teamNo, int stage)
     {
         LeagData[] all = null;
-        all = Program.Session.arr(stage);
+        all = Program.Session.GetLeague(stage);
         for (int i = 0; i < all.Length; i++)
         {
             if (all[i].teamno == teamNo)
@@ -213,7 +213,7 @@ public sealed class LeagueScheduler
 
     public int GetTeamGroup(int teamNo)
     {
-        LeagData[] all = Program.Session.arp();
+        LeagData[] all = Program.Session.GetCurrentLeague();
         for (int i = 0; i < all.Length; i++)
         {
             if (teamNo == all[i].teamno)

@@ -210,30 +210,30 @@ public sealed class LyricsView : UserControl
 			}
 			if (this.ScrollEnabled)
 			{
-				int previousScroll = AppState.ScrollState.la;
+				int previousScroll = AppState.ScrollState.LastVersion;
 				if (Geometry.oj(e.KeyCode))
 				{
-					AppState.ScrollState.la = AppState.ScrollState.la + 50;
+					AppState.ScrollState.LastVersion = AppState.ScrollState.LastVersion + 50;
 				}
 				if (Geometry.ok(e.KeyCode))
 				{
-					AppState.ScrollState.la = AppState.ScrollState.la - 50;
+					AppState.ScrollState.LastVersion = AppState.ScrollState.LastVersion - 50;
 				}
 				// The shared scroll value is kept within -2000 to 0; for example 0 plus one 50
 				// step is clamped back to 0.
-				if (AppState.ScrollState.la > 0)
+				if (AppState.ScrollState.LastVersion > 0)
 				{
-					AppState.ScrollState.la = 0;
+					AppState.ScrollState.LastVersion = 0;
 				}
-				if (AppState.ScrollState.la < -2000)
+				if (AppState.ScrollState.LastVersion < -2000)
 				{
-					AppState.ScrollState.la = -2000;
+					AppState.ScrollState.LastVersion = -2000;
 				}
 				// The session is written only when clamping left a real change, so key presses at
 				// either limit cause no write.
-				if (previousScroll != AppState.ScrollState.la)
+				if (previousScroll != AppState.ScrollState.LastVersion)
 				{
-					AppState.Session.abi = AppState.ScrollState.la;
+					AppState.Session.abi = AppState.ScrollState.LastVersion;
 					AppState.Session.axj(this.dataPath);
 				}
 			}

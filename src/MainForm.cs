@@ -76,7 +76,7 @@ public sealed partial class MainForm : MainWindow
             AppState.zv.abn(this.Handle);
             AppState.Session.abn(this.Handle);
             AppState.SoundPlayer.abn(this.Handle);
-            AppState.Session.abi = AppState.ScrollState.la;
+            AppState.Session.abi = AppState.ScrollState.LastVersion;
         }
 
 
@@ -97,20 +97,20 @@ public sealed partial class MainForm : MainWindow
     public override void RefreshState()
     {
 
-        AppState.aad.ayi(this.Handle);
-        AppState.aad.ayk();
-        AppState.aad.ahh = Keys.A;
-        AppState.aad.ahm = Keys.Return;
-        AppState.aad.ahl = Keys.Escape;
-        AppState.aad.ahd = Keys.Up;
-        AppState.aad.ahe = Keys.Down;
-        AppState.aad.ahf = Keys.Left;
-        AppState.aad.ahg = Keys.Right;
-        AppState.aad.ahn = Keys.Z;
-        AppState.aad.aho = Keys.X;
-        AppState.aad.ahp = Keys.C;
-        AppState.aad.ahq = Keys.V;
-        AppState.aad.aig();
+        AppState.aad.InitializeDevice(this.Handle);
+        AppState.aad.ClearKeyBindings();
+        AppState.aad.StartKey = Keys.A;
+        AppState.aad.RightShoulderKey = Keys.Return;
+        AppState.aad.LeftShoulderKey = Keys.Escape;
+        AppState.aad.DpadUpKey = Keys.Up;
+        AppState.aad.DpadDownKey = Keys.Down;
+        AppState.aad.DpadLeftKey = Keys.Left;
+        AppState.aad.DpadRightKey = Keys.Right;
+        AppState.aad.ButtonAKey = Keys.Z;
+        AppState.aad.ButtonBKey = Keys.X;
+        AppState.aad.ButtonXKey = Keys.C;
+        AppState.aad.ButtonYKey = Keys.V;
+        AppState.aad.ReleaseHeldKeys();
     }
     #endregion
     #region privateメソッド
@@ -124,7 +124,7 @@ public sealed partial class MainForm : MainWindow
         this.resultPanel.Visible = false;
         // Everything is hidden and paused first, so each branch below only needs to show its own
         // view.
-        AppState.aaa.ph(screen.ToString());
+        AppState.Logger.Write(screen.ToString());
 
         AppState.Session.abp();
         AppState.SoundPlayer.abp();
@@ -140,36 +140,36 @@ public sealed partial class MainForm : MainWindow
         {
 
             this.menuView.SetDataPath(StringTable.arc(125150095));
-            this.menuView.SetHeadings(Program.CommentaryLibrary.vn(1));
-            this.menuView.AddItemFromArray(Program.CommentaryLibrary.vn(2));
+            this.menuView.SetHeadings(Program.CommentaryLibrary.DescribeAllDefault(1));
+            this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(2));
             if (AppState.aab == 1)
             {
-                this.menuView.AddItemFromArray(Program.CommentaryLibrary.vn(110));
+                this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(110));
             }
-            this.menuView.AddItemFromArray(Program.CommentaryLibrary.vn(3));
-            this.menuView.AddItemFromArray(Program.CommentaryLibrary.vn(8));
+            this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(3));
+            this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(8));
             this.menuView.ScrollEnabled = true;
-            this.menuView.AddItemFromArray(Program.CommentaryLibrary.vn(9));
-            this.menuView.AddItemFromArray(Program.CommentaryLibrary.vn(4));
-            this.menuView.AddItemFromArray(Program.CommentaryLibrary.vn(402));
-            this.menuView.AddItemFromArray(Program.CommentaryLibrary.vn(6));
-            this.menuView.AddItemFromArray(Program.CommentaryLibrary.vn(400));
-            if (AppState.ScrollState.kz > 0)
+            this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(9));
+            this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(4));
+            this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(402));
+            this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(6));
+            this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(400));
+            if (AppState.ScrollState.TotalTime > 0)
             {
-                this.menuView.AddItemFromArray(Program.CommentaryLibrary.vn(501));
+                this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(501));
             }
-            this.menuView.AddItemFromArray(Program.CommentaryLibrary.vn(7));
+            this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(7));
             this.menuView.Show();
         }
         if (screen == Screen2.ゲーム続き)
         {
             this.menuView.SetDataPath(StringTable.arc(125150095));
-            this.menuView.SetHeadings(Program.CommentaryLibrary.vn(40));
-            this.menuView.AddItemFromArray(Program.CommentaryLibrary.vn(41));
-            this.menuView.AddItemFromArray(Program.CommentaryLibrary.vn(42));
-            this.menuView.AddItemFromArray(Program.CommentaryLibrary.vn(100));
+            this.menuView.SetHeadings(Program.CommentaryLibrary.DescribeAllDefault(40));
+            this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(41));
+            this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(42));
+            this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(100));
 
-            Program.Session.arq(0);
+            Program.Session.LoadGame(0);
 
             this.menuView.Show();
         }
@@ -177,7 +177,7 @@ public sealed partial class MainForm : MainWindow
         if (screen == Screen2.ゲームオーバー)
         {
 
-            this.resultPanel.acd(Program.CommentaryLibrary.vn(50));
+            this.resultPanel.acd(Program.CommentaryLibrary.DescribeAllDefault(50));
             this.resultPanel.acd(StringTable.arc(125150104));
             this.resultPanel.Visible = true;
             this.resultPanel.ace();
@@ -188,15 +188,15 @@ public sealed partial class MainForm : MainWindow
 
             if (screen == Screen2.優勝)
             {
-                this.resultPanel.acd(Program.CommentaryLibrary.vn(51));
+                this.resultPanel.acd(Program.CommentaryLibrary.DescribeAllDefault(51));
             }
             else if (screen == Screen2.予選突破)
             {
-                this.resultPanel.acd(Program.CommentaryLibrary.vn(52));
+                this.resultPanel.acd(Program.CommentaryLibrary.DescribeAllDefault(52));
             }
             else
             {
-                this.resultPanel.acd(Program.CommentaryLibrary.vn(53));
+                this.resultPanel.acd(Program.CommentaryLibrary.DescribeAllDefault(53));
             }
             this.resultPanel.acd(StringTable.arc(125150125));
             this.resultPanel.ace();
@@ -209,11 +209,11 @@ public sealed partial class MainForm : MainWindow
             this.menuView.SetDataPath(StringTable.arc(125150095));
             if (screen == Screen2.チーム選択)
             {
-                this.menuView.SetHeadings(Program.CommentaryLibrary.vn(10));
+                this.menuView.SetHeadings(Program.CommentaryLibrary.DescribeAllDefault(10));
             }
             else
             {
-                this.menuView.SetHeadings(Program.CommentaryLibrary.vn(12));
+                this.menuView.SetHeadings(Program.CommentaryLibrary.DescribeAllDefault(12));
             }
             for (int teamNo = 1; teamNo <= 32; teamNo++)
             {
@@ -223,12 +223,12 @@ public sealed partial class MainForm : MainWindow
                 {
                     continue;
                 }
-                this.menuView.AddItemFromArray(Program.CommentaryLibrary.vo(teamNo));
+                this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeCategoryFour(teamNo));
             }
             // Network play offers no back item, so both peers must complete the choice.
             if (!NetFlags.hm)
             {
-                this.menuView.AddItemFromArray(Program.CommentaryLibrary.vn(100));
+                this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(100));
             }
 
             this.menuView.Show();
@@ -237,16 +237,16 @@ public sealed partial class MainForm : MainWindow
         if (screen == Screen2.時間選択)
         {
             this.menuView.SetDataPath(StringTable.arc(125150095));
-            this.menuView.SetHeadings(Program.CommentaryLibrary.vn(60));
+            this.menuView.SetHeadings(Program.CommentaryLibrary.DescribeAllDefault(60));
             // Nine time choices are listed with ids 61 to 69, matching the formula applied when
             // one is chosen.
             for (int i = 0; i < 9; i++)
             {
-                this.menuView.AddItemFromArray(Program.CommentaryLibrary.vn(61 + i));
+                this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(61 + i));
             }
             if (!NetFlags.hm)
             {
-                this.menuView.AddItemFromArray(Program.CommentaryLibrary.vn(100));
+                this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(100));
             }
 
             this.menuView.Show();
@@ -258,7 +258,7 @@ public sealed partial class MainForm : MainWindow
             // league and cup pick the opponent themselves below.
             if (this.playMode != MainForm.PlayMode.チャンピオンズカップ && this.playMode != MainForm.PlayMode.リーグ戦 && this.teamNos[0] == this.teamNos[1])
             {
-                MessageBox.Show(AppState.zw.tc(5, 30));
+                MessageBox.Show(AppState.Messages.GetText(5, 30));
                 this.ShowScreen(MainForm.Screen2.チーム選択);
 
             }
@@ -269,11 +269,11 @@ public sealed partial class MainForm : MainWindow
                 this.matchScreen.IsHost = NetFlags.hl;
                 this.matchScreen.LastPickIndex = -1;
                 this.matchScreen.KickoffState = -1;
-                Program.Session.fq();
+                Program.Session.ResetScores();
                 if (this.playMode == MainForm.PlayMode.リーグ戦)
                 {
                     GameDataFactory factory = new GameDataFactory();
-                    GameData gameData = Program.Session.fm;
+                    GameData gameData = Program.Session.Game;
                     if (gameData == null)
                     {
                         gameData = factory.CreateGameData();
@@ -284,18 +284,18 @@ public sealed partial class MainForm : MainWindow
                         gameData.teamNo = this.teamNos[0];
                     }
                     this.teamNos[1] = this.scheduler.GetOpponentTeam(gameData);
-                    // These read Program.Session.fm even when a new gameData was created just
+                    // These read Program.Session.Game even when a new gameData was created just
                     // above, so fm is expected to be set by this point.
-                    this.matchScreen.LastPickIndex = Program.Session.fm.GameCnt;
+                    this.matchScreen.LastPickIndex = Program.Session.Game.GameCnt;
                     // The opponent bonus grows every four league games, for example 0 at games 0
                     // to 3 and 1 at games 4 to 7; in the cup it grows every eight games.
-                    this.matchScreen.SkillBonus = Program.Session.fm.GameCnt / 4;
+                    this.matchScreen.SkillBonus = Program.Session.Game.GameCnt / 4;
                     this.matchScreen.IsSecondHalf = false;
                     this.matchScreen.ElapsedTicks = TimingConstants.MaxDelayMs;
                     this.matchScreen.KickoffState = 1;
                     // League counts above 5 are final stage matches, which are flagged as second
                     // half here.
-                    if (Program.Session.fm.GameCnt > 5)
+                    if (Program.Session.Game.GameCnt > 5)
                     {
                         this.secondHalf = true;
                     }
@@ -303,14 +303,14 @@ public sealed partial class MainForm : MainWindow
                 else if (this.playMode == MainForm.PlayMode.チャンピオンズカップ)
                 {
                     GameDataFactory factory = new GameDataFactory();
-                    if (Program.Session.fn == null)
+                    if (Program.Session.Standings == null)
                     {
-                        Program.Session.ars(this.teamNos[0]);
+                        Program.Session.CreateStandings(this.teamNos[0]);
                     }
-                    this.teamNos[0] = Program.Session.fn.teamNo;
-                    this.teamNos[1] = Program.Session.ary();
-                    this.matchScreen.LastPickIndex = Program.Session.fn.GameCnt;
-                    this.matchScreen.SkillBonus = Program.Session.fn.GameCnt / 8;
+                    this.teamNos[0] = Program.Session.Standings.teamNo;
+                    this.teamNos[1] = Program.Session.GetNextEnemy();
+                    this.matchScreen.LastPickIndex = Program.Session.Standings.GameCnt;
+                    this.matchScreen.SkillBonus = Program.Session.Standings.GameCnt / 8;
                     this.matchScreen.KickoffState = 2;
                     this.matchScreen.ElapsedTicks = TimingConstants.MaxDelayMs;
                     this.secondHalf = true;
@@ -319,7 +319,7 @@ public sealed partial class MainForm : MainWindow
                 {
                     this.matchScreen.ElapsedTicks = this.matchTime;
                 }
-                else if (AppState.zx == InputMode.pk)
+                else if (AppState.CurrentInputMode == InputMode.Keyboard)
                 {
                     this.matchScreen.ElapsedTicks = this.matchTime;
                 }
@@ -343,35 +343,35 @@ public sealed partial class MainForm : MainWindow
         if (screen == Screen2.ネット参照)
         {
             this.menuView.SetDataPath(StringTable.arc(125150095));
-            this.menuView.SetHeadings(Program.CommentaryLibrary.vn(90));
-            this.menuView.AddItemFromArray(Program.CommentaryLibrary.vn(91));
-            this.menuView.AddItemFromArray(Program.CommentaryLibrary.vn(92));
-            this.menuView.AddItemFromArray(Program.CommentaryLibrary.vn(93));
-            this.menuView.AddItemFromArray(Program.CommentaryLibrary.vn(94));
-            this.menuView.AddItemFromArray(Program.CommentaryLibrary.vn(100));
+            this.menuView.SetHeadings(Program.CommentaryLibrary.DescribeAllDefault(90));
+            this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(91));
+            this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(92));
+            this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(93));
+            this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(94));
+            this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(100));
             this.menuView.Show();
         }
         //システム設定
         if (screen == Screen2.システム設定)
         {
             this.menuView.SetDataPath(StringTable.arc(125150095));
-            this.menuView.SetHeadings(Program.CommentaryLibrary.vn(401));
-            this.menuView.AddItemFromArray(Program.CommentaryLibrary.vn(403));
-            this.menuView.AddItemFromArray(Program.CommentaryLibrary.vn(404));
-            this.menuView.AddItemFromArray(Program.CommentaryLibrary.vn(405));
-            this.menuView.AddItemFromArray(Program.CommentaryLibrary.vn(406));
-            this.menuView.AddItemFromArray(Program.CommentaryLibrary.vn(407));
-            this.menuView.AddItemFromArray(Program.CommentaryLibrary.vn(408));
-            this.menuView.AddItemFromArray(Program.CommentaryLibrary.vn(100));
+            this.menuView.SetHeadings(Program.CommentaryLibrary.DescribeAllDefault(401));
+            this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(403));
+            this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(404));
+            this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(405));
+            this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(406));
+            this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(407));
+            this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(408));
+            this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(100));
             this.menuView.Show();
         }
         if (screen == Screen2.記録)
         {
             this.menuView.SetDataPath(StringTable.arc(125150095));
-            this.menuView.SetHeadings(Program.CommentaryLibrary.vn(20));
-            this.menuView.AddItemFromArray(Program.CommentaryLibrary.vn(21));
-            this.menuView.AddItemFromArray(Program.CommentaryLibrary.vn(22));
-            this.menuView.AddItemFromArray(Program.CommentaryLibrary.vn(100));
+            this.menuView.SetHeadings(Program.CommentaryLibrary.DescribeAllDefault(20));
+            this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(21));
+            this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(22));
+            this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(100));
             this.menuView.Show();
         }
         //リーグ戦
@@ -393,15 +393,15 @@ public sealed partial class MainForm : MainWindow
         if (screen == Screen2.ネット記録)
         {
             this.menuView.SetDataPath(StringTable.arc(125150095));
-            this.menuView.SetHeadings(Program.CommentaryLibrary.vn(80));
-            this.menuView.AddItemFromArray(Program.CommentaryLibrary.vn(81));
-            this.menuView.AddItemFromArray(Program.CommentaryLibrary.vn(82));
+            this.menuView.SetHeadings(Program.CommentaryLibrary.DescribeAllDefault(80));
+            this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(81));
+            this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(82));
             this.menuView.Show();
         }
         //ネット対戦相手待ち
         if (screen == Screen2.ネット待ち)
         {
-            this.resultPanel.acd(Program.CommentaryLibrary.vn(30));
+            this.resultPanel.acd(Program.CommentaryLibrary.DescribeAllDefault(30));
             this.resultPanel.Visible = true;
             this.resultPanel.ace();
             this.resultPanel.Focus();
@@ -416,27 +416,27 @@ public sealed partial class MainForm : MainWindow
 
         if (mode == 1)
         {
-            Program.Session.aro();
+            Program.Session.CreateGameData();
         }
         else
         {
-            if (Program.Session.arq(0) == null)
+            if (Program.Session.LoadGame(0) == null)
             {
                 this.SaveLeague(0);
-                Program.Session.arq(0);
+                Program.Session.LoadGame(0);
             }
-            this.teamNos[0] = Program.Session.fm.teamNo;
+            this.teamNos[0] = Program.Session.Game.teamNo;
 
         }
     }
     private void StartCup(int teamNo)
     {
-        Program.Session.ars(teamNo);
+        Program.Session.CreateStandings(teamNo);
 
     }
     private void LoadCup()
     {
-        Program.Session.fp(0);
+        Program.Session.LoadStandings(0);
     }
 
 
@@ -455,7 +455,7 @@ public sealed partial class MainForm : MainWindow
             if (choice == 2)
             {
                 this.playMode = MainForm.PlayMode.その他;
-                if (Program.Session.art((int)this.playMode))
+                if (Program.Session.SaveFileExists((int)this.playMode))
                 {
                     this.ShowScreen(MainForm.Screen2.ゲーム続き);
                     return;
@@ -471,7 +471,7 @@ public sealed partial class MainForm : MainWindow
                 this.playMode = MainForm.PlayMode.リーグ戦;
                 // A saved match or at least one played league game offers the continue screen
                 // instead of a new team choice.
-                if (Program.Session.art((int)this.playMode) || Program.Session.arm() > 0)
+                if (Program.Session.SaveFileExists((int)this.playMode) || Program.Session.CountSaves() > 0)
                 {
                     this.ShowScreen(MainForm.Screen2.ゲーム続き);
 
@@ -488,7 +488,7 @@ public sealed partial class MainForm : MainWindow
             if (choice == 8)
             {
                 this.playMode = MainForm.PlayMode.チャンピオンズカップ;
-                if (Program.Session.art((int)this.playMode) || Program.Session.arx() > 0)
+                if (Program.Session.SaveFileExists((int)this.playMode) || Program.Session.CountGameFiles() > 0)
                 {
                     this.ShowScreen(MainForm.Screen2.ゲーム続き);
 
@@ -508,7 +508,7 @@ public sealed partial class MainForm : MainWindow
             if (choice == 110)
             {
                 this.menuView.Visible = true;
-                this.LaunchViewer(Program.Session.arn());
+                this.LaunchViewer(Program.Session.DataFolder);
                 return;
             }
             if (choice == 400)
@@ -585,7 +585,7 @@ public sealed partial class MainForm : MainWindow
             }
             if (choice == 42)
             {
-                Program.Session.arz((int)this.playMode);
+                Program.Session.DeleteSaveFile((int)this.playMode);
                 this.ShowScreen(MainForm.Screen2.チーム選択);
                 return;
             }
@@ -673,7 +673,7 @@ public sealed partial class MainForm : MainWindow
             else
             {
                 this.teamNos[1] = choice;
-                if (AppState.zx == InputMode.pk)
+                if (AppState.CurrentInputMode == InputMode.Keyboard)
                 {
                     this.ShowScreen(MainForm.Screen2.時間選択);
                 }
@@ -866,19 +866,19 @@ public sealed partial class MainForm : MainWindow
         }
 
     }
-    public override void CanContinue()
+    public override void OnSessionBegun()
     {
-        Program.Session.fj = AppState.zb + StringTable.arc(125150143);
+        Program.Session.DataFolder = AppState.zb + StringTable.arc(125150143);
         // The data is created only when its file is missing, then loaded in both cases.
-        if (!File.Exists(Program.Session.fj + StringTable.arc(125150135)))
+        if (!File.Exists(Program.Session.DataFolder + StringTable.arc(125150135)))
         {
-            Program.Session.fo();
+            Program.Session.SaveAll();
         }
 
-        Program.Session.arl();
+        Program.Session.LoadTeams();
 
         Program.TeamCommentary.amm(StringTable.arc(125150143));
-        Program.CommentaryLibrary.vo(StringTable.arc(125150143));
+        Program.CommentaryLibrary.LoadSuffixedKeys(StringTable.arc(125150143));
 
         // The network host picks the match time first; the guest goes straight to team choice.
         if (NetFlags.hl)
@@ -895,7 +895,7 @@ public sealed partial class MainForm : MainWindow
         if (command == 2)
         {
             // Command 2 saves the match state for later resuming and leaves the screen unchanged.
-            Program.Session.fo((int)this.playMode, this.matchScreen.SerializeState());
+            Program.Session.WriteTextFile((int)this.playMode, this.matchScreen.SerializeState());
             return;
         }
         if (command == 3)
@@ -906,11 +906,11 @@ public sealed partial class MainForm : MainWindow
 
         // Any other command ends the match, so the saved in-progress state for this mode is
         // cleared before the result is handled.
-        Program.Session.arz((int)this.playMode);
+        Program.Session.DeleteSaveFile((int)this.playMode);
         this.ResetSession();
 
         this.UpdateHalfFlag();
-        if (AppState.zx == InputMode.pk)
+        if (AppState.CurrentInputMode == InputMode.Keyboard)
         {
             this.matchScreen.IsSecondHalf = true;
         }
@@ -939,7 +939,7 @@ public sealed partial class MainForm : MainWindow
             {
                 this.ShowScreen(MainForm.Screen2.ゲームオーバー);
             }
-            else if (Program.Session.fn.GameCnt > 29)
+            else if (Program.Session.Standings.GameCnt > 29)
             {
                 this.ShowScreen(MainForm.Screen2.優勝);
             }
@@ -953,7 +953,7 @@ public sealed partial class MainForm : MainWindow
         {
             // League counts above 5 mean this was a final stage match, decided directly by this
             // match's result without updating tables.
-            if (Program.Session.fm.GameCnt > 5)
+            if (Program.Session.Game.GameCnt > 5)
             {
                 if (this.matchScreen.HasLeadChanged())
                 {
@@ -999,7 +999,7 @@ public sealed partial class MainForm : MainWindow
         }
         if (mode == ViewModes.Unlimited)
         {
-            MessageBox.Show(AppState.zw.tc(2, 4));
+            MessageBox.Show(AppState.Messages.GetText(2, 4));
             return;
         }
         if (mode == ViewModes.Triple)
@@ -1131,7 +1131,7 @@ public sealed partial class MainForm : MainWindow
 
         if (mode == 0)
         {
-            GameData gameData = Program.Session.fm;
+            GameData gameData = Program.Session.Game;
             if (gameData == null)
             {
                 gameData = factory.CreateGameData();
@@ -1139,12 +1139,12 @@ public sealed partial class MainForm : MainWindow
             // The player's team is taken from the side this machine controls, not always the first
             // slot.
             gameData.teamNo = this.teamNos[this.teamSide];
-            Program.Session.fo(gameData);
+            Program.Session.SetGame(gameData);
 
         }
         else
         {
-            Program.Session.fp();
+            Program.Session.SaveGame();
         }
     }
     private void UpdateCup(int mode, int score, int enemyScore)
@@ -1152,22 +1152,22 @@ public sealed partial class MainForm : MainWindow
 
         if (mode == 0)
         {
-            KatinukiData katinukiData = Program.Session.fn;
+            KatinukiData katinukiData = Program.Session.Standings;
             // The score is stored at index GameCnt before the count is advanced, so GameCnt is
             // always the number of recorded cup matches.
             katinukiData.tokuten[katinukiData.GameCnt] = score;
             katinukiData.tokuten_enemy[katinukiData.GameCnt] = enemyScore;
             katinukiData.GameCnt++;
-            Program.Session.fo(katinukiData);
+            Program.Session.SetStandings(katinukiData);
         }
         if (mode == 1)
         {
-            Program.Session.fr();
+            Program.Session.SaveStandings();
         }
     }
     private void GetLeagueTotals(ref int scored, ref int conceded)
     {
-        GameData gameData = Program.Session.fm;
+        GameData gameData = Program.Session.Game;
         // Totals cover first and second stage tables only; each table contributes at most one
         // entry, the first whose team matches the player's team.
         scored = (conceded = 0);
@@ -1202,7 +1202,7 @@ public sealed partial class MainForm : MainWindow
     private void GetCupTotals(ref int scored, ref int conceded)
     {
         scored = (conceded = 0);
-        KatinukiData katinukiData = Program.Session.fn;
+        KatinukiData katinukiData = Program.Session.Standings;
         // Only the first GameCnt entries are filled, since UpdateCup writes at the current count
         // and then advances it.
         for (int i = 0; i < katinukiData.GameCnt; i++)
@@ -1216,7 +1216,7 @@ public sealed partial class MainForm : MainWindow
     {
         bool secondStage = false;
         LeagData[] table = null;
-        int gameCnt = Program.Session.fm.GameCnt;
+        int gameCnt = Program.Session.Game.GameCnt;
         if (Program.GetGamePhase() > 0)
         {
             secondStage = true;
@@ -1225,11 +1225,11 @@ public sealed partial class MainForm : MainWindow
         // which stage is running for the result to land in the table it was read from.
         if (gameCnt > 2)
         {
-            table = Program.Session.fm.LeagData2;
+            table = Program.Session.Game.LeagData2;
         }
         else
         {
-            table = Program.Session.fm.LeagData;
+            table = Program.Session.Game.LeagData;
         }
 
         int attackingIndex = FindTeamIndex(table, matchScreen.GetAttackingTeamNo());
@@ -1237,10 +1237,10 @@ public sealed partial class MainForm : MainWindow
         table = ApplyResult(attackingIndex, defendingIndex, matchScreen.GetAttackingScore(), matchScreen.GetDefendingScore(), table);
         if (secondStage)
         {
-            Program.Session.fm.LeagData2 = table;
+            Program.Session.Game.LeagData2 = table;
             return;
         }
-        Program.Session.fm.LeagData = table;
+        Program.Session.Game.LeagData = table;
     }
     int FindTeamIndex(LeagData[] table, int teamNo)
     {
@@ -1256,9 +1256,9 @@ public sealed partial class MainForm : MainWindow
     private void SimulateOtherMatches()
     {
         LeagData[] table = null;
-        int gameCnt = Program.Session.fm.GameCnt;
-        int teamNo = Program.Session.fm.teamNo;
-        int gNo = Program.Session.fm.GoupNo;
+        int gameCnt = Program.Session.Game.GameCnt;
+        int teamNo = Program.Session.Game.teamNo;
+        int gNo = Program.Session.Game.GoupNo;
         int groupCount;
         // Games 0 to 2 are the eight-group first stage in LeagData; from game 3 the two-group
         // second stage in LeagData2 is used, and gameCnt is rebased so the stage's own round index
@@ -1266,13 +1266,13 @@ public sealed partial class MainForm : MainWindow
         if (gameCnt > 2)
         {
             groupCount = 2;
-            table = Program.Session.fm.LeagData2;
+            table = Program.Session.Game.LeagData2;
             gameCnt -= 3;
         }
         else
         {
             groupCount = 8;
-            table = Program.Session.fm.LeagData;
+            table = Program.Session.Game.LeagData;
         }
         // The done flags are cleared before each round because the pairing logic uses them to find
         // the teams that have not yet played in this round.
@@ -1283,7 +1283,7 @@ public sealed partial class MainForm : MainWindow
         int rivalTeam = -1;
         if (gameCnt == 2)
         {
-            rivalTeam = Program.Session.fo(table, gNo, teamNo);
+            rivalTeam = Program.Session.FindOpponent(table, gNo, teamNo);
 
         }
         for (int group = 0; group < groupCount; group++)
@@ -1374,23 +1374,23 @@ public sealed partial class MainForm : MainWindow
             }
         }
 
-        Program.Session.fo(table);
+        Program.Session.SetLeague(table);
         // The next stage table is built only once, right after the last round of a stage, before
         // GameCnt is incremented: after round index 2 the second stage and after round index 5 the
         // final stage.
-        if (Program.Session.fm.GameCnt == 2)
+        if (Program.Session.Game.GameCnt == 2)
         {
             LeagueScheduler stageScheduler = new LeagueScheduler();
-            Program.Session.fm.LeagData2 = stageScheduler.CreateSecondStage();
+            Program.Session.Game.LeagData2 = stageScheduler.CreateSecondStage();
         }
-        if (Program.Session.fm.GameCnt == 5)
+        if (Program.Session.Game.GameCnt == 5)
         {
             LeagueScheduler stageScheduler = new LeagueScheduler();
-            Program.Session.fm.LeagData3 = stageScheduler.CreateFinalStage();
+            Program.Session.Game.LeagData3 = stageScheduler.CreateFinalStage();
         }
         // GameCnt must advance last, because the stage checks above compare against the count of
         // the round just played.
-        Program.Session.fm.GameCnt++;
+        Program.Session.Game.GameCnt++;
 
     }
     private LeagData[] ApplyResult(int home, int away, int homeScore, int awayScore, LeagData[] table)
@@ -1463,15 +1463,15 @@ public sealed partial class MainForm : MainWindow
         int stage = 0;
         // A stage ends after game counts 3, 6 and 7; any other count means the stage is still
         // running and no result screen is due.
-        if (Program.Session.fm.GameCnt == 3)
+        if (Program.Session.Game.GameCnt == 3)
         {
             stage = 1;
         }
-        if (Program.Session.fm.GameCnt == 6)
+        if (Program.Session.Game.GameCnt == 6)
         {
             stage = 2;
         }
-        if (Program.Session.fm.GameCnt == 7)
+        if (Program.Session.Game.GameCnt == 7)
         {
             stage = 3;
         }
@@ -1481,21 +1481,21 @@ public sealed partial class MainForm : MainWindow
         }
         // Rank 0 means the player's team is first in its group for that stage; any other rank ends
         // the run as game over.
-        if (stageScheduler.GetTeamRank(Program.Session.fm.teamNo, stage) != 0)
+        if (stageScheduler.GetTeamRank(Program.Session.Game.teamNo, stage) != 0)
         {
             result = 1;
         }
         else
         {
-            if (Program.Session.fm.GameCnt == 7)
+            if (Program.Session.Game.GameCnt == 7)
             {
                 result = 2;
             }
-            if (Program.Session.fm.GameCnt == 3)
+            if (Program.Session.Game.GameCnt == 3)
             {
                 result = 3;
             }
-            if (Program.Session.fm.GameCnt == 6)
+            if (Program.Session.Game.GameCnt == 6)
             {
                 result = 4;
             }
@@ -1527,16 +1527,16 @@ public sealed partial class MainForm : MainWindow
         // InitializeComponent: free match, league, cup, exit, with the cup text taken from entry
         // 4.
         ToolStripMenuItem fileMenu = (ToolStripMenuItem)menu.Items[0];
-        fileMenu.Text = AppState.zw.tc(100, 1);
-        fileMenu.DropDownItems[0].Text = AppState.zw.tc(101, 1);
-        fileMenu.DropDownItems[1].Text = AppState.zw.tc(101, 2);
-        fileMenu.DropDownItems[2].Text = AppState.zw.tc(101, 4);
-        fileMenu.DropDownItems[3].Text = AppState.zw.tc(101, 3);
+        fileMenu.Text = AppState.Messages.GetText(100, 1);
+        fileMenu.DropDownItems[0].Text = AppState.Messages.GetText(101, 1);
+        fileMenu.DropDownItems[1].Text = AppState.Messages.GetText(101, 2);
+        fileMenu.DropDownItems[2].Text = AppState.Messages.GetText(101, 4);
+        fileMenu.DropDownItems[3].Text = AppState.Messages.GetText(101, 3);
     }
 
     private void UpdateHalfFlag()
     {
-        if (AppState.zx == InputMode.pk)
+        if (AppState.CurrentInputMode == InputMode.Keyboard)
         {
             this.matchScreen.IsSecondHalf = true;
         }
@@ -1551,7 +1551,7 @@ public sealed partial class MainForm : MainWindow
         // An empty string means nothing is saved for this mode. Mode 0 reads the two team numbers
         // from the first line, comma separated; other modes hand the whole text to the match
         // screen.
-        string text = Program.Session.aru((int)this.playMode);
+        string text = Program.Session.ReadTextFile((int)this.playMode);
         if (text == string.Empty)
         {
             return;

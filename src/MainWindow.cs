@@ -38,30 +38,30 @@ public class MainWindow : Form
 
     private void MainWindow_Load(object sender, System.EventArgs e)
     {
-        // Nothing on load can run without AppState.yx, and later steps here dereference it.
-        if (AppState.yx == null) { return; }
+        // Nothing on load can run without AppState.ScrollState, and later steps here dereference it.
+        if (AppState.ScrollState == null) { return; }
 
         if (CheckOnLoad)
         {
             // A successful resume or slot load relaunches the companion and closes this form, so
             // nothing else on load needs to run.
             if (TryResume(false)) { return; }
-            if (TryLoadSlot(false, AppState.yx.kx)) { return; }
+            if (TryLoadSlot(false, AppState.ScrollState.SelectedProfile)) { return; }
         }
 
-        if (AppState.zw != null)
+        if (AppState.Messages != null)
         {
-            Text = AppState.zw.tc(1, 1);
+            Text = AppState.Messages.GetText(1, 1);
         }
 
         int latest;
         latest = LatestSaveIndex();
 
         // Opens the newest replay only when its index differs from the one stored in
-        // AppState.yx.kz, so an unchanged newest replay is opened only once.
-        if ((AppState.yx != null) && (AppState.yx.kz != latest))
+        // AppState.ScrollState.TotalTime, so an unchanged newest replay is opened only once.
+        if ((AppState.ScrollState != null) && (AppState.ScrollState.TotalTime != latest))
         {
-            AppState.yx.kz = latest;
+            AppState.ScrollState.TotalTime = latest;
             OpenLatestReplay();
         }
         RefreshState();
@@ -72,7 +72,7 @@ public class MainWindow : Form
         channel.StartServer(StringTable.arc(125169367));
         channel.sharedState.rp()[0] = (int)Handle;
 
-        AppState.yx.ln((int)Handle);
+        AppState.ScrollState.SetCounter((int)Handle);
     }
 
     public virtual void RefreshState()
@@ -85,15 +85,15 @@ public class MainWindow : Form
     public void BuildMenu(MenuStrip menu, int unused)
     {
         ToolStripMenuItem parent = new ToolStripMenuItem();
-        parent.Text = AppState.zw.tc(1, 3);
+        parent.Text = AppState.Messages.GetText(1, 3);
 
         ToolStripMenuItem item = new ToolStripMenuItem();
-        item.Text = AppState.zw.tc(1, 4);
+        item.Text = AppState.Messages.GetText(1, 4);
         item.Click += OnStartGameClick;
         parent.DropDownItems.Add(item);
 
         item = new ToolStripMenuItem();
-        item.Text = AppState.zw.tc(1, 5);
+        item.Text = AppState.Messages.GetText(1, 5);
         item.Click += OnPlayFromStartClick;
         parent.DropDownItems.Add(item);
 
@@ -102,15 +102,15 @@ public class MainWindow : Form
         // ---
 
         parent = new ToolStripMenuItem();
-        parent.Text = AppState.zw.tc(1, 6);
+        parent.Text = AppState.Messages.GetText(1, 6);
 
         item = new ToolStripMenuItem();
-        item.Text = AppState.zw.tc(1, 7);
+        item.Text = AppState.Messages.GetText(1, 7);
         item.Click += OnModeOneClick;
         parent.DropDownItems.Add(item);
 
         item = new ToolStripMenuItem();
-        item.Text = AppState.zw.tc(1, 8);
+        item.Text = AppState.Messages.GetText(1, 8);
         item.Click += OnModeTwoClick;
         parent.DropDownItems.Add(item);
 
@@ -119,15 +119,15 @@ public class MainWindow : Form
         // ---
 
         parent = new ToolStripMenuItem();
-        parent.Text = AppState.zw.tc(1, 20);
+        parent.Text = AppState.Messages.GetText(1, 20);
 
         item = new ToolStripMenuItem();
-        item.Text = AppState.zw.tc(1, 21);
+        item.Text = AppState.Messages.GetText(1, 21);
         item.Click += OnSpecialModeClick;
         parent.DropDownItems.Add(item);
 
         item = new ToolStripMenuItem();
-        item.Text = AppState.zw.tc(1, 22);
+        item.Text = AppState.Messages.GetText(1, 22);
         item.Click += OnAltModeClick;
         parent.DropDownItems.Add(item);
 
@@ -136,50 +136,50 @@ public class MainWindow : Form
         // ---
 
         parent = new ToolStripMenuItem();
-        parent.Text = AppState.zw.tc(1, 9);
+        parent.Text = AppState.Messages.GetText(1, 9);
 
         item = new ToolStripMenuItem();
-        item.Text = AppState.zw.tc(1, 10);
+        item.Text = AppState.Messages.GetText(1, 10);
         item.Click += OnOpenSavedClick;
         parent.DropDownItems.Add(item);
 
         item = new ToolStripMenuItem();
-        item.Text = AppState.zw.tc(1, 17);
+        item.Text = AppState.Messages.GetText(1, 17);
         item.Click += OnInfoClick;
         parent.DropDownItems.Add(item);
 
         item = new ToolStripMenuItem();
-        item.Text = AppState.zw.tc(1, 11);
+        item.Text = AppState.Messages.GetText(1, 11);
         item.Click += OnPresetOneClick;
         parent.DropDownItems.Add(item);
 
         item = new ToolStripMenuItem();
-        item.Text = AppState.zw.tc(1, 23);
+        item.Text = AppState.Messages.GetText(1, 23);
         item.Click += OnPresetTwoClick;
         parent.DropDownItems.Add(item);
 
         item = new ToolStripMenuItem();
-        item.Text = AppState.zw.tc(1, 12);
+        item.Text = AppState.Messages.GetText(1, 12);
         item.Click += OnContinueClick;
         parent.DropDownItems.Add(item);
 
         item = new ToolStripMenuItem();
-        item.Text = AppState.zw.tc(1, 16);
+        item.Text = AppState.Messages.GetText(1, 16);
         item.Click += OnChooseSlotClick;
         parent.DropDownItems.Add(item);
 
         item = new ToolStripMenuItem();
-        item.Text = AppState.zw.tc(1, 24, StringTable.arc(125169381));
+        item.Text = AppState.Messages.tc(1, 24, StringTable.arc(125169381));
         item.Click += OnShowSettingsClick;
         parent.DropDownItems.Add(item);
 
         item = new ToolStripMenuItem();
-        item.Text = AppState.zw.tc(1, 14);
+        item.Text = AppState.Messages.GetText(1, 14);
         item.Click += OnResumeClick;
         parent.DropDownItems.Add(item);
 
         item = new ToolStripMenuItem();
-        item.Text = AppState.zw.tc(1, 13);
+        item.Text = AppState.Messages.GetText(1, 13);
         item.Click += OnToggleFlagClick;
         parent.DropDownItems.Add(item);
 
@@ -194,28 +194,28 @@ public class MainWindow : Form
 
     public void StartGame()
     {
-        AppState.yx.km = StringTable.arc(125169163);
-        AppState.aac.awz(AppState.yx.kx);
-        AppState.yx.lp();
-        AppState.aac.yf(AppState.yx.atx());
+        AppState.ScrollState.UserName = StringTable.arc(125169163);
+        AppState.aac.awz(AppState.ScrollState.SelectedProfile);
+        AppState.ScrollState.SaveSettings();
+        AppState.aac.yf(AppState.ScrollState.GetStoredCount());
     }
 
     private void StartWithMode(int mode)
     {
         // A blank kr means no game is started; one StartGame attempt is made, and the mode is not
         // started if kr is still blank.
-        if (AppState.yx.kr == String.Empty)
+        if (AppState.ScrollState.Field3Value == String.Empty)
         {
             StartGame();
 
-            if (AppState.yx.kr == String.Empty)
+            if (AppState.ScrollState.Field3Value == String.Empty)
             {
-                MessageBox.Show(AppState.zw.tc(5, 8));
+                MessageBox.Show(AppState.Messages.GetText(5, 8));
                 return;
             }
         }
-        AppState.aac.yf(mode, AppState.yx.kx);
-        AppState.aac.yf(AppState.yx.atx());
+        AppState.aac.yf(mode, AppState.ScrollState.SelectedProfile);
+        AppState.aac.yf(AppState.ScrollState.GetStoredCount());
         // Match events arrive only while pollTimer runs; EndSession stops it.
         pollTimer.Start();
     }
@@ -226,13 +226,13 @@ public class MainWindow : Form
         // packet calls BeginSession.
         ResetSession();
 
-        if (AppState.yx.kr == String.Empty)
+        if (AppState.ScrollState.Field3Value == String.Empty)
         {
             OnStartGameClick(null, null);
 
-            if (AppState.yx.kr == String.Empty)
+            if (AppState.ScrollState.Field3Value == String.Empty)
             {
-                MessageBox.Show(AppState.zw.tc(5, 8));
+                MessageBox.Show(AppState.Messages.GetText(5, 8));
                 return;
             }
         }
@@ -288,13 +288,13 @@ public class MainWindow : Form
     {
         string playerName = String.Empty;
 
-        if (AppState.yx.kr == String.Empty)
+        if (AppState.ScrollState.Field3Value == String.Empty)
         {
             OnStartGameClick(null, null);
 
-            if (AppState.yx.kr == String.Empty)
+            if (AppState.ScrollState.Field3Value == String.Empty)
             {
-                MessageBox.Show(AppState.zw.tc(5, 8));
+                MessageBox.Show(AppState.Messages.GetText(5, 8));
                 return false;
             }
         }
@@ -323,15 +323,15 @@ public class MainWindow : Form
 
     public void OnToggleFlagClick(object sender, System.EventArgs e)
     {
-        if (AppState.yx.kw)
+        if (AppState.ScrollState.AutoRestore)
         {
-            AppState.yx.kw = false;
+            AppState.ScrollState.AutoRestore = false;
         }
         else
         {
-            AppState.yx.kw = true;
+            AppState.ScrollState.AutoRestore = true;
         }
-        MessageBox.Show(AppState.zw.tc(7, 1));
+        MessageBox.Show(AppState.Messages.GetText(7, 1));
     }
 
     public void OnShowSettingsClick(object sender, System.EventArgs e)
@@ -350,9 +350,9 @@ public class MainWindow : Form
 
         if (dialog.DialogResult == DialogResult.OK)
         {
-            AppState.yx.kx = dialog.SelectedItem;
+            AppState.ScrollState.SelectedProfile = dialog.SelectedItem;
 
-            MessageBox.Show(AppState.zw.tc(1, 18));
+            MessageBox.Show(AppState.Messages.GetText(1, 18));
         }
     }
 
@@ -543,7 +543,7 @@ public class MainWindow : Form
                 joined += StringTable.arc(125150994) + values[index].ToString();
             }
 
-            AppState.aaa.ph(StringTable.arc(125169267) + first.ToString() + StringTable.arc(125150994) + second.ToString() + joined);
+            AppState.Logger.Write(StringTable.arc(125169267) + first.ToString() + StringTable.arc(125150994) + second.ToString() + joined);
         }
 
         // Events are dropped until BeginSession marks the session dirty.
@@ -605,7 +605,7 @@ public class MainWindow : Form
 
             // Returns quietly when the save for the current km cannot be read; only a missing
             // resumable state shows a message, and only when showMessage is set.
-            if (!save.xi(DataFileNames.apu + StringTable.arc(125146899) + AppState.yx.km))
+            if (!save.xi(DataFileNames.apu + StringTable.arc(125146899) + AppState.ScrollState.UserName))
             {
                 return false;
             }
@@ -614,7 +614,7 @@ public class MainWindow : Form
 
             if (save.xi(0))
             {
-                if (MessageBox.Show(AppState.zw.tc(1, 2), StringTable.arc(125169070), MessageBoxButtons.YesNo) == DialogResult.Yes)
+                if (MessageBox.Show(AppState.Messages.GetText(1, 2), StringTable.arc(125169070), MessageBoxButtons.YesNo) == DialogResult.Yes)
                 {
                     save.xo(DataFileNames.apu + StringTable.arc(125169082), target);
                     LaunchViewer(target);
@@ -624,7 +624,7 @@ public class MainWindow : Form
             }
             else if (showMessage)
             {
-                MessageBox.Show(AppState.zw.tc(1, 15));
+                MessageBox.Show(AppState.Messages.GetText(1, 15));
             }
         }
         catch (Exception)
@@ -688,7 +688,7 @@ public class MainWindow : Form
                 save.xo(DataFileNames.apu + StringTable.arc(125169082), target);
                 save.xi(AppState.ze, slot);
             
-                LaunchViewerInFolder(target, AppState.yx.kx);
+                LaunchViewerInFolder(target, AppState.ScrollState.SelectedProfile);
                 Close();
                 return true;
             }
@@ -736,7 +736,7 @@ public class MainWindow : Form
 
         if (AppState.aad != null)
         {
-            AppState.aad.aif(m);
+            AppState.aad.HandleMessage(m);
         }
 
         // Result is set to 1 before base.WndProc runs, so any value the base sets takes its place.
@@ -788,7 +788,7 @@ public class MainWindow : Form
 
     public void OpenLatestReplay()
     {
-        string path = AppState.zd + StringTable.arc(125146891) + AppState.yx.kz.ToString() + StringTable.arc(125169092);
+        string path = AppState.zd + StringTable.arc(125146891) + AppState.ScrollState.TotalTime.ToString() + StringTable.arc(125169092);
         if (File.Exists(path))
         {
             OpenFile(path);
@@ -798,13 +798,13 @@ public class MainWindow : Form
     public void DeleteFiles(string[] files)
     {
         // No is the default button, so pressing Enter does not delete.
-        if (MessageBox.Show(AppState.zw.tc(13, 2), String.Empty, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) != DialogResult.Yes)
+        if (MessageBox.Show(AppState.Messages.GetText(13, 2), String.Empty, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) != DialogResult.Yes)
         {
             return;
         }
 
-        AppState.aaa.pg(files);
-        MessageBox.Show(AppState.zw.tc(13, 3));
+        AppState.Logger.pg(files);
+        MessageBox.Show(AppState.Messages.GetText(13, 3));
     }
 
     public virtual bool CanContinue()
@@ -814,15 +814,15 @@ public class MainWindow : Form
 
     private void IdleTimer_Tick(object sender, System.EventArgs e)
     {
-        // Loops while aad.ayl() returns true; the continue branch changes nothing.
+        // Loops while aad.ReadLatestState() returns true; the continue branch changes nothing.
         while (true)
         {
-            if (!AppState.aad.ayl())
+            if (!AppState.aad.ReadLatestState())
             {
                 break;
             }
 
-            if (!CanContinue() && AppState.aad.ayn())
+            if (!CanContinue() && AppState.aad.TryPressBoundKey())
             {
                 continue;
             }

@@ -181,7 +181,7 @@ public class MatchControl : UserControl
             // Read-only sessions always store 0 as the fifth value.
             value5 = 0;
         }
-        AppState.aaa.ph(StringTable.arc(125168678) + kind.ToString() + StringTable.arc(125150994) + value1.ToString() + StringTable.arc(125150994) + value2.ToString() + StringTable.arc(125150994) + value3.ToString() + StringTable.arc(125150994) + value4.ToString() + StringTable.arc(125150994) + value5.ToString());
+        AppState.Logger.Write(StringTable.arc(125168678) + kind.ToString() + StringTable.arc(125150994) + value1.ToString() + StringTable.arc(125150994) + value2.ToString() + StringTable.arc(125150994) + value3.ToString() + StringTable.arc(125150994) + value4.ToString() + StringTable.arc(125150994) + value5.ToString());
         this.Primary.Enqueue(kind, value1, value2, value3, value4, value5);
     }
 

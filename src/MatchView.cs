@@ -57,7 +57,7 @@ internal sealed class MatchView : FrameRenderer
 		this.cursorVisible = false;
 		this.cursorX = -1;
 		this.cursorY = -1;
-		this.aop(StringTable.arc(125151065));
+		this.SetCaption(StringTable.arc(125151065));
 		this.aoo(StringTable.arc(125151060));
 		this.aoo(StringTable.arc(125151098));
 		this.aoo(StringTable.arc(125150859));
@@ -101,7 +101,7 @@ internal sealed class MatchView : FrameRenderer
 		{
 			return false;
 		}
-		if (!this.aoa)
+		if (!this.IsActive)
 		{
 			return false;
 		}

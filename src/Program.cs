@@ -48,14 +48,14 @@ static class Program
 
     }
     // Either the start option or a positive scroll state sets the start flag.
-    if (AppState.ScrollState.Value > 0)
+    if (AppState.ScrollState.LastStatus > 0)
     {
       AppState.StartFlag = true;
     }
 
     Application.Run(new MainForm());
     // Runs only after the main form closes.
-    AppState.ScrollState.Close();
+    AppState.ScrollState.SaveSettings();
 
   }
   /// <summary>

@@ -71,6 +71,14 @@ internal sealed class RemoteChannel
         }
 
         /// <summary>
+        /// The shared numbers; slot 0 holds the main window's handle.
+        /// </summary>
+        public int[] rp()
+        {
+            return this.values;
+        }
+
+        /// <summary>
         /// Returning null keeps the marshaled object alive for the life of the process instead of
         /// letting a remoting lease expire.
         /// </summary>

@@ -139,7 +139,7 @@ internal sealed class SaveDataStore
 		streamReader.Close();
 		for (int l = 0; l < this.Teams.Length; l++)
 		{
-			this.Teams[l].name = Program.CommentaryLibrary.avu(l + 1);
+			this.Teams[l].name = Program.CommentaryLibrary.DescribeCategoryFourFallback(l + 1);
 		}
 		return this.Teams;
 	}
@@ -269,7 +269,7 @@ internal sealed class SaveDataStore
 			this.Players[i].Data = playerData;
 			this.Players[i].Data.team = x;
 			// The name comes from the player's no, not from the file.
-			this.Players[i].Data.name = Program.CommentaryLibrary.avv(this.Players[i].Data.no);
+			this.Players[i].Data.name = Program.CommentaryLibrary.DescribeCategoryFiveFallback(this.Players[i].Data.no);
 		}
 		streamReader.Close();
 		return this.Players;

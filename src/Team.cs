@@ -28,9 +28,9 @@ internal sealed class Team
 	{
 		for (int i = 0; i < this.players.Length; i++)
 		{
-			// Returns a regular only when it is the very instance held in Program.Audio.jd; if jd
+			// Returns a regular only when it is the very instance held in Program.Audio.Target; if jd
 			// belongs to the other team this returns null.
-			if (this.players[i].Data.reguler && this.players[i] == Program.Audio.jd)
+			if (this.players[i].Data.reguler && this.players[i] == Program.Audio.Target)
 			{
 				return this.players[i];
 			}
@@ -157,9 +157,9 @@ internal sealed class Team
 					playerData.x = 5f;
 					// When ato reports mode 2 for this team, this player starts on the centre spot
 					// and is passed to jm.
-					if (Program.Audio.ato(this.data.no) == 2)
+					if (Program.Audio.CompareTeam(this.data.no) == 2)
 					{
-						Program.Audio.jm(this.players[i]);
+						Program.Audio.Assign(this.players[i]);
 						playerData.z = 0f;
 						playerData.x = 0f;
 					}
@@ -168,7 +168,7 @@ internal sealed class Team
 				{
 					playerData.z = -7f;
 					playerData.x = 5f;
-					if (Program.Audio.ato(this.data.no) == 2)
+					if (Program.Audio.CompareTeam(this.data.no) == 2)
 					{
 						playerData.z = 4f;
 						playerData.x = 0f;
@@ -285,8 +285,8 @@ internal sealed class Team
 						this.players[i].Data.z = FieldConstants.sideWidth;
 						this.players[i].Data.x = this.players[i].Data.GoalX;
 						this.players[i].PendingPass = true;
-						Program.Audio.jm(this.players[i]);
-						Program.Audio.jj(this.players[i].Data.x, 0f, this.players[i].Data.z);
+						Program.Audio.Assign(this.players[i]);
+						Program.Audio.SetPosition(this.players[i].Data.x, 0f, this.players[i].Data.z);
 					}
 					if (playerData.position == 2)
 					{
@@ -366,16 +366,16 @@ internal sealed class Team
 	{
 		BariBariFutsal.PlayerData opponentKeeper = this.opponent.FindByPosition(0).Data;
 		BariBariFutsal.PlayerData keeper = this.FindByPosition(0).Data;
-		BariBariFutsal.PlayerData ballHolder = Program.Audio.atm().Data;
-		int power = Program.Audio.jm();
+		BariBariFutsal.PlayerData ballHolder = Program.Audio.GetPreviousOrCurrent().Data;
+		int power = Program.Audio.GetRemainingShots();
 		// An exact float comparison, so the ball must be placed exactly on GoalX for the shot to
 		// be resolved.
-		if (Program.Audio.ix != keeper.GoalX)
+		if (Program.Audio.PosX != keeper.GoalX)
 		{
 			return 0;
 		}
 		// A crossing more than 3 from the centre on z counts as wide.
-		if (System.Math.Abs(Program.Audio.iz) > 3f)
+		if (System.Math.Abs(Program.Audio.PosZ) > 3f)
 		{
 			if (ballHolder.team == this.data.no)
 			{
@@ -395,17 +395,17 @@ internal sealed class Team
 			this.chances = 0;
 			if ((this.opponent.FindByPosition(0).ActionCooldown > 0 && Geometry.Random(10) > 5) || forced)
 			{
-				Program.Audio.jj(this);
+				Program.Audio.SetRoute(this);
 				return 10;
 			}
 			// The keeper's technique plus twice a random roll up to rand must be beaten by shot
 			// power plus a random roll up to shoot.
 			if (opponentKeeper.teqnic + Geometry.Random(opponentKeeper.rand) * 2 < power + Geometry.Random(ballHolder.shoot) || forced)
 			{
-				Program.Audio.jj(this);
+				Program.Audio.SetRoute(this);
 				return 10;
 			}
-			Program.Audio.jm(this.opponent.FindByPosition(0));
+			Program.Audio.Assign(this.opponent.FindByPosition(0));
 			return 11;
 		}
 	}
@@ -443,7 +443,7 @@ internal sealed class Team
 			{
 				this.players[i].Teammates = this.opponent;
 				this.players[i].Opponents = this;
-				int mode = Program.Audio.ato(this.data.no);
+				int mode = Program.Audio.CompareTeam(this.data.no);
 				this.players[i].UpdateStuck();
 				if (!this.players[i].SetTargetFromCommand())
 				{
@@ -594,7 +594,7 @@ internal sealed class Team
 		for (int i = 0; i < this.players.Length; i++)
 		{
 			// Skips keepers and the jd player. Axis 0 clamps z to ±7 and axis 1 clamps x to ±17.
-			if (this.players[i].Data.reguler && this.players[i].Data.position != 0 && this.players[i] != Program.Audio.jd)
+			if (this.players[i].Data.reguler && this.players[i].Data.position != 0 && this.players[i] != Program.Audio.Target)
 			{
 				if (axis == 0)
 				{
@@ -633,17 +633,17 @@ internal sealed class Team
 			return -1;
 		}
 		int result = -1;
-		if (Program.Audio.jd == null)
+		if (Program.Audio.Target == null)
 		{
 			return result;
 		}
-		if (Program.Audio.jd.Data.position == 0)
+		if (Program.Audio.Target.Data.position == 0)
 		{
 			return result;
 		}
-		if (Program.Audio.jd.Data.team == this.data.no)
+		if (Program.Audio.Target.Data.team == this.data.no)
 		{
-			this.activePlayer = Program.Audio.jd;
+			this.activePlayer = Program.Audio.Target;
 			result = 3;
 			if (this.activePlayer.IsBallAtCenterLine())
 			{
@@ -668,7 +668,7 @@ internal sealed class Team
 		}
 		else
 		{
-			this.passTarget = Program.Audio.jd;
+			this.passTarget = Program.Audio.Target;
 			this.activePlayer = this.FindPlayerByNo(1);
 			if (this.activePlayer == null)
 			{
@@ -780,7 +780,7 @@ internal sealed class Team
 		}
 		this.ReleasePlayer(this.activePlayer);
 		// Winning the dribble puts passTarget in jd after the carrier is put on cooldown.
-		Program.Audio.jd = this.passTarget;
+		Program.Audio.Target = this.passTarget;
 		return true;
 	}
 	public bool TryClear(int action)
@@ -794,7 +794,7 @@ internal sealed class Team
 			this.ReleasePlayer(this.activePlayer);
 			return true;
 		}
-		Program.Audio.jm(this.activePlayer);
+		Program.Audio.Assign(this.activePlayer);
 		return false;
 	}
 	public void ReleasePlayer(FutsalPlayerAi player)

@@ -27,15 +27,15 @@ public sealed class WebApiClient
         this.userId = ClientIdParts.idPartOne;
         this.sessionId = ClientIdParts.idPartTwo;
         this.deviceId = ClientIdParts.idPartThree;
-        this.nickname = AppState.ScrollState.km;
-        this.clubName = AppState.ScrollState.kr;
-        this.resultCode = AppState.ScrollState.ko;
-        this.levelText = AppState.ScrollState.ku;
-        this.versionText = AppState.ScrollState.kv;
-        this.tagText = AppState.ScrollState.kt;
-        this.teamName = AppState.ScrollState.kp;
-        this.region = AppState.ScrollState.kq;
-        this.noteText = AppState.ScrollState.ks;
+        this.nickname = AppState.ScrollState.UserName;
+        this.clubName = AppState.ScrollState.Field3Value;
+        this.resultCode = AppState.ScrollState.Rank;
+        this.levelText = AppState.ScrollState.Field6Value;
+        this.versionText = AppState.ScrollState.Field7Value;
+        this.tagText = AppState.ScrollState.Field5Value;
+        this.teamName = AppState.ScrollState.Field1Value;
+        this.region = AppState.ScrollState.Field2Value;
+        this.noteText = AppState.ScrollState.Field4Value;
         this.isLoaded = false;
     }
 
@@ -84,12 +84,12 @@ public sealed class WebApiClient
         this.resultCode = -1;
         if (response == StringTable.arc(125146272))
         {
-            MessageBox.Show(AppState.zw.tc(4, 1));
+            MessageBox.Show(AppState.Messages.GetText(4, 1));
             return false;
         }
         if (response == StringTable.arc(125146289))
         {
-            MessageBox.Show(AppState.zw.tc(4, 2));
+            MessageBox.Show(AppState.Messages.GetText(4, 2));
             return false;
         }
         if (response == string.Empty)
@@ -243,10 +243,10 @@ public sealed class WebApiClient
         }
         if (this.FetchWithRetry(url) != StringTable.arc(125148124))
         {
-            MessageBox.Show(AppState.zw.tc(5, 7));
+            MessageBox.Show(AppState.Messages.GetText(5, 7));
             return false;
         }
-        MessageBox.Show(AppState.zw.tc(5, 6));
+        MessageBox.Show(AppState.Messages.GetText(5, 6));
         return true;
     }
 

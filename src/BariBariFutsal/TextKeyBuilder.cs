@@ -129,6 +129,21 @@ namespace BariBariFutsal
         {
             return this.DescribeWithSize(BariBariFutsal.TextKeyBuilder.CategoryKind.One, x);
         }
+        /// <summary>
+        /// Category Two text alone, with no label.
+        /// </summary>
+        public string GetGuideText(int x)
+        {
+            return this.FindCategoryFallback(BariBariFutsal.TextKeyBuilder.CategoryKind.Two, x);
+        }
+        /// <summary>
+        /// Category Two label alone; the entry text is thrown away.
+        /// </summary>
+        public string GetGuideVoice(int x)
+        {
+            string text = string.Empty;
+            return this.DescribeDefault(x, ref text);
+        }
         public string DescribeCategoryOne(int x, ref string y)
         {
             return this.DescribeCategoryRangeText(BariBariFutsal.TextKeyBuilder.CategoryKind.One, x, -1, ref y);

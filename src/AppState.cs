@@ -1,0 +1,251 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Windows.Forms;
+
+/// <summary>
+/// The program's global state; Launcher.TryStart fills it.
+/// </summary>
+internal static class AppState
+{
+    /// <summary>The profile and registry key name.</summary>
+    public static string yy;
+    /// <summary>The start mode handed to TryStart.</summary>
+    public static int zy;
+    public static bool aaf;
+    public static bool aag;
+    /// <summary>1 in debug mode (Ctrl+Shift at start).</summary>
+    public static int aab;
+    /// <summary>The program's own folder.</summary>
+    public static string yz;
+    /// <summary>The folder above the program's own, which holds data\.</summary>
+    public static string ze;
+    /// <summary>The chosen profile's data folder.</summary>
+    public static string zc;
+    /// <summary>The profile's patch folder.</summary>
+    public static string zd;
+    /// <summary>The user's application data folder for this profile.</summary>
+    public static string zf;
+    /// <summary>The game config file in zf.</summary>
+    public static string zg;
+    /// <summary>The temp folder in zf.</summary>
+    public static string za;
+    /// <summary>The BGM config folder in zf.</summary>
+    public static string zb;
+    /// <summary>The folder SaveDataStore reads and writes at start, with its trailing separator.</summary>
+    public static string DataPath;
+    public static int StartOption;
+    public static bool StartFlag;
+
+    public static RegistrySettings ScrollState;
+    public static dr zz;
+    public static aw Logger;
+    public static dv aae;
+    public static bq Messages;
+    public static InputMode CurrentInputMode;
+
+    public static cl Navigation;
+    public static cl zv;
+    public static cl Session;
+    public static cl SoundPlayer;
+    public static cl TeamVoice;
+    public static cl Commentator;
+
+    public static cf aac;
+    public static GamePadInput aad;
+
+    /// <summary>The three slot-source choices: keep the files together, split them, pick a layout.</summary>
+    public static int zh;
+    public static int zi;
+    public static int zj;
+    /// <summary>The voice and image slot numbers.</summary>
+    public static int zo;
+    public static int zp;
+
+    /// <summary>
+    /// The data folders under data\ (the profiles), by name.
+    /// </summary>
+    public static List<string> axa()
+    {
+        List<string> names = new List<string>();
+        string folder = Path.Combine(ze ?? Application.StartupPath + "\\..", "data");
+        if (!Directory.Exists(folder))
+        {
+            return names;
+        }
+        foreach (string path in Directory.GetDirectories(folder))
+        {
+            names.Add(Path.GetFileName(path));
+        }
+        names.Sort(StringComparer.Ordinal);
+        return names;
+    }
+
+    /// <summary>
+    /// True when the profile's data folder is missing.
+    /// </summary>
+    public static bool aah(string name)
+    {
+        return !axa().Contains(name);
+    }
+
+    /// <summary>
+    /// Sets up what TryStart uses after it: the slot choices and numbers, the start option from the
+    /// command line, the packet channel and the pad.
+    /// </summary>
+    public static void aah()
+    {
+        zh = 1;
+        zi = 2;
+        zj = 3;
+        zo = 0;
+        zp = 1;
+        string[] args = Environment.GetCommandLineArgs();
+        StartOption = args.Length > 1 ? Geometry.ParseInt(args[1]) : 0;
+        aac = new cf();
+        aad = new GamePadInput();
+    }
+
+    private static string questionTitle = string.Empty;
+
+    /// <summary>
+    /// Sets the title the following aai questions show.
+    /// </summary>
+    public static void axc(string title)
+    {
+        questionTitle = title;
+    }
+
+    /// <summary>
+    /// Asks a yes/no question under the title axc set; true for yes.
+    /// </summary>
+    public static bool aai(string question)
+    {
+        return MessageBox.Show(question, questionTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes;
+    }
+}
+
+internal static class Profile
+{
+    /// <summary>The profile and registry key name.</summary>
+    public static string pi = "BariBariFutsal";
+}
+
+internal enum InputMode
+{
+    Keyboard,
+    Pad
+}
+
+/// <summary>
+/// Where the program is: the current scene's name.
+/// </summary>
+internal sealed class dr
+{
+    public string apm = string.Empty;
+}
+
+/// <summary>
+/// The voice folder the start found.
+/// </summary>
+internal sealed class dv
+{
+    public string Folder = string.Empty;
+
+    public void aql(string folder)
+    {
+        this.Folder = folder;
+    }
+}
+
+/// <summary>
+/// Slot layouts: each entry is one layout folder under a channel's folder.
+/// </summary>
+public sealed class dd
+{
+    public sealed class de
+    {
+        /// <summary>The layout's label, its folder name.</summary>
+        public string akg;
+    }
+}
+
+/// <summary>
+/// The program's log: one line a call, appended to log.txt in the program's folder.
+/// </summary>
+internal sealed class aw
+{
+    public string LogPath = Path.Combine(Application.StartupPath, "log.txt");
+
+    public void Write(string line)
+    {
+        try
+        {
+            File.AppendAllText(this.LogPath, DateTime.Now.ToString("s") + " " + line + Environment.NewLine);
+        }
+        catch (IOException)
+        {
+        }
+    }
+
+    public void pg(string path)
+    {
+        this.pg(new string[] { path });
+    }
+
+    public void pg(string[] paths)
+    {
+        foreach (string path in paths)
+        {
+            if (File.Exists(path))
+            {
+                File.Delete(path);
+            }
+        }
+    }
+}
+
+/// <summary>
+/// The UI text table: lines "group,index,text" read from a UTF-8 file.
+/// </summary>
+internal sealed class bq
+{
+    private Dictionary<long, string> texts = new Dictionary<long, string>();
+
+    public void tc(string path)
+    {
+        this.texts.Clear();
+        if (!File.Exists(path))
+        {
+            return;
+        }
+        foreach (string line in File.ReadAllLines(path, System.Text.Encoding.UTF8))
+        {
+            string[] fields = line.Split(new char[] { ',' }, 3);
+            int group, index;
+            if (fields.Length == 3 && int.TryParse(fields[0], out group) && int.TryParse(fields[1], out index))
+            {
+                this.texts[Key(group, index)] = fields[2].Replace("\\n", "\n");
+            }
+        }
+    }
+
+    /// <summary>
+    /// An empty string when the table has no such entry.
+    /// </summary>
+    public string GetText(int group, int index)
+    {
+        return this.tc(group, index, string.Empty);
+    }
+
+    public string tc(int group, int index, string fallback)
+    {
+        string text;
+        return this.texts.TryGetValue(Key(group, index), out text) ? text : fallback;
+    }
+
+    private static long Key(int group, int index)
+    {
+        return ((long)group << 32) | (uint)index;
+    }
+}

@@ -1,0 +1,49 @@
+using System.Drawing;
+using System.Windows.Forms;
+
+/// <summary>
+/// Shows two lines of information (su above sv) with an OK button.
+/// </summary>
+internal sealed class InfoDialog : Form
+{
+    public string su = string.Empty;
+    public string sv = string.Empty;
+    private readonly Label label = new Label();
+
+    public InfoDialog()
+    {
+        Button ok = new Button();
+        ok.Text = "OK";
+        ok.DialogResult = DialogResult.OK;
+        ok.Dock = DockStyle.Bottom;
+        this.label.Dock = DockStyle.Fill;
+        this.Controls.Add(this.label);
+        this.Controls.Add(ok);
+        this.AcceptButton = ok;
+        this.ClientSize = new Size(360, 160);
+        this.Load += (sender, e) => this.label.Text = this.su + "\n" + this.sv;
+    }
+}
+
+/// <summary>
+/// Asks for the player's name sent with a record; pm holds it after OK.
+/// </summary>
+internal sealed class PlayerPickDialog : Form
+{
+    public string pm = string.Empty;
+    private readonly TextBox nameBox = new TextBox();
+
+    public PlayerPickDialog()
+    {
+        Button ok = new Button();
+        ok.Text = "OK";
+        ok.DialogResult = DialogResult.OK;
+        ok.Dock = DockStyle.Bottom;
+        this.nameBox.Dock = DockStyle.Top;
+        this.Controls.Add(this.nameBox);
+        this.Controls.Add(ok);
+        this.AcceptButton = ok;
+        this.ClientSize = new Size(300, 80);
+        this.FormClosing += (sender, e) => this.pm = this.nameBox.Text;
+    }
+}
