@@ -128,7 +128,7 @@ internal static class AppState
 internal static class Profile
 {
     /// <summary>The profile and registry key name.</summary>
-    public static string pi = "BariBariFutsal";
+    public static string pi = "Futsal";
 }
 
 internal enum InputMode
