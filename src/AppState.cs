@@ -171,11 +171,11 @@ public sealed class dd
 }
 
 /// <summary>
-/// The program's log: one line a call, appended to log.txt in the program's folder.
+/// The program's log: one line a call, appended to futsal.log in the temp folder.
 /// </summary>
 internal sealed class aw
 {
-    public string LogPath = Path.Combine(Application.StartupPath, "log.txt");
+    public string LogPath = Path.Combine(Path.GetTempPath(), "futsal.log");
 
     public void Write(string line)
     {

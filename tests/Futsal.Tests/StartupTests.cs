@@ -1,0 +1,145 @@
+using System.Diagnostics;
+using System.IO;
+using System.Windows.Forms;
+using Xunit;
+
+[Collection("program")]
+public class StartupTests
+{
+    [Fact]
+    public void TryStartFillsTheStateFromTheFirstProfileWhenTheSavedOneIsMissing()
+    {
+        AppState.yz = Application.StartupPath;
+        RegistrySettings settings = new RegistrySettings();
+        settings.BaseKeyName = Profile.pi;
+        settings.OpenKeys();
+        settings.SelectedProfile = "Gone";
+        settings.PlayCount = 1;
+        settings.SaveSettings();
+        Directory.CreateDirectory(Path.Combine(TestWorld.DataFolder, "Zulu"));
+
+        TestWorld.Start();
+
+        Assert.Equal("Futsal", AppState.ScrollState.SelectedProfile);
+        Assert.Equal(2, AppState.ScrollState.PlayCount);
+        Assert.EndsWith("\\data\\Futsal", AppState.zc);
+        Assert.Equal(AppState.zc + "\\voice\\", AppState.Navigation.abk);
+        Assert.Equal(AppState.zc + "\\image\\", AppState.zv.abk);
+        // The UI text table shipped in data/Futsal/text.
+        Assert.Equal("フットサル", AppState.Messages.GetText(1, 1));
+        Assert.Equal(string.Empty, AppState.Messages.GetText(1, 999));
+        Assert.EndsWith("bgm_config\\", AppState.DataPath);
+        Assert.Equal(InputMode.Keyboard, AppState.CurrentInputMode);
+        Assert.Equal("game_title", AppState.zz.apm);
+        Assert.NotNull(AppState.aac);
+        Assert.NotNull(AppState.aad);
+        Assert.Equal(new[] { "Futsal", "Zulu" }, AppState.axa().ToArray());
+        Assert.True(AppState.aah("Gone"));
+        Assert.False(AppState.aah("Zulu"));
+        Directory.Delete(Path.Combine(TestWorld.DataFolder, "Zulu"));
+    }
+
+    [Fact]
+    public void TheStartCommandRunsThroughTryStartAndStopsWhereTeamFilesAreReadBack()
+    {
+        // Not the first run, so no question box waits for an answer.
+        AppState.yz = Application.StartupPath;
+        RegistrySettings settings = new RegistrySettings();
+        settings.BaseKeyName = Profile.pi;
+        settings.OpenKeys();
+        settings.PlayCount = 1;
+        settings.SaveSettings();
+
+        ProcessStartInfo start = new ProcessStartInfo("mono", "bin/Futsal.exe");
+        start.WorkingDirectory = TestWorld.Root;
+        start.EnvironmentVariables["MONO_IOMAP"] = "all";
+        start.UseShellExecute = false;
+        start.RedirectStandardError = true;
+        start.RedirectStandardOutput = true;
+        using (Process program = Process.Start(start))
+        {
+            string output = program.StandardOutput.ReadToEnd() + program.StandardError.ReadToEnd();
+            Assert.True(program.WaitForExit(60000));
+            // SaveAll writes the team file, then LoadTeams looks for a marker that only the
+            // hidden string table holds.
+            Assert.NotEqual(0, program.ExitCode);
+            Assert.Contains("SaveDataStore.LoadTeams", output);
+            Assert.Contains("Program.Main", output);
+        }
+    }
+
+    [Fact]
+    public void TryStartRefusesWhileAnotherCopyRuns()
+    {
+        // A process under this process's name, as a second copy of the program would be.
+        string name = Process.GetCurrentProcess().ProcessName;
+        string folder = Path.Combine(Path.GetTempPath(), "second-copy");
+        Directory.CreateDirectory(folder);
+        string copy = Path.Combine(folder, name);
+        File.Copy("/bin/sleep", copy, true);
+        Process.Start("chmod", "+x " + copy).WaitForExit();
+        using (Process other = Process.Start(copy, "30"))
+        {
+            try
+            {
+                Assert.False(new Launcher().TryStart(2));
+            }
+            finally
+            {
+                other.Kill();
+            }
+        }
+    }
+
+    [Fact]
+    public void SettingsReadBackUnderTheirPairedNames()
+    {
+        AppState.yz = Application.StartupPath;
+        RegistrySettings settings = new RegistrySettings();
+        settings.BaseKeyName = "FutsalSettingsTest";
+        settings.OpenKeys();
+        settings.UserName = "name";
+        settings.Field3Value = "club";
+        settings.Rank = 7;
+        settings.AutoRestore = true;
+        settings.LastVersion = -150;
+        settings.SlotSources[1] = 3;
+        settings.SlotLabels[1] = "B";
+        settings.SaveSettings();
+
+        RegistrySettings read = new RegistrySettings();
+        read.BaseKeyName = "FutsalSettingsTest";
+        read.OpenKeys();
+        read.LoadSettings();
+        Assert.Equal("name", read.UserName);
+        Assert.Equal("club", read.Field3Value);
+        Assert.Equal(7, read.Rank);
+        Assert.True(read.AutoRestore);
+        Assert.Equal(-150, read.LastVersion);
+        Assert.Equal(3, read.SlotSources[1]);
+        Assert.Equal("B", read.SlotLabels[1]);
+    }
+
+    [Fact]
+    public void RefreshSlotsHandsTheStoredLayoutToEachChannel()
+    {
+        TestWorld.Start();
+        string voice = AppState.Navigation.abk.Replace('\\', '/');
+        Directory.CreateDirectory(Path.Combine(voice, "LayoutA"));
+        Directory.CreateDirectory(Path.Combine(voice, "LayoutB"));
+        try
+        {
+            AppState.ScrollState.SlotSources[AppState.zo] = AppState.zj;
+            AppState.ScrollState.SlotLabels[AppState.zo] = "LayoutB";
+            AppState.ScrollState.SlotSources[AppState.zp] = AppState.zh;
+            new Launcher().RefreshSlots();
+            Assert.Equal(AppState.Navigation.abk + "LayoutB\\", AppState.Navigation.KeyPrefix);
+            Assert.Equal(AppState.zv.abk, AppState.zv.KeyPrefix);
+        }
+        finally
+        {
+            Directory.Delete(Path.Combine(voice, "LayoutA"));
+            Directory.Delete(Path.Combine(voice, "LayoutB"));
+        }
+    }
+}
