@@ -1,0 +1,101 @@
+using System;
+using System.Reflection;
+using System.Windows.Forms;
+
+/// <summary>
+/// Drives the program's forms as a player would: key events, and the private state a screen
+/// shows. Dialogs that open meanwhile are answered by a timer inside their modal loop.
+/// </summary>
+internal static class Ui
+{
+    private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+
+    public static void Press(Control control, Keys key)
+    {
+        KeyEventArgs args = new KeyEventArgs(key);
+        typeof(Control).GetMethod("OnKeyDown", Any).Invoke(control, new object[] { args });
+        typeof(Control).GetMethod("OnKeyUp", Any).Invoke(control, new object[] { args });
+    }
+
+    public static object Call(object target, string method, params object[] args)
+    {
+        try
+        {
+            return target.GetType().GetMethod(method, Any).Invoke(target, args);
+        }
+        catch (TargetInvocationException e)
+        {
+            throw e.InnerException;
+        }
+    }
+
+    public static T Get<T>(object target, string field)
+    {
+        for (Type type = target.GetType(); type != null; type = type.BaseType)
+        {
+            FieldInfo info = type.GetField(field, Any);
+            if (info != null)
+            {
+                return (T)info.GetValue(target);
+            }
+        }
+        throw new MissingFieldException(field);
+    }
+
+    public static void Set(object target, string field, object value)
+    {
+        target.GetType().GetField(field, Any).SetValue(target, value);
+    }
+
+    /// <summary>
+    /// Answers every dialog that opens while the action runs: a text box gets the text, then the
+    /// dialog closes with OK. Returns the captions of the dialogs seen.
+    /// </summary>
+    public static System.Collections.Generic.List<string> AnswerDialogs(Form owner, string text, Action action)
+    {
+        var seen = new System.Collections.Generic.List<string>();
+        Timer timer = new Timer();
+        timer.Interval = 50;
+        timer.Tick += (sender, e) =>
+        {
+            foreach (Form form in Application.OpenForms)
+            {
+                if (form == owner || !form.Visible)
+                {
+                    continue;
+                }
+                seen.Add(form.GetType().Name + ":" + Texts(form));
+                foreach (Control control in form.Controls)
+                {
+                    if (control is TextBox)
+                    {
+                        control.Text = text;
+                    }
+                }
+                form.DialogResult = DialogResult.OK;
+                form.Close();
+                break;
+            }
+        };
+        timer.Start();
+        try
+        {
+            action();
+        }
+        finally
+        {
+            timer.Stop();
+        }
+        return seen;
+    }
+
+    private static string Texts(Control control)
+    {
+        string text = control.Text;
+        foreach (Control child in control.Controls)
+        {
+            text += "|" + Texts(child);
+        }
+        return text;
+    }
+}
