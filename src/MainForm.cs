@@ -260,6 +260,7 @@ public sealed partial class MainForm : MainWindow
             {
                 MessageBox.Show(AppState.Messages.GetText(5, 30));
                 this.ShowScreen(MainForm.Screen2.チーム選択);
+                return;
 
             }
             else
@@ -407,7 +408,7 @@ public sealed partial class MainForm : MainWindow
             this.resultPanel.Focus();
         }
         // The screen is recorded last, so OnMenuChosen and the other handlers dispatch on the
-        // screen now shown, including one swapped by the recursive call for a bad team choice.
+        // screen now shown; the recursive call for a bad team choice records its own and returns.
         this.currentScreen = screen;
 
     }

@@ -92,6 +92,14 @@ internal static class Ui
     private static string Texts(Control control)
     {
         string text = control.Text;
+        // Mono's message box draws its text itself and keeps it in a field.
+        foreach (FieldInfo field in control.GetType().GetFields(Any | BindingFlags.DeclaredOnly))
+        {
+            if (field.FieldType == typeof(string))
+            {
+                text += "|" + field.GetValue(control);
+            }
+        }
         foreach (Control child in control.Controls)
         {
             text += "|" + Texts(child);
