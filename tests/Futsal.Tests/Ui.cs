@@ -49,9 +49,14 @@ internal static class Ui
 
     /// <summary>
     /// Answers every dialog that opens while the action runs: a text box gets the text, then the
-    /// dialog closes with OK. Returns the captions of the dialogs seen.
+    /// dialog closes with the answer (OK unless given). Returns the texts of the dialogs seen.
     /// </summary>
     public static System.Collections.Generic.List<string> AnswerDialogs(Form owner, string text, Action action)
+    {
+        return AnswerDialogs(owner, text, DialogResult.OK, action);
+    }
+
+    public static System.Collections.Generic.List<string> AnswerDialogs(Form owner, string text, DialogResult answer, Action action)
     {
         var seen = new System.Collections.Generic.List<string>();
         Timer timer = new Timer();
@@ -72,7 +77,7 @@ internal static class Ui
                         control.Text = text;
                     }
                 }
-                form.DialogResult = DialogResult.OK;
+                form.DialogResult = answer;
                 form.Close();
                 break;
             }
