@@ -25,7 +25,8 @@ internal static class Ui
         }
         catch (TargetInvocationException e)
         {
-            throw e.InnerException;
+            System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+            throw;
         }
     }
 
