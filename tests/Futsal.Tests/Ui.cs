@@ -19,9 +19,14 @@ internal static class Ui
 
     public static object Call(object target, string method, params object[] args)
     {
+        Type type = target.GetType();
+        while (type.GetMethod(method, Any | BindingFlags.DeclaredOnly) == null)
+        {
+            type = type.BaseType;
+        }
         try
         {
-            return target.GetType().GetMethod(method, Any).Invoke(target, args);
+            return type.GetMethod(method, Any | BindingFlags.DeclaredOnly).Invoke(target, args);
         }
         catch (TargetInvocationException e)
         {

@@ -1,0 +1,165 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using Xunit;
+
+[Collection("program")]
+public class NetworkTests
+{
+    /// <summary>
+    /// Hands the window a WM_COPYDATA message as the companion sends it (dwData the kind), then
+    /// lets the poll timer read it. This companion gives no window of its own (wParam 0), so what
+    /// the game sends it waits on cf's Outbox, where the test reads it.
+    /// </summary>
+    private static void FromCompanion(MainForm form, int kind, byte[] bytes)
+    {
+        IntPtr data = Marshal.AllocHGlobal(bytes.Length);
+        IntPtr copy = Marshal.AllocHGlobal(IntPtr.Size * 3);
+        try
+        {
+            Marshal.Copy(bytes, 0, data, bytes.Length);
+            Marshal.WriteIntPtr(copy, 0, (IntPtr)kind);
+            Marshal.WriteInt32(copy, IntPtr.Size, bytes.Length);
+            Marshal.WriteIntPtr(copy, IntPtr.Size * 2, data);
+            object[] message = { Message.Create(form.Handle, 0x004A, IntPtr.Zero, copy) };
+            typeof(MainWindow).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, message);
+        }
+        finally
+        {
+            Marshal.FreeHGlobal(copy);
+            Marshal.FreeHGlobal(data);
+        }
+        Ui.Call(form, "PollTimer_Tick", null, EventArgs.Empty);
+    }
+
+    [Fact]
+    public void ACompanionSessionBeginsAndThePeersTeamChoiceStartsTheMatch()
+    {
+        using (MainForm form = MainWindowTests.Open())
+        {
+            // Kind 11: the session begins, this side hosting. MainForm then loads the team data,
+            // which stops where the team file is read back by hidden markers.
+            Exception stop = Assert.ThrowsAny<Exception>(() => FromCompanion(form, 11, new byte[] { 1, 0 }));
+            Assert.Contains("SaveDataStore.LoadTeams", stop.StackTrace);
+            Assert.Contains("MainForm.OnSessionBegun", stop.StackTrace);
+            Assert.True(NetFlags.hm);
+            Assert.True(NetFlags.hl);
+            Assert.True(form.Session.isDirty);
+            Assert.Empty(AppState.aac.ye);
+
+            // The host picks the team, which goes to the peer, and waits.
+            Program.Session.Teams = new FixtureBuilder().CreateTeams();
+            AppState.aac.Outbox.Clear();
+            Ui.Call(form, "ShowScreen", MainForm.Screen2.チーム選択);
+            MainWindowTests.Choose(form, 4);
+            Assert.Equal(MainForm.Screen2.ネット待ち, MainWindowTests.Screen(form));
+            // What the game sent, read back as the peer reads it: kind 0, then slot, mode, team.
+            cf.ch sent = Assert.Single(AppState.aac.Outbox);
+            Assert.Equal(0, sent.yq);
+            AppState.aac.ye.Add(sent);
+            int kind = -1, reserved = 0, slot = -1, mode = -1;
+            int[] values = null;
+            Assert.True(form.Session.TryReceivePacked(ref kind, ref reserved, ref slot, ref mode, ref values));
+            Assert.Equal(new[] { 0, 0, ViewModes.Single, 4 }, new[] { kind, slot, mode, values[0] });
+
+            // Kind 12: the peer's choice; with both in, the match starts (and stops where the
+            // player files are read back).
+            stop = Assert.ThrowsAny<Exception>(() => FromCompanion(form, 12, Geometry.oi(new[] { 0, ViewModes.Single, 9 })));
+            Assert.Contains("MatchScreen.StartMatch", stop.StackTrace);
+            Assert.Contains("MainForm.OnRecordEvent", stop.StackTrace);
+            Assert.Equal(new[] { 4, 9 }, Ui.Get<int[]>(form, "teamNos"));
+            NetFlags.hm = false;
+            NetFlags.hl = false;
+        }
+    }
+
+    [Fact]
+    public void ARecordSentFromTheRecordsScreenReachesTheRankingServer()
+    {
+        string log = Path.GetTempFileName();
+        int port = FreePort();
+        using (Process server = Process.Start("python3", Path.Combine(TestWorld.Root, "stubs", "ranking_server.py") + " --port " + port + " --log " + log))
+        {
+            try
+            {
+                WaitForPort(port);
+                PresetCodes.apy = "http://127.0.0.1:" + port + "/record";
+                using (MainForm form = MainWindowTests.Open())
+                {
+                    AppState.ScrollState.Field3Value = "FC Test";
+                    MatchScreen match = Ui.Get<MatchScreen>(form, "matchScreen");
+                    match.ResetMatchState();
+                    Team[] teams = MatchTests.Teams(match);
+                    teams[0].SetData(Program.Session.Teams[2]);
+                    teams[1].SetData(Program.Session.Teams[5]);
+                    teams[0].data.tokuten = 3;
+                    teams[1].data.tokuten = 1;
+                    Ui.Set(form, "playMode", MainForm.PlayMode.その他);
+                    Ui.Call(form, "ShowScreen", MainForm.Screen2.ネット記録);
+                    var dialogs = Ui.AnswerDialogs(form, "Kenta", () => MainWindowTests.Choose(form, 82));
+                    // The name is asked for; the reply is read with an encoding the hidden string
+                    // table names, so the client reads none and says the record was not sent.
+                    Assert.Contains(dialogs, text => text.StartsWith("PlayerPickDialog"));
+                    Assert.Contains(dialogs, text => text.Contains("記録を送れませんでした。"));
+                    Assert.Equal(MainForm.Screen2.TOPメニュー, MainWindowTests.Screen(form));
+                }
+                string request = Assert.Single(File.ReadAllLines(log));
+                Assert.StartsWith("/record", request);
+                Assert.Contains("Kenta", request);
+                Assert.Contains("FC%20Test", request);
+                Assert.Contains("3", request);
+            }
+            finally
+            {
+                server.Kill();
+                File.Delete(log);
+            }
+        }
+    }
+
+    [Fact]
+    public void PageAddressesCarryTheIdPartsAndTheProfile()
+    {
+        TestWorld.Start();
+        PresetCodes.apw = "http://127.0.0.1/one";
+        PresetCodes.apx = "http://127.0.0.1/two";
+        WebApiClient client = new WebApiClient();
+        Assert.StartsWith("http://127.0.0.1/one", client.GetTemplateUrl(1));
+        Assert.StartsWith("http://127.0.0.1/two", client.GetTemplateUrl(2));
+        Assert.EndsWith(Profile.pi, client.GetTemplateUrl(2));
+        // A reply whose length does not match is refused; no reply at all is empty.
+        Assert.Equal(string.Empty, client.FetchWithRetry("http://127.0.0.1:1/none"));
+    }
+
+    private static int FreePort()
+    {
+        TcpListener listener = new TcpListener(System.Net.IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
+    private static void WaitForPort(int port)
+    {
+        for (int i = 0; i < 100; i++)
+        {
+            try
+            {
+                using (TcpClient client = new TcpClient("127.0.0.1", port))
+                {
+                    return;
+                }
+            }
+            catch (SocketException)
+            {
+                System.Threading.Thread.Sleep(50);
+            }
+        }
+        throw new TimeoutException("ranking server stand-in did not start");
+    }
+}
