@@ -121,6 +121,48 @@ public class StartupTests
     }
 
     [Fact]
+    public void TheFirstRunAsksWhetherToRestoreAutomatically()
+    {
+        TestWorld.Start();
+        AppState.ScrollState.PlayCount = 0;
+        AppState.ScrollState.AutoRestore = false;
+        AppState.ScrollState.SaveSettings();
+        bool started = false;
+        var asked = Ui.AnswerDialogs(null, string.Empty, DialogResult.Yes, () => started = new Launcher().TryStart(2));
+        Assert.True(started);
+        Assert.Contains(asked, text => text.Contains("次から自動で再開しますか？"));
+        Assert.True(AppState.ScrollState.AutoRestore);
+        Assert.Equal(2, AppState.ScrollState.PlayCount);
+    }
+
+    [Fact]
+    public void TheSlotQuestionsOfferThePickFromTheLayoutList()
+    {
+        TestWorld.Start();
+        string voice = AppState.Navigation.abk.Replace('\\', '/');
+        Directory.CreateDirectory(Path.Combine(voice, "LayoutA"));
+        Directory.CreateDirectory(Path.Combine(voice, "LayoutB"));
+        try
+        {
+            // "No split?" no; "pick from the list?" yes; the list's first row, OK.
+            var asked = Ui.AnswerDialogs(null, string.Empty, new[] { DialogResult.No, DialogResult.Yes, DialogResult.OK },
+                () => Assert.True(new Launcher().ProcessSlot(AppState.zo)));
+            Assert.Equal(3, asked.Count);
+            Assert.Contains("ファイル分けしない", asked[0]);
+            Assert.Contains("音声の設定", asked[0]);
+            Assert.StartsWith("SelectionDialog", asked[2]);
+            Assert.Equal(AppState.zj, AppState.ScrollState.SlotSources[AppState.zo]);
+            Assert.Equal("LayoutA", AppState.ScrollState.SlotLabels[AppState.zo]);
+            Assert.Equal(AppState.Navigation.abk + "LayoutA\\", AppState.Navigation.KeyPrefix);
+        }
+        finally
+        {
+            Directory.Delete(Path.Combine(voice, "LayoutA"));
+            Directory.Delete(Path.Combine(voice, "LayoutB"));
+        }
+    }
+
+    [Fact]
     public void RefreshSlotsHandsTheStoredLayoutToEachChannel()
     {
         TestWorld.Start();

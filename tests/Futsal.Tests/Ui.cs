@@ -55,7 +55,7 @@ internal static class Ui
 
     /// <summary>
     /// Answers every dialog that opens while the action runs: a text box gets the text, then the
-    /// dialog closes with the answer (OK unless given). Returns the texts of the dialogs seen.
+    /// answer's button is pressed (OK unless given). Returns the texts of the dialogs seen.
     /// </summary>
     public static System.Collections.Generic.List<string> AnswerDialogs(Form owner, string text, Action action)
     {
@@ -63,6 +63,14 @@ internal static class Ui
     }
 
     public static System.Collections.Generic.List<string> AnswerDialogs(Form owner, string text, DialogResult answer, Action action)
+    {
+        return AnswerDialogs(owner, text, new[] { answer }, action);
+    }
+
+    /// <summary>
+    /// The answers go to the dialogs in the order they open; the last one answers the rest.
+    /// </summary>
+    public static System.Collections.Generic.List<string> AnswerDialogs(Form owner, string text, DialogResult[] answers, Action action)
     {
         var seen = new System.Collections.Generic.List<string>();
         Timer timer = new Timer();
@@ -76,15 +84,29 @@ internal static class Ui
                     continue;
                 }
                 seen.Add(form.GetType().Name + ":" + Texts(form));
+                DialogResult answer = answers[Math.Min(seen.Count - 1, answers.Length - 1)];
+                Button press = null;
                 foreach (Control control in form.Controls)
                 {
                     if (control is TextBox)
                     {
                         control.Text = text;
                     }
+                    if (control is Button && control.Text == answer.ToString())
+                    {
+                        press = (Button)control;
+                    }
                 }
-                form.DialogResult = answer;
-                form.Close();
+                // The button a player would press, where the dialog has one.
+                if (press != null)
+                {
+                    press.PerformClick();
+                }
+                if (form.Visible)
+                {
+                    form.DialogResult = answer;
+                    form.Close();
+                }
                 break;
             }
         };
