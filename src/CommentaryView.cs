@@ -40,13 +40,13 @@ internal sealed class CommentaryView
     public void ShowText(string text)
     {
         this.Text = text;
-        this.Redraw();
+        this.dispmenu();
     }
 
     public void UpdateGraph(LeagData[] rows)
     {
         this.Rows = rows;
-        this.Redraw();
+        this.dispmenu();
     }
 
     /// <summary>
@@ -80,10 +80,5 @@ internal sealed class CommentaryView
             }
             g.DrawString(this.Text, this.font, Brushes.White, 10f, y + 20f);
         }
-    }
-
-    private void Redraw()
-    {
-        this.dispmenu();
     }
 }

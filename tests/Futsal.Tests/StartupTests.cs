@@ -138,11 +138,7 @@ public class StartupTests
     [Fact]
     public void TheSlotQuestionsOfferThePickFromTheLayoutList()
     {
-        TestWorld.Start();
-        string voice = AppState.Navigation.abk.Replace('\\', '/');
-        Directory.CreateDirectory(Path.Combine(voice, "LayoutA"));
-        Directory.CreateDirectory(Path.Combine(voice, "LayoutB"));
-        try
+        WithLayouts(() =>
         {
             // "No split?" no; "pick from the list?" yes; the list's first row, OK.
             var asked = Ui.AnswerDialogs(null, string.Empty, new[] { DialogResult.No, DialogResult.Yes, DialogResult.OK },
@@ -154,22 +150,13 @@ public class StartupTests
             Assert.Equal(AppState.zj, AppState.ScrollState.SlotSources[AppState.zo]);
             Assert.Equal("LayoutA", AppState.ScrollState.SlotLabels[AppState.zo]);
             Assert.Equal(AppState.Navigation.abk + "LayoutA\\", AppState.Navigation.KeyPrefix);
-        }
-        finally
-        {
-            Directory.Delete(Path.Combine(voice, "LayoutA"));
-            Directory.Delete(Path.Combine(voice, "LayoutB"));
-        }
+        });
     }
 
     [Fact]
     public void RefreshSlotsHandsTheStoredLayoutToEachChannel()
     {
-        TestWorld.Start();
-        string voice = AppState.Navigation.abk.Replace('\\', '/');
-        Directory.CreateDirectory(Path.Combine(voice, "LayoutA"));
-        Directory.CreateDirectory(Path.Combine(voice, "LayoutB"));
-        try
+        WithLayouts(() =>
         {
             AppState.ScrollState.SlotSources[AppState.zo] = AppState.zj;
             AppState.ScrollState.SlotLabels[AppState.zo] = "LayoutB";
@@ -177,6 +164,21 @@ public class StartupTests
             new Launcher().RefreshSlots();
             Assert.Equal(AppState.Navigation.abk + "LayoutB\\", AppState.Navigation.KeyPrefix);
             Assert.Equal(AppState.zv.abk, AppState.zv.KeyPrefix);
+        });
+    }
+
+    /// <summary>
+    /// Starts the program with two layouts in the voice folder, LayoutA and LayoutB.
+    /// </summary>
+    private static void WithLayouts(System.Action test)
+    {
+        TestWorld.Start();
+        string voice = AppState.Navigation.abk.Replace('\\', '/');
+        Directory.CreateDirectory(Path.Combine(voice, "LayoutA"));
+        Directory.CreateDirectory(Path.Combine(voice, "LayoutB"));
+        try
+        {
+            test();
         }
         finally
         {
