@@ -68,7 +68,7 @@ internal static class AppState
     public static List<string> axa()
     {
         List<string> names = new List<string>();
-        string folder = Path.Combine(ze ?? Application.StartupPath + "\\..", "data");
+        string folder = Path.Combine(ze, "data");
         if (!Directory.Exists(folder))
         {
             return names;

@@ -136,7 +136,6 @@ internal sealed class cf
     /// </summary>
     public bool yf(int mode, string profile)
     {
-        this.awz(profile);
         byte[] name = System.Text.Encoding.UTF8.GetBytes(profile ?? string.Empty);
         byte[] bytes = new byte[name.Length + 4];
         BitConverter.GetBytes(mode).CopyTo(bytes, 0);

@@ -9,13 +9,11 @@ public class StartupTests
     [Fact]
     public void TryStartFillsTheStateFromTheFirstProfileWhenTheSavedOneIsMissing()
     {
-        AppState.yz = Application.StartupPath;
-        RegistrySettings settings = new RegistrySettings();
-        settings.BaseKeyName = Profile.pi;
-        settings.OpenKeys();
-        settings.SelectedProfile = "Gone";
-        settings.PlayCount = 1;
-        settings.SaveSettings();
+        TestWorld.SaveSettings(Profile.pi, settings =>
+        {
+            settings.SelectedProfile = "Gone";
+            settings.PlayCount = 1;
+        });
         Directory.CreateDirectory(Path.Combine(TestWorld.DataFolder, "Zulu"));
 
         TestWorld.Start();
@@ -43,12 +41,7 @@ public class StartupTests
     public void TheStartCommandRunsThroughTryStartAndStopsWhereTeamFilesAreReadBack()
     {
         // Not the first run, so no question box waits for an answer.
-        AppState.yz = Application.StartupPath;
-        RegistrySettings settings = new RegistrySettings();
-        settings.BaseKeyName = Profile.pi;
-        settings.OpenKeys();
-        settings.PlayCount = 1;
-        settings.SaveSettings();
+        TestWorld.SaveSettings(Profile.pi, settings => settings.PlayCount = 1);
 
         ProcessStartInfo start = new ProcessStartInfo("mono", "bin/Futsal.exe");
         start.WorkingDirectory = TestWorld.Root;
@@ -94,18 +87,16 @@ public class StartupTests
     [Fact]
     public void SettingsReadBackUnderTheirPairedNames()
     {
-        AppState.yz = Application.StartupPath;
-        RegistrySettings settings = new RegistrySettings();
-        settings.BaseKeyName = "FutsalSettingsTest";
-        settings.OpenKeys();
-        settings.UserName = "name";
-        settings.Field3Value = "club";
-        settings.Rank = 7;
-        settings.AutoRestore = true;
-        settings.LastVersion = -150;
-        settings.SlotSources[1] = 3;
-        settings.SlotLabels[1] = "B";
-        settings.SaveSettings();
+        TestWorld.SaveSettings("FutsalSettingsTest", settings =>
+        {
+            settings.UserName = "name";
+            settings.Field3Value = "club";
+            settings.Rank = 7;
+            settings.AutoRestore = true;
+            settings.LastVersion = -150;
+            settings.SlotSources[1] = 3;
+            settings.SlotLabels[1] = "B";
+        });
 
         RegistrySettings read = new RegistrySettings();
         read.BaseKeyName = "FutsalSettingsTest";

@@ -17,13 +17,7 @@ internal static class TestWorld
     {
         CopyFolder(Path.Combine(Root, "data"), DataFolder);
         // Not the first run: the first-run question is a message box.
-        AppState.yz = Application.StartupPath;
-        RegistrySettings settings = new RegistrySettings();
-        settings.BaseKeyName = Profile.pi;
-        settings.OpenKeys();
-        settings.LoadSettings();
-        settings.PlayCount = 2;
-        settings.SaveSettings();
+        SaveSettings(Profile.pi, settings => settings.PlayCount = 2);
         Assert(new Launcher().TryStart(2));
         Program.TeamCommentary = new TeamCommentaryLibrary();
         Program.TeamCommentary.SetKeyPrefix(AppState.TeamVoice.KeyPrefix);
@@ -33,6 +27,20 @@ internal static class TestWorld
         Program.Session = new SaveDataStore();
         Program.Session.DataFolder = AppState.DataPath;
         Program.Session.Teams = new FixtureBuilder().CreateTeams();
+    }
+
+    /// <summary>
+    /// Changes the stored settings under a key name, as the program reads them at start.
+    /// </summary>
+    public static void SaveSettings(string keyName, System.Action<RegistrySettings> change)
+    {
+        AppState.yz = Application.StartupPath;
+        RegistrySettings settings = new RegistrySettings();
+        settings.BaseKeyName = keyName;
+        settings.OpenKeys();
+        settings.LoadSettings();
+        change(settings);
+        settings.SaveSettings();
     }
 
     /// <summary>
