@@ -45,6 +45,11 @@ public class MainWindowTests
             ToolStripMenuItem tools = (ToolStripMenuItem)menu.Items[4];
             Assert.Equal("ツール", tools.Text);
             Assert.Equal("音声と画像の設定", tools.DropDownItems[6].Text);
+            // The pad (the stand-in reports none) has its buttons bound to the game's keys.
+            Assert.False(AppState.aad.Connected);
+            Assert.Equal(Keys.A, AppState.aad.StartKey);
+            Assert.Equal(Keys.Return, AppState.aad.RightShoulderKey);
+            Assert.Contains(Keys.V, AppState.aad.WatchedKeys);
             // The window handle is shared for other programs.
             Assert.Equal((int)form.Handle, Ui.Get<object>(form, "channel") is RemoteChannel channel ? channel.sharedState.rp()[0] : 0);
         }
