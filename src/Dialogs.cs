@@ -12,14 +12,9 @@ internal sealed class InfoDialog : Form
 
     public InfoDialog()
     {
-        Button ok = new Button();
-        ok.Text = "OK";
-        ok.DialogResult = DialogResult.OK;
-        ok.Dock = DockStyle.Bottom;
         this.label.Dock = DockStyle.Fill;
         this.Controls.Add(this.label);
-        this.Controls.Add(ok);
-        this.AcceptButton = ok;
+        OkButton.AddTo(this);
         this.ClientSize = new Size(360, 160);
         this.Load += (sender, e) => this.label.Text = this.su + "\n" + this.sv;
     }
@@ -35,15 +30,26 @@ internal sealed class PlayerPickDialog : Form
 
     public PlayerPickDialog()
     {
+        this.nameBox.Dock = DockStyle.Top;
+        this.Controls.Add(this.nameBox);
+        OkButton.AddTo(this);
+        this.ClientSize = new Size(300, 80);
+        this.FormClosing += (sender, e) => this.pm = this.nameBox.Text;
+    }
+}
+
+/// <summary>
+/// The OK button along the bottom of a dialog, which Enter presses.
+/// </summary>
+internal static class OkButton
+{
+    public static void AddTo(Form form)
+    {
         Button ok = new Button();
         ok.Text = "OK";
         ok.DialogResult = DialogResult.OK;
         ok.Dock = DockStyle.Bottom;
-        this.nameBox.Dock = DockStyle.Top;
-        this.Controls.Add(this.nameBox);
-        this.Controls.Add(ok);
-        this.AcceptButton = ok;
-        this.ClientSize = new Size(300, 80);
-        this.FormClosing += (sender, e) => this.pm = this.nameBox.Text;
+        form.Controls.Add(ok);
+        form.AcceptButton = ok;
     }
 }

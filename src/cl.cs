@@ -231,7 +231,7 @@ public sealed class cl
 
     public int PlayOnce(string name)
     {
-        return this.player.Play(this.abk + name);
+        return this.Play(name);
     }
 
     public int Play(string name)
