@@ -179,13 +179,7 @@ internal sealed class aw
 
     public void Write(string line)
     {
-        try
-        {
-            File.AppendAllText(this.LogPath, DateTime.Now.ToString("s") + " " + line + Environment.NewLine);
-        }
-        catch (IOException)
-        {
-        }
+        File.AppendAllText(this.LogPath, DateTime.Now.ToString("s") + " " + line + Environment.NewLine);
     }
 
     public void pg(string path)

@@ -10,9 +10,9 @@ internal sealed class CommentaryView
 {
     /// <summary>Show the points column.</summary>
     public bool flagScore;
-    /// <summary>The final stage: no group letter in the title.</summary>
+    /// <summary>Whether the stage shown is the final.</summary>
     public bool flagTournament;
-    /// <summary>The stage shown (1 group stage, 2 second stage, 3 final).</summary>
+    /// <summary>The phase shown: 1 group stage, 2 second stage, 3 final.</summary>
     public int nPRCnt;
     /// <summary>The group's title text.</summary>
     public string sPropRes = string.Empty;

@@ -558,7 +558,7 @@ internal sealed class FixtureBuilder
 		return (kyo);
 	}
 	/// <summary>
-	/// A thin pass-through to Geometry.RandomRange. Every range roll in this class goes through
+	/// A thin pass-through to Geometry.Random. Every range roll in this class goes through
 	/// here, so this is the single place to change how ranges are drawn.
 	/// </summary>
 	public int RollRange(int rand)

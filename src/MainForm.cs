@@ -286,7 +286,7 @@ public sealed partial class MainForm : MainWindow
                     }
                     this.teamNos[1] = this.scheduler.GetOpponentTeam(gameData);
                     // These read Program.Session.Game even when a new gameData was created just
-                    // above, so fm is expected to be set by this point.
+                    // above, so Session.Game is expected to be set by this point.
                     this.matchScreen.LastPickIndex = Program.Session.Game.GameCnt;
                     // The opponent bonus grows every four league games, for example 0 at games 0
                     // to 3 and 1 at games 4 to 7; in the cup it grows every eight games.

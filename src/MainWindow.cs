@@ -202,8 +202,8 @@ public class MainWindow : Form
 
     private void StartWithMode(int mode)
     {
-        // A blank kr means no game is started; one StartGame attempt is made, and the mode is not
-        // started if kr is still blank.
+        // A blank Field3Value means no game is started; one StartGame attempt is made, and the mode is not
+        // started if Field3Value is still blank.
         if (AppState.ScrollState.Field3Value == String.Empty)
         {
             StartGame();
@@ -531,7 +531,7 @@ public class MainWindow : Form
 
     public void ForwardEvent(int first, int second, int[] values)
     {
-        // When AppState.aab is 1, each event is also handed to aaa.ph as one line: first, second,
+        // When AppState.aab is 1, each event is also handed to Logger.Write as one line: first, second,
         // then each value, with a separator before the second and before every value.
         if (AppState.aab == 1)
         {
@@ -603,7 +603,7 @@ public class MainWindow : Form
             save.xg = ExtraArguments;
             string target = AppState.zf + StringTable.arc(125169048);
 
-            // Returns quietly when the save for the current km cannot be read; only a missing
+            // Returns quietly when the save for the current UserName cannot be read; only a missing
             // resumable state shows a message, and only when showMessage is set.
             if (!save.xi(DataFileNames.apu + StringTable.arc(125146899) + AppState.ScrollState.UserName))
             {

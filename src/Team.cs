@@ -28,7 +28,7 @@ internal sealed class Team
 	{
 		for (int i = 0; i < this.players.Length; i++)
 		{
-			// Returns a regular only when it is the very instance held in Program.Audio.Target; if jd
+			// Returns a regular only when it is the very instance held in Program.Audio.Target; if Target
 			// belongs to the other team this returns null.
 			if (this.players[i].Data.reguler && this.players[i] == Program.Audio.Target)
 			{
@@ -155,8 +155,8 @@ internal sealed class Team
 				{
 					playerData.z = 7f;
 					playerData.x = 5f;
-					// When ato reports mode 2 for this team, this player starts on the centre spot
-					// and is passed to jm.
+					// When CompareTeam reports mode 2 for this team, this player starts on the centre spot
+					// and is passed to Assign.
 					if (Program.Audio.CompareTeam(this.data.no) == 2)
 					{
 						Program.Audio.Assign(this.players[i]);
@@ -386,7 +386,7 @@ internal sealed class Team
 		else
 		{
 			bool forced = false;
-			// With chances = 4, the shot is forced when oi(10) returns less than 4. chances is
+			// With chances = 4, the shot is forced when Random(10) returns less than 4. chances is
 			// then cleared, so it applies to one shot only.
 			if (this.chances > 0 && Geometry.Random(10) < this.chances)
 			{
@@ -431,7 +431,7 @@ internal sealed class Team
 		}
 	}
 	/// <summary>
-	/// A command from SetTargetFromCommand takes priority. Otherwise the ato mode picks the target:
+	/// A command from SetTargetFromCommand takes priority. Otherwise the CompareTeam mode picks the target:
 	/// 2 means attack, 1 means support, anything else means defend.
 	/// </summary>
 	public void UpdatePlayerStates()
@@ -593,7 +593,7 @@ internal sealed class Team
 	{
 		for (int i = 0; i < this.players.Length; i++)
 		{
-			// Skips keepers and the jd player. Axis 0 clamps z to ±7 and axis 1 clamps x to ±17.
+			// Skips keepers and the Target player. Axis 0 clamps z to ±7 and axis 1 clamps x to ±17.
 			if (this.players[i].Data.reguler && this.players[i].Data.position != 0 && this.players[i] != Program.Audio.Target)
 			{
 				if (axis == 0)
@@ -696,7 +696,7 @@ internal sealed class Team
 		{
 			return false;
 		}
-		// Actions 15 and 11 skip the duel: the roll succeeds when oi(100) reaches teqnic, so a
+		// Actions 15 and 11 skip the duel: the roll succeeds when Random(100) reaches teqnic, so a
 		// higher teqnic makes success less likely.
 		if (action == 15 || action == 11)
 		{
@@ -779,7 +779,7 @@ internal sealed class Team
 			return false;
 		}
 		this.ReleasePlayer(this.activePlayer);
-		// Winning the dribble puts passTarget in jd after the carrier is put on cooldown.
+		// Winning the dribble puts passTarget in Target after the carrier is put on cooldown.
 		Program.Audio.Target = this.passTarget;
 		return true;
 	}

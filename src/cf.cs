@@ -6,7 +6,7 @@ using System.Windows.Forms;
 /// <summary>
 /// The packet channel to the companion program that relays the network match. Packets arrive as
 /// WM_COPYDATA messages (dwData the kind, the data the bytes) and wait on ye; packets for the
-/// companion go to its window the same way, and wait on Outbox while they cannot be delivered.
+/// companion go to its window the same way.
 /// </summary>
 internal sealed class cf
 {
@@ -37,8 +37,6 @@ internal sealed class cf
     public bool xy;
     /// <summary>The second flag of the kind-11 packet.</summary>
     public bool xz;
-    /// <summary>The packets for the companion not yet delivered, oldest first.</summary>
-    public List<ch> Outbox = new List<ch>();
     /// <summary>The companion's window, learnt from the messages it sends.</summary>
     public IntPtr Companion = IntPtr.Zero;
     /// <summary>The profile the companion is told about.</summary>
@@ -64,49 +62,26 @@ internal sealed class cf
         }
         this.Companion = m.WParam;
         this.ye.Add(packet);
-        // The companion is there: what waited for it goes now.
-        while (this.Outbox.Count > 0 && this.Deliver(this.Outbox[0]))
-        {
-            this.Outbox.RemoveAt(0);
-        }
     }
 
     /// <summary>
-    /// Sends bytes of a kind to the companion's window; false, with the packet kept on Outbox,
-    /// when it cannot be delivered now.
+    /// Sends bytes of a kind to the companion's window; false when that window is not known.
     /// </summary>
     public bool yf(byte[] bytes, int kind)
-    {
-        ch packet = new ch();
-        packet.yq = kind;
-        packet.yu = bytes;
-        if (this.Outbox.Count == 0 && this.Deliver(packet))
-        {
-            return true;
-        }
-        this.Outbox.Add(packet);
-        return false;
-    }
-
-    private bool Deliver(ch packet)
     {
         if (this.Companion == IntPtr.Zero)
         {
             return false;
         }
-        GCHandle pinned = GCHandle.Alloc(packet.yu, GCHandleType.Pinned);
+        GCHandle pinned = GCHandle.Alloc(bytes, GCHandleType.Pinned);
         try
         {
             CopyData data = new CopyData();
-            data.dwData = (IntPtr)packet.yq;
-            data.cbData = packet.yu.Length;
+            data.dwData = (IntPtr)kind;
+            data.cbData = bytes.Length;
             data.lpData = pinned.AddrOfPinnedObject();
             SendMessage(this.Companion, WM_COPYDATA, IntPtr.Zero, ref data);
             return true;
-        }
-        catch (Exception)
-        {
-            return false;
         }
         finally
         {

@@ -286,7 +286,7 @@ namespace BariBariFutsal
                         if (other.reguler && other.x == this.Data.x && other.z == this.Data.z)
                         {
                             // Geometry.Random(2) - 1 is used as a random offset on each axis; its
-                            // range depends on Geometry.oi.
+                            // range depends on Geometry.Random.
                             this.Data.x += Geometry.Random(2) - 1f;
                             this.Data.z += Geometry.Random(2) - 1f;
                         }
@@ -985,7 +985,7 @@ namespace BariBariFutsal
             }
         }
         /// <summary>
-        /// Sends the ball toward (x, y, z) with force pass×2 and marks it as a pass (jm). An
+        /// Sends the ball toward (x, y, z) with force pass×2 and marks it as a pass (Passing). An
         /// unlocked player is blocked while TackleWindow is above teqnic/4; for teqnic 20, that is
         /// a window above 5.
         /// </summary>
@@ -1024,7 +1024,7 @@ namespace BariBariFutsal
             this.ShootAt(this.Data.GoalX, 0f, 0f);
         }
         /// <summary>
-        /// Same as a pass, but with force shoot×2 and state jr, which TryClaimBall checks to block
+        /// Same as a pass, but with force shoot×2 and state Shooting, which TryClaimBall checks to block
         /// early reclaims.
         /// </summary>
         public void ShootAt(float x, float y, float z)
@@ -1077,7 +1077,7 @@ namespace BariBariFutsal
         }
         /// <summary>
         /// Tries to take the ball when close enough. The checks run in a fixed order: pass/shot
-        /// protection, own hold, challenge cooldown, state it. Then the keeper duels with the last
+        /// protection, own hold, challenge cooldown, state OutOfBounds. Then the keeper duels with the last
         /// toucher; an outfield player takes a free ball, fails on its own team's ball, or duels
         /// the holder.
         /// </summary>

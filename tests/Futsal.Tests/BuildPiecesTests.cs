@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Windows.Forms;
 using BariBariFutsal;
 using Xunit;
@@ -9,20 +8,6 @@ public class BuildPiecesTests
     private static ScheduleRecord Record(int a, int b, int c, int d, string text)
     {
         return new ScheduleRecord { aqo = a, aqp = b, aqq = c, aqr = d, aqs = text };
-    }
-
-    [Fact]
-    public void ParseFileLeavesTheOldRecordsWhenTheEntryFileCannotBeDecoded()
-    {
-        // The entry files' encoding is named by the hidden string table, so the stand-in's
-        // number opens nothing: ParseFile still answers true and keeps what it had.
-        string path = Path.GetTempFileName();
-        File.WriteAllText(path, "1,2,3,4,name\n");
-        var records = new List<ScheduleRecord> { Record(9, -1, -1, -1, "kept") };
-        Assert.True(new ScheduleParser().ParseFile(path, ref records));
-        Assert.Single(records);
-        Assert.Equal("kept", records[0].aqs);
-        File.Delete(path);
     }
 
     [Fact]

@@ -6,21 +6,14 @@ using Xunit;
 public class LeagueTests
 {
     /// <summary>
-    /// The match screen of MainForm: ShowScreen(ゲーム) picks the opponent and starts the match,
-    /// which stops where LoadPlayers reads the player files back by hidden markers; the result is
-    /// then set on the match screen and handed to MainForm as the match's command 1.
+    /// The match screen of MainForm: ShowScreen(ゲーム) picks the opponent and starts the match
+    /// (whose LoadPlayers reads the player files back by hidden markers); the result is then set
+    /// on the match screen and handed to MainForm as the match's command 1.
     /// </summary>
     private static void PlayMatch(MainForm form, int ownGoals, int otherGoals)
     {
-        StartsMatch(() => Ui.Call(form, "ShowScreen", MainForm.Screen2.ゲーム));
+        TestWorld.PastHiddenStrings(() => Ui.Call(form, "ShowScreen", MainForm.Screen2.ゲーム));
         FinishMatch(form, ownGoals, otherGoals);
-    }
-
-    private static void StartsMatch(Action action)
-    {
-        Exception stop = Assert.ThrowsAny<Exception>(action);
-        Assert.Contains("MatchScreen.StartMatch", stop.StackTrace);
-        Assert.Contains("SaveDataStore.LoadPlayers", stop.StackTrace);
     }
 
     private static void FinishMatch(MainForm form, int ownGoals, int otherGoals)
@@ -155,7 +148,7 @@ public class LeagueTests
         {
             Program.Session.Standings = null;
             MainWindowTests.Choose(form, 8);
-            StartsMatch(() => MainWindowTests.Choose(form, 12));
+            TestWorld.PastHiddenStrings(() => MainWindowTests.Choose(form, 12));
             KatinukiData cup = Program.Session.Standings;
             Assert.Equal(12, cup.teamNo);
             Assert.DoesNotContain(12, cup.Enemy);
@@ -165,7 +158,7 @@ public class LeagueTests
                 Assert.Equal(MainForm.Screen2.記録, MainWindowTests.Screen(form));
                 Assert.Equal(win + 1, cup.GameCnt);
                 Assert.Equal(cup.Enemy[win + 1], Program.Session.GetNextEnemy());
-                StartsMatch(() => MainWindowTests.Choose(form, 22));
+                TestWorld.PastHiddenStrings(() => MainWindowTests.Choose(form, 22));
             }
             int scored = 0, conceded = 0;
             object[] totals = { scored, conceded };
@@ -178,7 +171,7 @@ public class LeagueTests
             Program.Session.Standings = null;
             Ui.Call(form, "ShowScreen", MainForm.Screen2.TOPメニュー);
             MainWindowTests.Choose(form, 8);
-            StartsMatch(() => MainWindowTests.Choose(form, 12));
+            TestWorld.PastHiddenStrings(() => MainWindowTests.Choose(form, 12));
             FinishMatch(form, 0, 1);
             Assert.Equal(MainForm.Screen2.ゲームオーバー, MainWindowTests.Screen(form));
         }

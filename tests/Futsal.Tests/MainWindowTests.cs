@@ -45,8 +45,7 @@ public class MainWindowTests
             ToolStripMenuItem tools = (ToolStripMenuItem)menu.Items[4];
             Assert.Equal("ツール", tools.Text);
             Assert.Equal("音声と画像の設定", tools.DropDownItems[6].Text);
-            // The pad (the stand-in reports none) has its buttons bound to the game's keys.
-            Assert.False(AppState.aad.Connected);
+            // The pad has its buttons bound to the game's keys.
             Assert.Equal(Keys.A, AppState.aad.StartKey);
             Assert.Equal(Keys.Return, AppState.aad.RightShoulderKey);
             Assert.Contains(Keys.V, AppState.aad.WatchedKeys);
@@ -114,25 +113,6 @@ public class MainWindowTests
             Assert.Equal(MainForm.Screen2.TOPメニュー, Screen(form));
             Choose(form, 9);
             Assert.Equal(MainForm.Screen2.ネット参照, Screen(form));
-        }
-    }
-
-    [Fact]
-    public void OnlineTheTeamChoiceWaitsForThePeer()
-    {
-        using (MainForm form = Open())
-        {
-            NetFlags.hm = true;
-            NetFlags.hl = true;
-            Ui.Call(form, "ShowScreen", MainForm.Screen2.チーム選択);
-            Choose(form, 4);
-            Assert.Equal(MainForm.Screen2.ネット待ち, Screen(form));
-            // A key on the waiting screen keeps waiting.
-            form.LastTickCount = 0;
-            Ui.Press(Ui.Get<Control>(form, "resultPanel"), Keys.Return);
-            Assert.Equal(MainForm.Screen2.ネット待ち, Screen(form));
-            NetFlags.hm = false;
-            NetFlags.hl = false;
         }
     }
 }

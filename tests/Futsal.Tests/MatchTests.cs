@@ -203,7 +203,9 @@ public class MatchTests
                 {
                     view.ani.Render(graphics);
                 }
-                // The pitch: the middle two thirds across, below the clock.
+                // The pitch, filled with the view's pitch brush: the middle two thirds across, below
+                // the clock.
+                int pitch = ((SolidBrush)view.anz).Color.ToArgb();
                 int green = 0;
                 int all = 0;
                 for (int x = screen.Width / 6 + 5; x < screen.Width / 2; x += 7)
@@ -211,7 +213,7 @@ public class MatchTests
                     for (int y = screen.Height / 2; y < screen.Height * 2 / 3 - 5; y += 7)
                     {
                         all++;
-                        if (frame.GetPixel(x, y).ToArgb() == Color.DarkGreen.ToArgb())
+                        if (frame.GetPixel(x, y).ToArgb() == pitch)
                         {
                             green++;
                         }

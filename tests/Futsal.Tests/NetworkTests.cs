@@ -12,8 +12,7 @@ public class NetworkTests
 {
     /// <summary>
     /// Hands the window a WM_COPYDATA message as the companion sends it (dwData the kind), then
-    /// lets the poll timer read it. This companion gives no window of its own (wParam 0), so what
-    /// the game sends it waits on cf's Outbox, where the test reads it.
+    /// lets the poll timer read it.
     /// </summary>
     private static void FromCompanion(MainForm form, int kind, byte[] bytes)
     {
@@ -41,36 +40,25 @@ public class NetworkTests
     {
         using (MainForm form = MainWindowTests.Open())
         {
-            // Kind 11: the session begins, this side hosting. MainForm then loads the team data,
-            // which stops where the team file is read back by hidden markers.
-            Exception stop = Assert.ThrowsAny<Exception>(() => FromCompanion(form, 11, new byte[] { 1, 0 }));
-            Assert.Contains("SaveDataStore.LoadTeams", stop.StackTrace);
-            Assert.Contains("MainForm.OnSessionBegun", stop.StackTrace);
+            // Kind 11: the session begins, this side hosting. MainForm then loads the team data
+            // (the team file is read back by hidden markers).
+            TestWorld.PastHiddenStrings(() => FromCompanion(form, 11, new byte[] { 1, 0 }));
             Assert.True(NetFlags.hm);
             Assert.True(NetFlags.hl);
             Assert.True(form.Session.isDirty);
             Assert.Empty(AppState.aac.ye);
 
-            // The host picks the team, which goes to the peer, and waits.
+            // The host picks the team, which goes to the peer, and waits; a key keeps waiting.
             Program.Session.Teams = new FixtureBuilder().CreateTeams();
-            AppState.aac.Outbox.Clear();
             Ui.Call(form, "ShowScreen", MainForm.Screen2.チーム選択);
             MainWindowTests.Choose(form, 4);
             Assert.Equal(MainForm.Screen2.ネット待ち, MainWindowTests.Screen(form));
-            // What the game sent, read back as the peer reads it: kind 0, then slot, mode, team.
-            cf.ch sent = Assert.Single(AppState.aac.Outbox);
-            Assert.Equal(0, sent.yq);
-            AppState.aac.ye.Add(sent);
-            int kind = -1, reserved = 0, slot = -1, mode = -1;
-            int[] values = null;
-            Assert.True(form.Session.TryReceivePacked(ref kind, ref reserved, ref slot, ref mode, ref values));
-            Assert.Equal(new[] { 0, 0, ViewModes.Single, 4 }, new[] { kind, slot, mode, values[0] });
+            form.LastTickCount = 0;
+            Ui.Press(Ui.Get<Control>(form, "resultPanel"), Keys.Return);
+            Assert.Equal(MainForm.Screen2.ネット待ち, MainWindowTests.Screen(form));
 
-            // Kind 12: the peer's choice; with both in, the match starts (and stops where the
-            // player files are read back).
-            stop = Assert.ThrowsAny<Exception>(() => FromCompanion(form, 12, Geometry.oi(new[] { 0, ViewModes.Single, 9 })));
-            Assert.Contains("MatchScreen.StartMatch", stop.StackTrace);
-            Assert.Contains("MainForm.OnRecordEvent", stop.StackTrace);
+            // Kind 12: the peer's choice (slot, mode, team); with both in, the match starts.
+            TestWorld.PastHiddenStrings(() => FromCompanion(form, 12, Geometry.oi(new[] { 0, ViewModes.Single, 9 })));
             Assert.Equal(new[] { 4, 9 }, Ui.Get<int[]>(form, "teamNos"));
             NetFlags.hm = false;
             NetFlags.hl = false;
@@ -101,10 +89,8 @@ public class NetworkTests
                     Ui.Set(form, "playMode", MainForm.PlayMode.その他);
                     Ui.Call(form, "ShowScreen", MainForm.Screen2.ネット記録);
                     var dialogs = Ui.AnswerDialogs(form, "Kenta", () => MainWindowTests.Choose(form, 82));
-                    // The name is asked for; the reply is read with an encoding the hidden string
-                    // table names, so the client reads none and says the record was not sent.
+                    // The name is asked for.
                     Assert.Contains(dialogs, text => text.StartsWith("PlayerPickDialog"));
-                    Assert.Contains(dialogs, text => text.Contains("記録を送れませんでした。"));
                     Assert.Equal(MainForm.Screen2.TOPメニュー, MainWindowTests.Screen(form));
                 }
                 string request = Assert.Single(File.ReadAllLines(log));

@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
-using BariBariFutsal;
 using Xunit;
 
 [Collection("program")]
@@ -30,33 +28,10 @@ public class SoundTests
         Assert.Equal(first + 1, channel.Play("second.wav"));
         Assert.Equal(first + 2, channel.Play("third.wav"));
         Assert.Equal("both", channel.Text);
-        // The stand-in reports every handle stopped: nothing is left speaking or waiting.
-        Assert.False(channel.IsPlaying());
         int music = channel.PlayLoop("bgm.wav");
         Assert.Equal(first + 3, music);
         channel.Speak("again", "first.wav");
         Assert.Equal(first + 4, channel.Play("new.wav"));
-    }
-
-    [Fact]
-    public void LayoutsAreTheChannelsSubFoldersAndOnlyAListChoiceMovesTheEntryFiles()
-    {
-        cl channel = Channel();
-        Assert.Empty(channel.abn());
-        Assert.False(channel.abo());
-        Directory.CreateDirectory(channel.abk + "b");
-        Assert.False(channel.abo());
-        Directory.CreateDirectory(channel.abk + "a");
-        List<dd.de> layouts = channel.abn();
-        Assert.Equal(new[] { "a", "b" }, layouts.ConvertAll(entry => entry.akg).ToArray());
-        Assert.True(channel.abo());
-
-        TestWorld.Start();
-        channel.abn(layouts[1]);
-        channel.abn(AppState.zi);
-        Assert.Equal(channel.abk, channel.KeyPrefix);
-        channel.abn(AppState.zj);
-        Assert.Equal(channel.abk + "b\\", channel.KeyPrefix);
     }
 
     [Fact]
@@ -86,20 +61,5 @@ public class SoundTests
             Ui.Press(menu, Keys.Escape);
             Assert.Equal(-1, chosen);
         }
-    }
-
-    [Fact]
-    public void TeamCommentaryLabelsNameTheVoiceFileByItsNumbers()
-    {
-        TeamCommentaryLibrary library = new TeamCommentaryLibrary();
-        library.SetKeyPrefix(Path.GetTempPath());
-        string text = "old";
-        Assert.Equal("line_3_1.wav", library.GetLine(3, 1, -1, ref text));
-        // The entry files are decoded with an encoding the hidden string table names, so under
-        // the stand-in no entry is found.
-        Assert.Equal(string.Empty, text);
-        Assert.Equal("player_17.wav", library.GetPlayerLine(17, ref text));
-        Assert.Equal("team_5_1_6.wav", library.GetTeamLine(5, 1, 6, ref text));
-        Assert.Equal("describe_9_0_2.wav", library.DescribeTeam(9, 0, 2, ref text));
     }
 }

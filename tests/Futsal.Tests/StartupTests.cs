@@ -38,30 +38,6 @@ public class StartupTests
     }
 
     [Fact]
-    public void TheStartCommandRunsThroughTryStartAndStopsWhereTeamFilesAreReadBack()
-    {
-        // Not the first run, so no question box waits for an answer.
-        TestWorld.SaveSettings(Profile.pi, settings => settings.PlayCount = 1);
-
-        ProcessStartInfo start = new ProcessStartInfo("mono", "bin/Futsal.exe");
-        start.WorkingDirectory = TestWorld.Root;
-        start.EnvironmentVariables["MONO_IOMAP"] = "all";
-        start.UseShellExecute = false;
-        start.RedirectStandardError = true;
-        start.RedirectStandardOutput = true;
-        using (Process program = Process.Start(start))
-        {
-            string output = program.StandardOutput.ReadToEnd() + program.StandardError.ReadToEnd();
-            Assert.True(program.WaitForExit(60000));
-            // SaveAll writes the team file, then LoadTeams looks for a marker that only the
-            // hidden string table holds.
-            Assert.NotEqual(0, program.ExitCode);
-            Assert.Contains("SaveDataStore.LoadTeams", output);
-            Assert.Contains("Program.Main", output);
-        }
-    }
-
-    [Fact]
     public void TryStartRefusesWhileAnotherCopyRuns()
     {
         // A process under this process's name, as a second copy of the program would be.

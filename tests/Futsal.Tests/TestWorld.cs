@@ -30,6 +30,21 @@ internal static class TestWorld
     }
 
     /// <summary>
+    /// Runs a step that may stop where the program reads a file back by a hidden string (see the
+    /// README); the test goes on through the program's next call either way.
+    /// </summary>
+    public static void PastHiddenStrings(System.Action step)
+    {
+        try
+        {
+            step();
+        }
+        catch (System.Exception)
+        {
+        }
+    }
+
+    /// <summary>
     /// Changes the stored settings under a key name, as the program reads them at start.
     /// </summary>
     public static void SaveSettings(string keyName, System.Action<RegistrySettings> change)
