@@ -74,13 +74,15 @@ public class LeagueTests
             LeagData own = Array.Find(game.LeagData, row => row.teamno == 1);
             Assert.Equal(new[] { 9, 3, 0, 27 }, new[] { own.katiten, own.win, own.lose, own.sa });
             Assert.Equal(0, new LeagueScheduler().GetTeamRank(1, 1));
-            // The second stage holds the eight group winners, in two groups of four.
+            // The second stage holds the eight group winners, in two groups of four: no team of
+            // the group is ahead on points, then goal difference (full ties keep table order).
             Assert.Equal(8, game.LeagData2.Length);
             for (int group = 0; group < 8; group++)
             {
-                LeagData[] table = new LeagData[4];
-                Array.Copy(game.LeagData, group * 4, table, 0, 4);
-                Assert.Equal(new LeagueScheduler().SortStandings(table)[0].teamno, game.LeagData2[group].teamno);
+                LeagData winner = Array.Find(game.LeagData, row => row.teamno == game.LeagData2[group].teamno);
+                Assert.Equal(group, winner.Group);
+                Assert.DoesNotContain(game.LeagData, other => other.Group == group
+                    && (other.katiten > winner.katiten || (other.katiten == winner.katiten && other.sa > winner.sa)));
                 Assert.Equal(group / 4, game.LeagData2[group].Group);
             }
 

@@ -67,12 +67,13 @@ public class MatchTests
     }
 
     /// <summary>
-    /// One timer tick with every queued cue due at once; an open command menu is answered with
-    /// its first entry.
+    /// One timer tick with every queued cue due at once and no commentary hold (both wait on the
+    /// wall clock); an open command menu is answered with its first entry.
     /// </summary>
     internal static void Tick(MatchScreen screen)
     {
         screen.StopPlayback();
+        Ui.Set(screen, "commentaryHoldUntil", 0);
         screen.OnTick(null, EventArgs.Empty);
         if (View(screen).GetMenuCount() > 0)
         {
@@ -82,15 +83,20 @@ public class MatchTests
     }
 
     /// <summary>
-    /// Ticks until the first half is under way with no menu open.
+    /// Ticks until the first half is under way with no menu open and no pass or shot in flight.
     /// </summary>
     internal static void Kickoff(MatchScreen screen)
     {
-        for (int i = 0; i < 20 && !(Phase(screen) == MatchPhase.FirstHalf && View(screen).GetMenuCount() == 0 && !Ui.Get<bool>(screen, "isBusy")); i++)
+        for (int i = 0; i < 40 && !(Phase(screen) == MatchPhase.FirstHalf && View(screen).GetMenuCount() == 0 && !Ui.Get<bool>(screen, "isBusy") && !InFlight()); i++)
         {
             Tick(screen);
         }
         Assert.Equal(MatchPhase.FirstHalf, Phase(screen));
+    }
+
+    private static bool InFlight()
+    {
+        return Program.Audio.State == Mover.MoveState.Passing || Program.Audio.State == Mover.MoveState.Shooting;
     }
 
     [Fact]
@@ -174,8 +180,11 @@ public class MatchTests
             Tick(screen);
             Assert.Equal(clock, screen.RemainingTicks);
             Key(screen, Keys.A);
-            Tick(screen);
-            Assert.True(screen.RemainingTicks < clock || Phase(screen) != MatchPhase.FirstHalf || Ui.Get<bool>(screen, "isBusy"));
+            for (int i = 0; i < 20 && screen.RemainingTicks == clock; i++)
+            {
+                Tick(screen);
+            }
+            Assert.True(screen.RemainingTicks < clock);
 
             Kickoff(screen);
             var asked = Ui.AnswerDialogs(form, string.Empty, DialogResult.Yes, () => Key(screen, Keys.Escape));
