@@ -89,12 +89,7 @@ public sealed class cl
     /// </summary>
     public void abn(string text, string[] voices)
     {
-        this.Cancel();
-        this.Text = text;
-        foreach (string voice in voices)
-        {
-            this.Enqueue(voice);
-        }
+        this.SpeakParts(text, voices);
     }
 
     /// <summary>
@@ -256,8 +251,7 @@ public sealed class cl
     /// </summary>
     public void StopAll()
     {
-        this.Cancel();
-        this.Stop();
+        this.abp();
         this.player.Clear();
     }
 
