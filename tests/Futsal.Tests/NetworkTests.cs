@@ -117,7 +117,7 @@ public class NetworkTests
         Assert.StartsWith("http://127.0.0.1/one", client.GetTemplateUrl(1));
         Assert.StartsWith("http://127.0.0.1/two", client.GetTemplateUrl(2));
         Assert.EndsWith(Profile.pi, client.GetTemplateUrl(2));
-        // A reply whose length does not match is refused; no reply at all is empty.
+        // No reply at all gives an empty string.
         Assert.Equal(string.Empty, client.FetchWithRetry("http://127.0.0.1:1/none"));
     }
 
