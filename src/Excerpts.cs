@@ -90,7 +90,6 @@ public sealed class EventQueue
 	public void Enqueue(CueKind cue, int first, int second, int third, int fourth, int delay)
 	{
         ProfileData entry = new ProfileData();
-		// TickCount wraps about every 24.9 days, and due times across the wrap compare wrong.
 		entry.Score = Environment.TickCount + delay;
 		entry.Owner = cue;
 		entry.Level = first;
@@ -110,7 +109,8 @@ public sealed class EventQueue
             ProfileData entry = this.items[i];
             // Entries are checked in insertion order, and the first due entry wins even if a later
             // one is older.
-            if (Environment.TickCount >= entry.Score || entry.Score == 0)
+            // The difference stays right when TickCount wraps, about every 24.9 days.
+            if (Environment.TickCount - entry.Score >= 0 || entry.Score == 0)
             {
                 cue = entry.Owner;
                 first = entry.Level;

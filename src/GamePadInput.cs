@@ -90,12 +90,12 @@ sealed class GamePadInput
     WatchedKeys = new List<Keys>();
   }
   /// <summary>
-  /// The finalizer turns the device back on so input is not left disabled when this object is
-  /// collected.
+  /// The finalizer turns a connected device back on so input is not left disabled when this
+  /// object is collected.
   /// </summary>
   ~GamePadInput()
   {
-    SetDeviceEnabled(true);
+    if (Connected) SetDeviceEnabled(true);
   }
   public void ClearKeyBindings()
   {
@@ -230,8 +230,7 @@ sealed class GamePadInput
     return true;
   }
   /// <summary>
-  /// Only the newest packet is read and removed; older ones stay in the list, which only shrinks by
-  /// one per call.
+  /// Only the newest packet is read; the older ones are dropped with it.
   /// </summary>
   public bool ReadLatestState()
   {
@@ -266,7 +265,7 @@ sealed class GamePadInput
     RightThumbX = state.ThumbRXRaw / 32767f;
     RightThumbY = state.ThumbRYRaw / 32767f;
 
-    PendingPadStates.RemoveAt(count - 1);
+    PendingPadStates.Clear();
     return true;
   }
   /// <summary>
@@ -343,9 +342,8 @@ sealed class GamePadInput
 
     if (DpadUp || LeftThumbY > 0f) key = Keys.Up;
     if (DpadDown || LeftThumbY < 0f) key = Keys.Down;
-    // Positive X chooses Left and negative X chooses Right, the reverse of the Y handling above.
-    if (DpadLeft || LeftThumbX > 0f) key = Keys.Left;
-    if (DpadRight || LeftThumbX < 0f) key = Keys.Right;
+    if (DpadLeft || LeftThumbX < 0f) key = Keys.Left;
+    if (DpadRight || LeftThumbX > 0f) key = Keys.Right;
     if (ButtonA) key = Keys.Return;
     if (ButtonB) key = Keys.Escape;
 
@@ -417,12 +415,11 @@ sealed class GamePadInput
     if (dy > 0) posy -= stepy;
     else if (dy < 0) posy += stepy;
 
-    // The cursor is clamped to 0..Width and 0..Height of the screen holding the form, measured
-    // from the origin and not from that screen's own Left and Top.
-    if (posx < 0) posx = 0;
-    if (posy < 0) posy = 0;
-    if (posx > screen.Bounds.Width) posx = screen.Bounds.Width;
-    if (posy > screen.Bounds.Height) posy = screen.Bounds.Height;
+    // The cursor is clamped to the bounds of the screen holding the form.
+    if (posx < screen.Bounds.Left) posx = screen.Bounds.Left;
+    if (posy < screen.Bounds.Top) posy = screen.Bounds.Top;
+    if (posx > screen.Bounds.Right) posx = screen.Bounds.Right;
+    if (posy > screen.Bounds.Bottom) posy = screen.Bounds.Bottom;
 
     Cursor.Position = new Point(posx, posy);
   }

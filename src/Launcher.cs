@@ -39,6 +39,7 @@ public sealed class Launcher
 				AppState.ScrollState.SelectedProfile = dialog.SelectedItem;
 				AppState.ScrollState.SaveSettings();
 			}
+			dialog.Dispose();
 			return false;
 		}
 		AppState.zz = new dr();
@@ -210,6 +211,7 @@ public sealed class Launcher
 			}
 			dialog.SetTitle(title);
 			dialog.ShowDialog();
+			dialog.Dispose();
 			// Cancel or no selection drops through to the third choice.
 			if (dialog.DialogResult == DialogResult.OK && dialog.SelectedIndex > -1)
 			{

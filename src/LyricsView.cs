@@ -115,7 +115,10 @@ public sealed class LyricsView : UserControl
 	public void Repaint()
 	{
 		// Draws straight onto a new Graphics for the control outside a Paint event.
-		this.DrawItems(this.CreateGraphics());
+		using (Graphics graphics = this.CreateGraphics())
+		{
+			this.DrawItems(graphics);
+		}
 	}
 
 	public void DrawItems(Graphics graphics)
@@ -279,7 +282,7 @@ public sealed class LyricsView : UserControl
 	{
 		this.SelectedIndex = 0;
 		// The session is loaded only when a data path has been set.
-		if (this.dataPath != string.Empty)
+		if (!string.IsNullOrEmpty(this.dataPath))
 		{
 			AppState.Session.axj(this.dataPath);
 		}
@@ -341,6 +344,12 @@ public sealed class LyricsView : UserControl
 		if (disposing && this.components != null)
 		{
 			this.components.Dispose();
+		}
+		if (disposing && this.itemFont != null)
+		{
+			this.itemFont.Dispose();
+			this.normalBrush.Dispose();
+			this.highlightBrush.Dispose();
 		}
 		base.Dispose(disposing);
 	}

@@ -557,6 +557,8 @@ public sealed partial class MainForm : MainWindow
         {
             if (choice == 41)
             {
+                // Saved games are played from the first side; a network match may have left 1.
+                this.teamSide = 0;
                 this.RestoreSaved(0);
                 if (this.playMode == MainForm.PlayMode.リーグ戦)
                 {
@@ -691,9 +693,9 @@ public sealed partial class MainForm : MainWindow
             this.secondHalf = true;
             if (NetFlags.hm && NetFlags.hl)
             {
-                // A cancel (-1) from the host is replaced by 3000 so the time still yields a
-                // positive value, (3000 - 60) * 3000, and is still sent to the peer.
-                if (choice < 0) choice = 3000;
+                // A cancel (-1) from the host takes the first item, so the time is still one of
+                // the nine and is still sent to the peer.
+                if (choice < 0) choice = 61;
                 // The chosen item id starts at 61, so (choice - 60) is the position from 1 to 9;
                 // each step adds 5 * 60 * 10 = 3000 ticks, so item 61 gives 3000 and item 69 gives
                 // 27000.

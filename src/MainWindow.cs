@@ -617,7 +617,10 @@ public class MainWindow : Form
                 if (MessageBox.Show(AppState.Messages.GetText(1, 2), StringTable.arc(125169070), MessageBoxButtons.YesNo) == DialogResult.Yes)
                 {
                     save.xo(DataFileNames.apu + StringTable.arc(125169082), target);
-                    LaunchViewer(target);
+                    if (!LaunchViewer(target))
+                    {
+                        return false;
+                    }
                     Close();
                     return true;
                 }
@@ -688,7 +691,10 @@ public class MainWindow : Form
                 save.xo(DataFileNames.apu + StringTable.arc(125169082), target);
                 save.xi(AppState.ze, slot);
             
-                LaunchViewerInFolder(target, AppState.ScrollState.SelectedProfile);
+                if (!LaunchViewerInFolder(target, AppState.ScrollState.SelectedProfile))
+                {
+                    return false;
+                }
                 Close();
                 return true;
             }
@@ -702,7 +708,10 @@ public class MainWindow : Form
             if (dialog.DialogResult == DialogResult.OK)
             {
                 save.xo(DataFileNames.apu + StringTable.arc(125169082), target);
-                LaunchViewerInFolder(target, dialog.SelectedItem);
+                if (!LaunchViewerInFolder(target, dialog.SelectedItem))
+                {
+                    return false;
+                }
                 Close();
                 return true;
             }

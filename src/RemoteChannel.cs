@@ -41,8 +41,8 @@ internal sealed class RemoteChannel
         {
             ChannelServices.RegisterChannel(new IpcClientChannel(), true);
             // GetObject does not contact the server, so success here does not prove the server is
-            // running. The proxy is not kept.
-            RemoteChannel.SharedState remote = (RemoteChannel.SharedState) Activator.GetObject(typeof(RemoteChannel.SharedState), StringTable.arc(125146651) + portName + this.channelSuffix + StringTable.arc(125146646));
+            // running. The proxy takes the place of the local state.
+            this.sharedState = (RemoteChannel.SharedState) Activator.GetObject(typeof(RemoteChannel.SharedState), StringTable.arc(125146651) + portName + this.channelSuffix + StringTable.arc(125146646));
             this.connected = true;
         }
         catch (Exception)

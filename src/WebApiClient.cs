@@ -117,11 +117,10 @@ public sealed class WebApiClient
         {
             url += StringTable.arc(125146283) + this.Escape(name);
         }
-        // Sends two requests that differ only in the final suffix. Their results are ignored and
-        // the method always returns true.
-        this.FetchWithRetry(url + StringTable.arc(125146324));
-        this.FetchWithRetry(url + StringTable.arc(125146343));
-        return true;
+        // Sends two requests that differ only in the final suffix; both must get a reply.
+        string first = this.FetchWithRetry(url + StringTable.arc(125146324));
+        string second = this.FetchWithRetry(url + StringTable.arc(125146343));
+        return first != string.Empty && second != string.Empty;
     }
 
     public string FetchRanking()
@@ -415,14 +414,15 @@ public sealed class WebApiClient
         {
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
             request.UserAgent = StringTable.arc(125146806);
-            WebResponse response = request.GetResponse();
-            Stream stream = response.GetResponseStream();
-            if (stream != null)
+            using (WebResponse response = request.GetResponse())
             {
-                text = new StreamReader(stream, Encoding.GetEncoding(StringTable.arc(125151394))).ReadToEnd();
-                stream.Close();
+                Stream stream = response.GetResponseStream();
+                if (stream != null)
+                {
+                    text = new StreamReader(stream, Encoding.GetEncoding(StringTable.arc(125151394))).ReadToEnd();
+                    stream.Close();
+                }
             }
-            response.Close();
             text = text.Trim();
             result = text;
         }

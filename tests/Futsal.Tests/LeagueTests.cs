@@ -130,6 +130,35 @@ public class LeagueTests
     }
 
     [Fact]
+    public void AContinuedLeagueKeepsThePlayersTeamAfterANetworkMatchAsGuest()
+    {
+        using (MainForm form = MainWindowTests.Open())
+        {
+            // As the guest of a network match, the team choice fills the second slot.
+            NetFlags.hm = true;
+            Ui.Call(form, "ShowScreen", MainForm.Screen2.チーム選択);
+            MainWindowTests.Choose(form, 9);
+            NetFlags.hm = false;
+
+            // Then a saved league game of team 5 against 7 is continued.
+            Program.Session.Game = null;
+            Program.Session.WriteTextFile((int)MainForm.PlayMode.リーグ戦, "5,7");
+            try
+            {
+                Ui.Call(form, "ShowScreen", MainForm.Screen2.TOPメニュー);
+                MainWindowTests.Choose(form, 3);
+                Assert.Equal(MainForm.Screen2.ゲーム続き, MainWindowTests.Screen(form));
+                TestWorld.PastHiddenStrings(() => MainWindowTests.Choose(form, 41));
+                Assert.Equal(5, Program.Session.Game.teamNo);
+            }
+            finally
+            {
+                Program.Session.DeleteSaveFile((int)MainForm.PlayMode.リーグ戦);
+            }
+        }
+    }
+
+    [Fact]
     public void GamePhaseFollowsTheGameCount()
     {
         Program.Session = new SaveDataStore();

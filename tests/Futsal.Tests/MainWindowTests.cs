@@ -49,6 +49,13 @@ public class MainWindowTests
             Assert.Equal(Keys.A, AppState.aad.StartKey);
             Assert.Equal(Keys.Return, AppState.aad.RightShoulderKey);
             Assert.Contains(Keys.V, AppState.aad.WatchedKeys);
+            // Of the packets waiting, only the newest is read; the older ones are not read later.
+            GamePadInput pad = new GamePadInput();
+            pad.PendingPadStates.Add(new GamePadInput.PadState { PacketNumber = 1 });
+            pad.PendingPadStates.Add(new GamePadInput.PadState { PacketNumber = 2 });
+            Assert.True(pad.ReadLatestState());
+            Assert.Equal(2, pad.PacketNumber);
+            Assert.False(pad.ReadLatestState());
             // The window handle is shared for other programs.
             Assert.Equal((int)form.Handle, Ui.Get<object>(form, "channel") is RemoteChannel channel ? channel.sharedState.rp()[0] : 0);
         }

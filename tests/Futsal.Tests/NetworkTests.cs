@@ -48,9 +48,14 @@ public class NetworkTests
             Assert.True(form.Session.isDirty);
             Assert.Empty(AppState.aac.ye);
 
-            // The host picks the team, which goes to the peer, and waits; a key keeps waiting.
+            // The host picks the match time; a cancel takes the first of the nine, 3000 ticks.
             Program.Session.Teams = new FixtureBuilder().CreateTeams();
-            Ui.Call(form, "ShowScreen", MainForm.Screen2.チーム選択);
+            Ui.Call(form, "ShowScreen", MainForm.Screen2.時間選択);
+            MainWindowTests.Choose(form, -1);
+            Assert.Equal(3000, Ui.Get<int>(form, "matchTime"));
+
+            // Then the team, which goes to the peer, and waits; a key keeps waiting.
+            Assert.Equal(MainForm.Screen2.チーム選択, MainWindowTests.Screen(form));
             MainWindowTests.Choose(form, 4);
             Assert.Equal(MainForm.Screen2.ネット待ち, MainWindowTests.Screen(form));
             form.LastTickCount = 0;
