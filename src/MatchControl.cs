@@ -49,10 +49,9 @@ public class MatchControl : UserControl
     {
         if ((this.ThrottleInterval > 0) && this.ThrottleEnabled)
         {
-            // Example: lastTick 5000, interval 150 means keys before tick 5150 are rejected.
-            // TickCount wraps after about 24.9 days, which can make this comparison misjudge near
-            // the wrap.
-            if ((this.lastTick > 0) && ((this.lastTick + this.ThrottleInterval) > Environment.TickCount))
+            // Example: lastTick 5000, interval 150 means keys before tick 5150 are rejected. The
+            // difference stays right when TickCount wraps, about every 24.9 days.
+            if ((this.lastTick != 0) && ((Environment.TickCount - this.lastTick) < this.ThrottleInterval))
             {
                 return true;
             }
@@ -282,14 +281,11 @@ public class MatchControl : UserControl
             {
                 break;
             }
-            for (int j = 0; j < fields.Length; j++)
-            {
-                // Indices up to 4 are read, so a line with 2 to 4 fields throws
-                // IndexOutOfRangeException. The inner loop enqueues the same event once per field,
-                // so a 5-field line adds 5 copies.
-                this.Secondary.Enqueue((CueKind) Geometry.ParseInt(fields[0]), Geometry.ParseInt(fields[1]), Geometry.ParseInt(fields[2]), Geometry.ParseInt(fields[3]), Geometry.ParseInt(fields[4]));
-                imported = true;
-            }
+            // Each line is one event of kind and four values, as ExportRecording writes it; missing
+            // values read as 0.
+            Array.Resize(ref fields, 5);
+            this.Secondary.Enqueue((CueKind) Geometry.ParseInt(fields[0]), Geometry.ParseInt(fields[1]), Geometry.ParseInt(fields[2]), Geometry.ParseInt(fields[3]), Geometry.ParseInt(fields[4]), 0);
+            imported = true;
         }
         return imported;
     }

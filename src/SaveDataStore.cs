@@ -527,8 +527,8 @@ internal sealed class SaveDataStore
 		}
 		catch
 		{
-			// On any error the partly filled data is still returned, without updating Game. Null
-			// comes back only if the reader or the data object was never created.
+			// On any error null comes back and Game is not updated.
+			gameData = null;
 			try
 			{
 				streamReader.Close();
@@ -543,9 +543,17 @@ internal sealed class SaveDataStore
 	private string ParseText(string x)
 	{
 		int num = x.IndexOf(StringTable.arc(125152154));
-		// Unlike ParseValue, the result keeps the leading marker character.
-		x = x.Substring(num);
+		// As in ParseValue, a line without both markers gives nothing.
+		if (num < 1)
+		{
+			return string.Empty;
+		}
+		x = x.Substring(num + 1);
 		int num2 = x.IndexOf(StringTable.arc(125150315));
+		if (num2 < 0)
+		{
+			return string.Empty;
+		}
 		x = x.Substring(0, num2);
 		return x;
 	}
@@ -612,15 +620,15 @@ internal sealed class SaveDataStore
 	}
 
 	/// <summary>
-	/// Writes into the latest stage that already exists, so the third table wins once created.
+	/// Writes into the stage table that GameCnt names, the one GetCurrentLeague reads.
 	/// </summary>
 	public void SetLeague(LeagData[] x)
 	{
-		if (Program.Session.Game.LeagData3 != null)
+		if (Program.Session.Game.GameCnt >= 6)
 		{
 			Program.Session.Game.LeagData3 = x;
 		}
-		else if (Program.Session.Game.LeagData2 != null)
+		else if (Program.Session.Game.GameCnt >= 3)
 		{
 			Program.Session.Game.LeagData2 = x;
 		}
@@ -768,6 +776,8 @@ internal sealed class SaveDataStore
 		}
 		catch
 		{
+			// On any error null comes back and Standings is not updated.
+			katinukiData = null;
 			try
 			{
 				streamReader.Close();
@@ -813,11 +823,12 @@ internal sealed class SaveDataStore
 		try
 		{
 			System.IO.File.Delete(this.DataFolder + StringTable.arc(125151391) + x.ToString() + StringTable.arc(125150527));
+			return true;
 		}
 		catch
 		{
 		}
-		// Errors from the delete are swallowed, and false is returned in every case.
+		// An error from the delete gives false.
 		return false;
 	}
 

@@ -109,8 +109,8 @@ class ScheduleParser
             candidates.Add(record.aqr);
         }
 
-        // With fewer than two matches the result is 1, even when exactly one record matches.
-        if (candidates.Count < 2)
+        // With no match the result is 1.
+        if (candidates.Count < 1)
         {
             return 1;
         }

@@ -770,7 +770,8 @@ internal sealed class Team
 		}
 		if (action == 2)
 		{
-			this.ReleasePlayer(this.passTarget);
+			// passTarget is an opposing player, so it is found among the opponent's players.
+			this.opponent.ReleasePlayer(this.passTarget);
 			return true;
 		}
 		if (!this.activePlayer.RollDuel(1, this.passTarget))

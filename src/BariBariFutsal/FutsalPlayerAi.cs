@@ -149,10 +149,7 @@ namespace BariBariFutsal
             return 0;
         }
         /// <summary>
-        /// The distance measured is this player's own distance to GoalX, not the candidate's. Also,
-        /// num is never lowered, since the assignment writes num into num2. So any qualifying
-        /// player passes whenever this player is within 2 of GoalX, and the result is the last one
-        /// in the array.
+        /// The non-keeper regular player of Teammates nearest to GoalX, within 2 of it; null if none.
         /// </summary>
         public FutsalPlayerAi FindNearestTeammate()
         {
@@ -164,10 +161,10 @@ namespace BariBariFutsal
                 FutsalPlayerAi player = this.Teammates.players[i];
                 if (player.Data.reguler && player.Data.position != 0 && player != this)
                 {
-                    num2 = this.Distance(this.Data.x, this.Data.z, this.Data.GoalX, 0f);
+                    num2 = this.Distance(player.Data.x, player.Data.z, this.Data.GoalX, 0f);
                     if (num2 < num && num2 < 2f)
                     {
-                        num2 = num;
+                        num = num2;
                         result = player;
                     }
                 }
@@ -257,6 +254,7 @@ namespace BariBariFutsal
             }
             // Both axes are now within one step, so jump exactly onto the target. This exact match
             // is what the equality tests in UpdateStuck and UpdateAttackTarget rely on.
+            num2 = (float)num / 100f;
             if (Math.Abs(this.TargetX - this.Data.x) < num2 && Math.Abs(this.TargetZ - this.Data.z) < num2)
             {
                 this.Data.x = this.TargetX;
@@ -389,8 +387,8 @@ namespace BariBariFutsal
             return result;
         }
         /// <summary>
-        /// Compares each candidate to the previous one rather than the best so far, so the result
-        /// is not always the closest to the ball.
+        /// The non-keeper regular player of Opponents, other than this one, closest to the ball;
+        /// null if none.
         /// </summary>
         public FutsalPlayerAi FindNearestOpponent()
         {
@@ -408,8 +406,8 @@ namespace BariBariFutsal
                     if (num2 > num)
                     {
                         result = candidate;
+                        num2 = num;
                     }
-                    num2 = num;
                 }
             }
             return result;
@@ -1180,7 +1178,7 @@ namespace BariBariFutsal
                         return false;
                     }
                     // If the duel fails, a second roll against the rand stat can still succeed.
-                    if (this.RollDuel(0, holder))
+                    if (this.RollDuel(2, holder))
                     {
                         flag2 = true;
                     }

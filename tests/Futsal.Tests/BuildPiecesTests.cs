@@ -11,7 +11,7 @@ public class BuildPiecesTests
     }
 
     [Fact]
-    public void PickRandomSlotChoosesAmongMatchingRecordsAndGivesOneBelowTwo()
+    public void PickRandomSlotChoosesAmongMatchingRecordsAndGivesOneWithNoMatch()
     {
         var parser = new ScheduleParser();
         var records = new List<ScheduleRecord>
@@ -24,7 +24,7 @@ public class BuildPiecesTests
         {
             Assert.Contains(parser.PickSlot(records, 3), new[] { 7, 8 });
         }
-        Assert.Equal(1, parser.PickSlot(records, 4));
+        Assert.Equal(9, parser.PickSlot(records, 4));
         Assert.Equal(1, parser.PickSlot(records, 5));
     }
 

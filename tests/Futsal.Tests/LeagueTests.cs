@@ -115,6 +115,11 @@ public class LeagueTests
     {
         using (MainForm form = StartLeague(2))
         {
+            // The later stage tables already there, as a loaded game has them.
+            GameData game = Program.Session.Game;
+            LeagData[] final = new LeagData[2];
+            game.LeagData2 = new LeagData[8];
+            game.LeagData3 = final;
             for (int round = 0; round < 3; round++)
             {
                 PlayMatch(form, 0, 9);
@@ -125,7 +130,9 @@ public class LeagueTests
                 }
             }
             Assert.Equal(MainForm.Screen2.ゲームオーバー, MainWindowTests.Screen(form));
-            Assert.Equal(-27, Array.Find(Program.Session.Game.LeagData, row => row.teamno == 2).sa);
+            Assert.Equal(-27, Array.Find(game.LeagData, row => row.teamno == 2).sa);
+            Assert.All(game.LeagData, row => Assert.Equal(3, row.leagcnt));
+            Assert.Same(final, game.LeagData3);
         }
     }
 

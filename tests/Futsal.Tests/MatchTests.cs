@@ -195,6 +195,57 @@ public class MatchTests
     }
 
     [Fact]
+    public void NearestSearchesPickTheClosestPlayer()
+    {
+        var commands = new List<int>();
+        using (Form form = new Form())
+        {
+            MatchScreen screen = Start(form, 3000, commands);
+            Kickoff(screen);
+            Team[] teams = Teams(screen);
+            FutsalPlayerAi own = teams[0].players[1];
+            own.Data.x = 0f;
+            own.Data.z = 0f;
+            float goal = own.Data.GoalX;
+            float[] fromGoal = { 1.5f, 0.5f, 1f, 9f };
+            float[] fromBall = { 1f, 5f, 3f, 9f };
+            Program.Audio.PosX = 0f;
+            Program.Audio.PosZ = 0f;
+            for (int i = 1; i < 5; i++)
+            {
+                // Teammates is the other side and Opponents this side (Team.LinkPlayers).
+                teams[1].players[i].Data.x = goal - Math.Sign(goal) * fromGoal[i - 1];
+                teams[1].players[i].Data.z = 0f;
+                teams[0].players[i].Data.x = fromBall[i - 1];
+                teams[0].players[i].Data.z = 0f;
+            }
+            // The player nearest to GoalX, from anywhere on the pitch.
+            Assert.Same(teams[1].players[2], own.FindNearestTeammate());
+            // The one closest to the ball, not one closer than the player before it.
+            Assert.Same(teams[0].players[1], teams[0].players[0].FindNearestOpponent());
+        }
+    }
+
+    [Fact]
+    public void ARecordingImportsOneEventALine()
+    {
+        var commands = new List<int>();
+        using (Form form = new Form())
+        {
+            MatchScreen screen = Start(form, 3000, commands);
+            Assert.True(screen.ImportRecording("1,2,3,4,5\r6,7\r"));
+            Assert.Equal(2, screen.Secondary.GetCount());
+            CueKind kind = CueKind.なし;
+            int first = 0, second = 0, third = 0, fourth = 0;
+            bool immediate = false;
+            Assert.True(screen.Secondary.TryDequeue(ref kind, ref first, ref second, ref third, ref fourth, ref immediate));
+            Assert.Equal(new[] { 1, 2, 3, 4, 5 }, new[] { (int)kind, first, second, third, fourth });
+            Assert.True(screen.Secondary.TryDequeue(ref kind, ref first, ref second, ref third, ref fourth, ref immediate));
+            Assert.Equal(new[] { 6, 7, 0, 0, 0 }, new[] { (int)kind, first, second, third, fourth });
+        }
+    }
+
+    [Fact]
     public void TheViewDrawsThePitchIntoItsBuffer()
     {
         var commands = new List<int>();
