@@ -9,66 +9,66 @@ using System.Windows.Forms;
 internal static class AppState
 {
     /// <summary>The profile and registry key name.</summary>
-    public static string yy;
+    public static string ProfileName;
     /// <summary>The start mode handed to TryStart.</summary>
-    public static int zy;
-    public static bool aaf;
+    public static int StartMode;
+    public static bool NoSound;
     public static bool aag;
     /// <summary>1 in debug mode (Ctrl+Shift at start).</summary>
-    public static int aab;
+    public static int DebugMode;
     /// <summary>The program's own folder.</summary>
-    public static string yz;
+    public static string ProgramFolder;
     /// <summary>The folder above the program's own, which holds data\.</summary>
-    public static string ze;
+    public static string BaseFolder;
     /// <summary>The chosen profile's data folder.</summary>
-    public static string zc;
+    public static string ProfileFolder;
     /// <summary>The profile's patch folder.</summary>
-    public static string zd;
+    public static string PatchFolder;
     /// <summary>The user's application data folder for this profile.</summary>
-    public static string zf;
-    /// <summary>The game config file in zf.</summary>
-    public static string zg;
-    /// <summary>The temp folder in zf.</summary>
-    public static string za;
-    /// <summary>The BGM config folder in zf.</summary>
-    public static string zb;
+    public static string UserFolder;
+    /// <summary>The game config file in UserFolder.</summary>
+    public static string GameConfigFile;
+    /// <summary>The temp folder in UserFolder.</summary>
+    public static string TempFolder;
+    /// <summary>The BGM config folder in UserFolder.</summary>
+    public static string BgmConfigFolder;
     /// <summary>The folder SaveDataStore reads and writes at start, with its trailing separator.</summary>
     public static string DataPath;
     public static int StartOption;
     public static bool StartFlag;
 
     public static RegistrySettings ScrollState;
-    public static dr zz;
-    public static aw Logger;
-    public static dv aae;
-    public static bq Messages;
+    public static SceneState Scene;
+    public static LogFile Logger;
+    public static VoiceFolder Voices;
+    public static TextTable Messages;
     public static InputMode CurrentInputMode;
 
     public static cl Navigation;
-    public static cl zv;
+    public static cl Images;
     public static cl Session;
     public static cl SoundPlayer;
     public static cl TeamVoice;
     public static cl Commentator;
 
-    public static cf aac;
-    public static GamePadInput aad;
+    public static cf Packets;
+    public static GamePadInput Pad;
 
     /// <summary>The three slot-source choices: keep the files together, split them, pick a layout.</summary>
-    public static int zh;
-    public static int zi;
-    public static int zj;
+    public static int SlotTogether;
+    public static int SlotSplit;
+    public static int SlotLayout;
     /// <summary>The voice and image slot numbers.</summary>
-    public static int zo;
-    public static int zp;
+    public static int VoiceSlot;
+    public static int ImageSlotNumber;
 
     /// <summary>
     /// The data folders under data\ (the profiles), by name.
     /// </summary>
-    public static List<string> axa()
+    public static List<string> GetProfileFolders()
     {
         List<string> names = new List<string>();
-        string folder = Path.Combine(ze, "data");
+        string folder = Path.Combine(BaseFolder, "data");
         if (!Directory.Exists(folder))
         {
             return names;
@@ -84,42 +84,42 @@ internal static class AppState
     /// <summary>
     /// True when the profile's data folder is missing.
     /// </summary>
-    public static bool aah(string name)
+    public static bool IsProfileMissing(string name)
     {
-        return !axa().Contains(name);
+        return !GetProfileFolders().Contains(name);
     }
 
     /// <summary>
     /// Sets up what TryStart uses after it: the slot choices and numbers, the start option from the
     /// command line, the packet channel and the pad.
     /// </summary>
-    public static void aah()
+    public static void Initialize()
     {
-        zh = 1;
-        zi = 2;
-        zj = 3;
-        zo = 0;
-        zp = 1;
+        SlotTogether = 1;
+        SlotSplit = 2;
+        SlotLayout = 3;
+        VoiceSlot = 0;
+        ImageSlotNumber = 1;
         string[] args = Environment.GetCommandLineArgs();
         StartOption = args.Length > 1 ? Geometry.ParseInt(args[1]) : 0;
-        aac = new cf();
-        aad = new GamePadInput();
+        Packets = new cf();
+        Pad = new GamePadInput();
     }
 
     private static string questionTitle = string.Empty;
 
     /// <summary>
-    /// Sets the title the following aai questions show.
+    /// Sets the title the following Ask questions show.
     /// </summary>
-    public static void axc(string title)
+    public static void SetQuestionTitle(string title)
     {
         questionTitle = title;
     }
 
     /// <summary>
-    /// Asks a yes/no question under the title axc set; true for yes.
+    /// Asks a yes/no question under the title SetQuestionTitle set; true for yes.
     /// </summary>
-    public static bool aai(string question)
+    public static bool Ask(string question)
     {
         return MessageBox.Show(question, questionTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes;
     }
@@ -128,7 +128,7 @@ internal static class AppState
 internal static class Profile
 {
     /// <summary>The profile and registry key name.</summary>
-    public static string pi = "Futsal";
+    public static string Name = "Futsal";
 }
 
 internal enum InputMode
@@ -140,19 +140,19 @@ internal enum InputMode
 /// <summary>
 /// Where the program is: the current scene's name.
 /// </summary>
-internal sealed class dr
+internal sealed class SceneState
 {
-    public string apm = string.Empty;
+    public string Name = string.Empty;
 }
 
 /// <summary>
 /// The voice folder the start found.
 /// </summary>
-internal sealed class dv
+internal sealed class VoiceFolder
 {
     public string Folder = string.Empty;
 
-    public void aql(string folder)
+    public void SetFolder(string folder)
     {
         this.Folder = folder;
     }
@@ -161,19 +161,19 @@ internal sealed class dv
 /// <summary>
 /// Slot layouts: each entry is one layout folder under a channel's folder.
 /// </summary>
-public sealed class dd
+public sealed class SlotLayouts
 {
-    public sealed class de
+    public sealed class Layout
     {
         /// <summary>The layout's label, its folder name.</summary>
-        public string akg;
+        public string Label;
     }
 }
 
 /// <summary>
 /// The program's log: one line a call, appended to futsal.log in the temp folder.
 /// </summary>
-internal sealed class aw
+internal sealed class LogFile
 {
     public string LogPath = Path.Combine(Path.GetTempPath(), "futsal.log");
 
@@ -182,12 +182,12 @@ internal sealed class aw
         File.AppendAllText(this.LogPath, DateTime.Now.ToString("s") + " " + line + Environment.NewLine);
     }
 
-    public void pg(string path)
+    public void DeleteFile(string path)
     {
-        this.pg(new string[] { path });
+        this.DeleteFiles(new string[] { path });
     }
 
-    public void pg(string[] paths)
+    public void DeleteFiles(string[] paths)
     {
         foreach (string path in paths)
         {
@@ -202,11 +202,11 @@ internal sealed class aw
 /// <summary>
 /// The UI text table: lines "group,index,text" read from a UTF-8 file.
 /// </summary>
-internal sealed class bq
+internal sealed class TextTable
 {
     private Dictionary<long, string> texts = new Dictionary<long, string>();
 
-    public void tc(string path)
+    public void Load(string path)
     {
         this.texts.Clear();
         if (!File.Exists(path))
@@ -229,10 +229,10 @@ internal sealed class bq
     /// </summary>
     public string GetText(int group, int index)
     {
-        return this.tc(group, index, string.Empty);
+        return this.GetText(group, index, string.Empty);
     }
 
-    public string tc(int group, int index, string fallback)
+    public string GetText(int group, int index, string fallback)
     {
         string text;
         return this.texts.TryGetValue(Key(group, index), out text) ? text : fallback;

@@ -15,16 +15,16 @@ public sealed class Launcher
 		{
 			return false;
 		}
-		AppState.aaf = false;
-		AppState.aab = 0;
-		AppState.yy = Profile.pi;
-		AppState.zy = mode;
+		AppState.NoSound = false;
+		AppState.DebugMode = 0;
+		AppState.ProfileName = Profile.Name;
+		AppState.StartMode = mode;
 		AppState.aag = false;
-		AppState.yz = Application.StartupPath;
+		AppState.ProgramFolder = Application.StartupPath;
 		// Game data sits one folder above the startup folder.
-		AppState.ze = Application.StartupPath + "\\..";
+		AppState.BaseFolder = Application.StartupPath + "\\..";
 		AppState.ScrollState = new RegistrySettings();
-		AppState.ScrollState.BaseKeyName = AppState.yy;
+		AppState.ScrollState.BaseKeyName = AppState.ProfileName;
 		AppState.ScrollState.OpenKeys();
 		AppState.ScrollState.LoadSettings();
 		// Shift without Ctrl only opens the profile chooser and saves the choice; the game does
@@ -32,7 +32,7 @@ public sealed class Launcher
 		if ((Control.ModifierKeys & Keys.Shift) == Keys.Shift && (Control.ModifierKeys & Keys.Control) != Keys.Control)
 		{
 			SelectionDialog dialog = new SelectionDialog();
-			dialog.Items = AppState.axa();
+			dialog.Items = AppState.GetProfileFolders();
 			dialog.ShowDialog();
 			if (dialog.DialogResult == DialogResult.OK)
 			{
@@ -42,9 +42,9 @@ public sealed class Launcher
 			dialog.Dispose();
 			return false;
 		}
-		AppState.zz = new dr();
-		AppState.Logger = new aw();
-		AppState.aah();
+		AppState.Scene = new SceneState();
+		AppState.Logger = new LogFile();
+		AppState.Initialize();
 		bool needsDefault = false;
 		// An empty profile falls back to the first listed data folder; if none exist, it stays
 		// empty.
@@ -52,13 +52,13 @@ public sealed class Launcher
 		{
 			needsDefault = true;
 		}
-		else if (AppState.aah(AppState.ScrollState.SelectedProfile))
+		else if (AppState.IsProfileMissing(AppState.ScrollState.SelectedProfile))
 		{
 			needsDefault = true;
 		}
 		if (needsDefault)
 		{
-			List<string> folders = AppState.axa();
+			List<string> folders = AppState.GetProfileFolders();
 			if (folders.Count > 0)
 			{
 				AppState.ScrollState.SelectedProfile = folders[0];
@@ -66,42 +66,42 @@ public sealed class Launcher
 		}
 		// Image and voice folders, text strings and the patch folder all hang off this data
 		// folder, so the profile must be settled first.
-		AppState.zc = AppState.ze + "\\data\\" + AppState.ScrollState.SelectedProfile;
-		AppState.zd = AppState.zc + "\\patch";
+		AppState.ProfileFolder = AppState.BaseFolder + "\\data\\" + AppState.ScrollState.SelectedProfile;
+		AppState.PatchFolder = AppState.ProfileFolder + "\\patch";
 		AppState.Navigation = new cl();
-		AppState.zv = new cl();
+		AppState.Images = new cl();
 		AppState.Session = new cl();
 		AppState.SoundPlayer = new cl();
 		AppState.SoundPlayer.axe();
-		AppState.SoundPlayer.abk = AppState.yz + "\\";
-		AppState.Session.abk = AppState.yz + "\\";
-		AppState.zv.abk = AppState.zc + "\\image\\";
-		AppState.Navigation.abk = AppState.zc + "\\voice\\";
+		AppState.SoundPlayer.abk = AppState.ProgramFolder + "\\";
+		AppState.Session.abk = AppState.ProgramFolder + "\\";
+		AppState.Images.abk = AppState.ProfileFolder + "\\image\\";
+		AppState.Navigation.abk = AppState.ProfileFolder + "\\voice\\";
 		AppState.TeamVoice = new cl();
 		AppState.TeamVoice.abk = AppState.Navigation.abk;
 		AppState.Commentator = new cl();
 		AppState.Commentator.abk = AppState.Navigation.abk;
-		AppState.aae = new dv();
-		AppState.aae.aql(AppState.Navigation.abk);
-		AppState.Messages = new bq();
-		AppState.Messages.tc(AppState.zc + "\\text\\strings_system.utf");
-		AppState.zf = CreateAppDataFolder(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData));
-		AppState.zg = AppState.zf + "\\game_config.xml";
-		AppState.zv.abn();
+		AppState.Voices = new VoiceFolder();
+		AppState.Voices.SetFolder(AppState.Navigation.abk);
+		AppState.Messages = new TextTable();
+		AppState.Messages.Load(AppState.ProfileFolder + "\\text\\strings_system.utf");
+		AppState.UserFolder = CreateAppDataFolder(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData));
+		AppState.GameConfigFile = AppState.UserFolder + "\\game_config.xml";
+		AppState.Images.abn();
 		AppState.Navigation.abn();
-		// Ctrl with Shift sets AppState.aab to 1; Ctrl alone asks for the voice and image slot
+		// Ctrl with Shift sets AppState.DebugMode to 1; Ctrl alone asks for the voice and image slot
 		// layouts.
 		if ((Control.ModifierKeys & Keys.Control) == Keys.Control)
 		{
 			if ((Control.ModifierKeys & Keys.Shift) == Keys.Shift)
 			{
-				AppState.aab = 1;
+				AppState.DebugMode = 1;
 				System.Windows.Forms.MessageBox.Show(AppState.Messages.GetText(13, 1));
 			}
 			else
 			{
-				ProcessSlot(AppState.zo);
-				ProcessSlot(AppState.zp);
+				ProcessSlot(AppState.VoiceSlot);
+				ProcessSlot(AppState.ImageSlotNumber);
 			}
 		}
 		// The question is asked only while PlayCount is still 0, before it is overwritten with the
@@ -110,17 +110,17 @@ public sealed class Launcher
 		{
 			AppState.ScrollState.AutoRestore = true;
 		}
-		AppState.ScrollState.PlayCount = AppState.zy;
-		AppState.za = CreateTempFolder();
-		AppState.zb = CreateBgmConfigFolder();
-		AppState.DataPath = AppState.zb + "\\";
-		if (AppState.aab == 1)
+		AppState.ScrollState.PlayCount = AppState.StartMode;
+		AppState.TempFolder = CreateTempFolder();
+		AppState.BgmConfigFolder = CreateBgmConfigFolder();
+		AppState.DataPath = AppState.BgmConfigFolder + "\\";
+		if (AppState.DebugMode == 1)
 		{
-			AppState.Logger.pg(AppState.zg);
+			AppState.Logger.DeleteFile(AppState.GameConfigFile);
 		}
-		AppState.Logger.Write("./u/" + Profile.pi);
+		AppState.Logger.Write("./u/" + Profile.Name);
 		AppState.CurrentInputMode = InputMode.Keyboard;
-		AppState.zz.apm = "game_title";
+		AppState.Scene.Name = "game_title";
 		return true;
 	}
 
@@ -132,17 +132,17 @@ public sealed class Launcher
 	{
 		string folder = baseFolder + "\\ElteTo";
 		System.IO.Directory.CreateDirectory(folder);
-		string userFolder = folder + "\\" + AppState.yy;
+		string userFolder = folder + "\\" + AppState.ProfileName;
 		System.IO.Directory.CreateDirectory(userFolder);
 		return userFolder;
 	}
 
 	/// <summary>
-	/// Needs AppState.zf, so this runs only after CreateAppDataFolder.
+	/// Needs AppState.UserFolder, so this runs only after CreateAppDataFolder.
 	/// </summary>
 	private string CreateBgmConfigFolder()
 	{
-		string folder = AppState.zf + "\\bgm_config";
+		string folder = AppState.UserFolder + "\\bgm_config";
 		System.IO.Directory.CreateDirectory(folder);
 		System.IO.Directory.CreateDirectory(folder + "\\cue");
 		return folder;
@@ -150,7 +150,7 @@ public sealed class Launcher
 
 	private string CreateTempFolder()
 	{
-		string folder = AppState.zf + "\\temp";
+		string folder = AppState.UserFolder + "\\temp";
 		System.IO.Directory.CreateDirectory(folder);
 		return folder;
 	}
@@ -158,13 +158,13 @@ public sealed class Launcher
 	public bool ProcessSlot(int slot)
 	{
 		bool result = false;
-		if (slot == AppState.zo)
+		if (slot == AppState.VoiceSlot)
 		{
 			result = ChooseSlotSource(GetTextOrDefault(50, 1, "デフォルト"), AppState.Navigation, slot);
 		}
-		if (slot == AppState.zp)
+		if (slot == AppState.ImageSlotNumber)
 		{
-			result = ChooseSlotSource(GetTextOrDefault(50, 2, "デフォルト"), AppState.zv, slot);
+			result = ChooseSlotSource(GetTextOrDefault(50, 2, "デフォルト"), AppState.Images, slot);
 		}
 		return result;
 	}
@@ -189,17 +189,17 @@ public sealed class Launcher
 	/// </summary>
 	public bool ChooseSlotSource(string title, cl source, int slot)
 	{
-		AppState.axc(title);
-		if (source.abo() && AppState.aai(GetTextOrDefault(51, 1, "ファイル分けしない")))
+		AppState.SetQuestionTitle(title);
+		if (source.abo() && AppState.Ask(GetTextOrDefault(51, 1, "ファイル分けしない")))
 		{
-			source.abn(AppState.zh);
-			AppState.ScrollState.SlotSources[slot] = AppState.zh;
+			source.abn(AppState.SlotTogether);
+			AppState.ScrollState.SlotSources[slot] = AppState.SlotTogether;
 			return true;
 		}
-		if (AppState.aai(GetTextOrDefault(51, 2, "ファイルが複数あるので設定ファイルから選択する")))
+		if (AppState.Ask(GetTextOrDefault(51, 2, "ファイルが複数あるので設定ファイルから選択する")))
 		{
 			int i = 0;
-			List<dd.de> entries = source.abn();
+			List<SlotLayouts.Layout> entries = source.abn();
 			if (entries.Count == 0)
 			{
 				return false;
@@ -207,7 +207,7 @@ public sealed class Launcher
 			SelectionDialog dialog = new SelectionDialog();
 			for (i = 0; i < entries.Count; i++)
 			{
-				dialog.Items.Add(entries[i].akg);
+				dialog.Items.Add(entries[i].Label);
 			}
 			dialog.SetTitle(title);
 			dialog.ShowDialog();
@@ -215,18 +215,18 @@ public sealed class Launcher
 			// Cancel or no selection drops through to the third choice.
 			if (dialog.DialogResult == DialogResult.OK && dialog.SelectedIndex > -1)
 			{
-				dd.de entry = entries[dialog.SelectedIndex];
+				SlotLayouts.Layout entry = entries[dialog.SelectedIndex];
 				source.abn(entry);
-				source.abn(AppState.zj);
-				AppState.ScrollState.SlotSources[slot] = AppState.zj;
+				source.abn(AppState.SlotLayout);
+				AppState.ScrollState.SlotSources[slot] = AppState.SlotLayout;
 				AppState.ScrollState.SlotLabels[slot] = dialog.SelectedItem;
 				return true;
 			}
 		}
-		if (AppState.aai(GetTextOrDefault(51, 3, "ファイル分けする ※注意")))
+		if (AppState.Ask(GetTextOrDefault(51, 3, "ファイル分けする ※注意")))
 		{
-			source.abn(AppState.zi);
-			AppState.ScrollState.SlotSources[slot] = AppState.zi;
+			source.abn(AppState.SlotSplit);
+			AppState.ScrollState.SlotSources[slot] = AppState.SlotSplit;
 			return true;
 		}
 		return false;
@@ -238,9 +238,9 @@ public sealed class Launcher
 	public void CheckSlot(int slot)
 	{
 		cl source = AppState.Navigation;
-		if (slot == AppState.zp)
+		if (slot == AppState.ImageSlotNumber)
 		{
-			source = AppState.zv;
+			source = AppState.Images;
 		}
 		if (source != null && !source.abo() && AppState.ScrollState.SlotSources[slot] == 0)
 		{
@@ -250,9 +250,9 @@ public sealed class Launcher
 
 	public void RefreshSlots()
 	{
-		CheckSlot(AppState.zo);
-		CheckSlot(AppState.zp);
-		AppState.Navigation.abn(AppState.ScrollState.SlotSources[AppState.zo], AppState.ScrollState.SlotLabels[AppState.zo]);
-		AppState.zv.abn(AppState.ScrollState.SlotSources[AppState.zp], AppState.ScrollState.SlotLabels[AppState.zp]);
+		CheckSlot(AppState.VoiceSlot);
+		CheckSlot(AppState.ImageSlotNumber);
+		AppState.Navigation.abn(AppState.ScrollState.SlotSources[AppState.VoiceSlot], AppState.ScrollState.SlotLabels[AppState.VoiceSlot]);
+		AppState.Images.abn(AppState.ScrollState.SlotSources[AppState.ImageSlotNumber], AppState.ScrollState.SlotLabels[AppState.ImageSlotNumber]);
 	}
 }

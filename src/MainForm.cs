@@ -70,10 +70,10 @@ public sealed partial class MainForm : MainWindow
 
         this.Log = new SlotTracker();
         this.Log.Initialize(2);
-        if (!AppState.aaf)
+        if (!AppState.NoSound)
         {
             AppState.Navigation.abn(this.Handle);
-            AppState.zv.abn(this.Handle);
+            AppState.Images.abn(this.Handle);
             AppState.Session.abn(this.Handle);
             AppState.SoundPlayer.abn(this.Handle);
             AppState.Session.abi = AppState.ScrollState.LastVersion;
@@ -97,20 +97,20 @@ public sealed partial class MainForm : MainWindow
     public override void RefreshState()
     {
 
-        AppState.aad.InitializeDevice(this.Handle);
-        AppState.aad.ClearKeyBindings();
-        AppState.aad.StartKey = Keys.A;
-        AppState.aad.RightShoulderKey = Keys.Return;
-        AppState.aad.LeftShoulderKey = Keys.Escape;
-        AppState.aad.DpadUpKey = Keys.Up;
-        AppState.aad.DpadDownKey = Keys.Down;
-        AppState.aad.DpadLeftKey = Keys.Left;
-        AppState.aad.DpadRightKey = Keys.Right;
-        AppState.aad.ButtonAKey = Keys.Z;
-        AppState.aad.ButtonBKey = Keys.X;
-        AppState.aad.ButtonXKey = Keys.C;
-        AppState.aad.ButtonYKey = Keys.V;
-        AppState.aad.ReleaseHeldKeys();
+        AppState.Pad.InitializeDevice(this.Handle);
+        AppState.Pad.ClearKeyBindings();
+        AppState.Pad.StartKey = Keys.A;
+        AppState.Pad.RightShoulderKey = Keys.Return;
+        AppState.Pad.LeftShoulderKey = Keys.Escape;
+        AppState.Pad.DpadUpKey = Keys.Up;
+        AppState.Pad.DpadDownKey = Keys.Down;
+        AppState.Pad.DpadLeftKey = Keys.Left;
+        AppState.Pad.DpadRightKey = Keys.Right;
+        AppState.Pad.ButtonAKey = Keys.Z;
+        AppState.Pad.ButtonBKey = Keys.X;
+        AppState.Pad.ButtonXKey = Keys.C;
+        AppState.Pad.ButtonYKey = Keys.V;
+        AppState.Pad.ReleaseHeldKeys();
     }
     #endregion
     #region privateメソッド
@@ -129,7 +129,7 @@ public sealed partial class MainForm : MainWindow
         AppState.Session.abp();
         AppState.SoundPlayer.abp();
         AppState.Navigation.abp();
-        AppState.zv.abp();
+        AppState.Images.abp();
         this.matchScreen.ResumePlay();
         this.matchPanel.ResumePlay();
         this.menuView.ClearItems();
@@ -142,7 +142,7 @@ public sealed partial class MainForm : MainWindow
             this.menuView.SetDataPath(StringTable.arc(125150095));
             this.menuView.SetHeadings(Program.CommentaryLibrary.DescribeAllDefault(1));
             this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(2));
-            if (AppState.aab == 1)
+            if (AppState.DebugMode == 1)
             {
                 this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(110));
             }
@@ -871,7 +871,7 @@ public sealed partial class MainForm : MainWindow
     }
     public override void OnSessionBegun()
     {
-        Program.Session.DataFolder = AppState.zb + StringTable.arc(125150143);
+        Program.Session.DataFolder = AppState.BgmConfigFolder + StringTable.arc(125150143);
         // The data is created only when its file is missing, then loaded in both cases.
         if (!File.Exists(Program.Session.DataFolder + StringTable.arc(125150135)))
         {

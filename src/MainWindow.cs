@@ -169,7 +169,7 @@ public class MainWindow : Form
         parent.DropDownItems.Add(item);
 
         item = new ToolStripMenuItem();
-        item.Text = AppState.Messages.tc(1, 24, StringTable.arc(125169381));
+        item.Text = AppState.Messages.GetText(1, 24, StringTable.arc(125169381));
         item.Click += OnShowSettingsClick;
         parent.DropDownItems.Add(item);
 
@@ -195,9 +195,9 @@ public class MainWindow : Form
     public void StartGame()
     {
         AppState.ScrollState.UserName = StringTable.arc(125169163);
-        AppState.aac.awz(AppState.ScrollState.SelectedProfile);
+        AppState.Packets.awz(AppState.ScrollState.SelectedProfile);
         AppState.ScrollState.SaveSettings();
-        AppState.aac.yf(AppState.ScrollState.GetStoredCount());
+        AppState.Packets.yf(AppState.ScrollState.GetStoredCount());
     }
 
     private void StartWithMode(int mode)
@@ -214,8 +214,8 @@ public class MainWindow : Form
                 return;
             }
         }
-        AppState.aac.yf(mode, AppState.ScrollState.SelectedProfile);
-        AppState.aac.yf(AppState.ScrollState.GetStoredCount());
+        AppState.Packets.yf(mode, AppState.ScrollState.SelectedProfile);
+        AppState.Packets.yf(AppState.ScrollState.GetStoredCount());
         // Match events arrive only while pollTimer runs; EndSession stops it.
         pollTimer.Start();
     }
@@ -262,7 +262,7 @@ public class MainWindow : Form
 
     public void OnOpenSavedClick(object sender, System.EventArgs e)
     {
-        OpenFile(AppState.zc + StringTable.arc(125169157));
+        OpenFile(AppState.ProfileFolder + StringTable.arc(125169157));
     }
 
     public void OnInfoClick(object sender, System.EventArgs e)
@@ -337,15 +337,15 @@ public class MainWindow : Form
     public void OnShowSettingsClick(object sender, System.EventArgs e)
     {
         Launcher launcher = new Launcher();
-        launcher.ProcessSlot(AppState.zo);
-        launcher.ProcessSlot(AppState.zp);
+        launcher.ProcessSlot(AppState.VoiceSlot);
+        launcher.ProcessSlot(AppState.ImageSlotNumber);
         launcher.RefreshSlots();
     }
 
     public void OnChooseSlotClick(object sender, System.EventArgs e)
     {
         SelectionDialog dialog = new SelectionDialog();
-        dialog.Items = AppState.axa();
+        dialog.Items = AppState.GetProfileFolders();
         dialog.ShowDialog();
 
         if (dialog.DialogResult == DialogResult.OK)
@@ -365,18 +365,18 @@ public class MainWindow : Form
     {
         // Starts the companion with the data folder and profile path; on success LaunchExternal
         // ends this process.
-        return LaunchExternal(fileName, AppState.yz, AppState.yz + StringTable.arc(125146891) + Profile.pi + StringTable.arc(125169199), DataFileNames.apt);
+        return LaunchExternal(fileName, AppState.ProgramFolder, AppState.ProgramFolder + StringTable.arc(125146891) + Profile.Name + StringTable.arc(125169199), DataFileNames.apt);
     }
 
     public bool LaunchViewerInFolder(string fileName, string slot)
     {
-        string folder = AppState.ze + StringTable.arc(125146891) + slot;
+        string folder = AppState.BaseFolder + StringTable.arc(125146891) + slot;
         // CreateDirectory does nothing if the folder already exists, so the per-slot folder is
         // there before the companion starts.
         System.IO.Directory.CreateDirectory(folder);
         return LaunchExternal(fileName,
                 folder,
-                AppState.yz + StringTable.arc(125146891) + Profile.pi + StringTable.arc(125169199),
+                AppState.ProgramFolder + StringTable.arc(125146891) + Profile.Name + StringTable.arc(125169199),
                 DataFileNames.apv + slot);
     }
 
@@ -488,24 +488,24 @@ public class MainWindow : Form
             // and any other value leaves it false.
             if (kind == 11)
             {
-                AppState.aac.xz = false;
-                AppState.aac.xy = false;
+                AppState.Packets.xz = false;
+                AppState.Packets.xy = false;
 
                 int firstFlag = values[0];
                 secondFlag = values[1];
 
                 if (firstFlag == 1)
                 {
-                    AppState.aac.xy = true;
+                    AppState.Packets.xy = true;
                 }
 
                 if (secondFlag == 1)
                 {
-                    AppState.aac.xz = true;
+                    AppState.Packets.xz = true;
                 }
 
-                AppState.aac.yf(true);
-                BeginSession(AppState.aac.xy, 0, 0, 0);
+                AppState.Packets.yf(true);
+                BeginSession(AppState.Packets.xy, 0, 0, 0);
             }
 
             if (kind == 12)
@@ -516,7 +516,7 @@ public class MainWindow : Form
             if (kind == 18)
             {
                 data = Geometry.oi(values);
-                AppState.aac.yf(data);
+                AppState.Packets.yf(data);
             }
         }
     }
@@ -531,9 +531,9 @@ public class MainWindow : Form
 
     public void ForwardEvent(int first, int second, int[] values)
     {
-        // When AppState.aab is 1, each event is also handed to Logger.Write as one line: first, second,
+        // When AppState.DebugMode is 1, each event is also handed to Logger.Write as one line: first, second,
         // then each value, with a separator before the second and before every value.
-        if (AppState.aab == 1)
+        if (AppState.DebugMode == 1)
         {
             int index;
             String joined = String.Empty;
@@ -601,7 +601,7 @@ public class MainWindow : Form
         { 
             SaveFile save = new SaveFile();
             save.xg = ExtraArguments;
-            string target = AppState.zf + StringTable.arc(125169048);
+            string target = AppState.UserFolder + StringTable.arc(125169048);
 
             // Returns quietly when the save for the current UserName cannot be read; only a missing
             // resumable state shows a message, and only when showMessage is set.
@@ -610,7 +610,7 @@ public class MainWindow : Form
                 return false;
             }
 
-            save.xj(DataFileNames.apt, AppState.yz);
+            save.xj(DataFileNames.apt, AppState.ProgramFolder);
 
             if (save.xi(0))
             {
@@ -669,9 +669,9 @@ public class MainWindow : Form
                 ExtraArguments = String.Empty;
             }
 
-            string target = AppState.zf + StringTable.arc(125169048);
+            string target = AppState.UserFolder + StringTable.arc(125169048);
 
-            save.xj(DataFileNames.apv, AppState.ze);
+            save.xj(DataFileNames.apv, AppState.BaseFolder);
 
             if (!selectFromList)
             {
@@ -689,7 +689,7 @@ public class MainWindow : Form
                 }
 
                 save.xo(DataFileNames.apu + StringTable.arc(125169082), target);
-                save.xi(AppState.ze, slot);
+                save.xi(AppState.BaseFolder, slot);
             
                 if (!LaunchViewerInFolder(target, AppState.ScrollState.SelectedProfile))
                 {
@@ -738,14 +738,14 @@ public class MainWindow : Form
 
     protected override void WndProc(ref Message m)
     {
-        if (AppState.aac != null)
+        if (AppState.Packets != null)
         {
-            AppState.aac.yf(ref m);
+            AppState.Packets.yf(ref m);
         }
 
-        if (AppState.aad != null)
+        if (AppState.Pad != null)
         {
-            AppState.aad.HandleMessage(m);
+            AppState.Pad.HandleMessage(m);
         }
 
         // Result is set to 1 before base.WndProc runs, so any value the base sets takes its place.
@@ -762,12 +762,12 @@ public class MainWindow : Form
         int current = 0;
         try
         {
-            if (!Directory.Exists(AppState.zd))
+            if (!Directory.Exists(AppState.PatchFolder))
             {
                 return 0;
             }
 
-            string[] files = Directory.GetFiles(AppState.zd, StringTable.arc(125169097));
+            string[] files = Directory.GetFiles(AppState.PatchFolder, StringTable.arc(125169097));
 
             if (files.Length == 0)
             {
@@ -797,7 +797,7 @@ public class MainWindow : Form
 
     public void OpenLatestReplay()
     {
-        string path = AppState.zd + StringTable.arc(125146891) + AppState.ScrollState.TotalTime.ToString() + StringTable.arc(125169092);
+        string path = AppState.PatchFolder + StringTable.arc(125146891) + AppState.ScrollState.TotalTime.ToString() + StringTable.arc(125169092);
         if (File.Exists(path))
         {
             OpenFile(path);
@@ -812,7 +812,7 @@ public class MainWindow : Form
             return;
         }
 
-        AppState.Logger.pg(files);
+        AppState.Logger.DeleteFiles(files);
         MessageBox.Show(AppState.Messages.GetText(13, 3));
     }
 
@@ -823,15 +823,15 @@ public class MainWindow : Form
 
     private void IdleTimer_Tick(object sender, System.EventArgs e)
     {
-        // Loops while aad.ReadLatestState() returns true; the continue branch changes nothing.
+        // Loops while Pad.ReadLatestState() returns true; the continue branch changes nothing.
         while (true)
         {
-            if (!AppState.aad.ReadLatestState())
+            if (!AppState.Pad.ReadLatestState())
             {
                 break;
             }
 
-            if (!CanContinue() && AppState.aad.TryPressBoundKey())
+            if (!CanContinue() && AppState.Pad.TryPressBoundKey())
             {
                 continue;
             }

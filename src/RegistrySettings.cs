@@ -145,8 +145,8 @@ internal sealed class RegistrySettings
 		{
 			rootKey.SetValue("Hiragana", 0);
 		}
-		// Writes the startup folder, so AppState.yz must be set before saving.
-		rootKey.SetValue("CurrentDirectory", AppState.yz);
+		// Writes the startup folder, so AppState.ProgramFolder must be set before saving.
+		rootKey.SetValue("CurrentDirectory", AppState.ProgramFolder);
 		rootKey.SetValue("DisplayPlayer", LastVersion);
 		SaveSlots();
 	}

@@ -9,7 +9,7 @@ using System.Windows.Forms;
 #endregion
 
 /// <summary>
-/// Builds query URLs for the ranking service and relays packed data through AppState.aac.
+/// Builds query URLs for the ranking service and relays packed data through AppState.Packets.
 /// </summary>
 public sealed class WebApiClient
 {
@@ -195,7 +195,7 @@ public sealed class WebApiClient
         url += StringTable.arc(125146376) + ClientIdParts.idPartOne.ToString();
         url += StringTable.arc(125146373) + ClientIdParts.idPartTwo.ToString();
         url += StringTable.arc(125146386) + ClientIdParts.idPartThree.ToString();
-        url += StringTable.arc(125146116) + Profile.pi;
+        url += StringTable.arc(125146116) + Profile.Name;
         return url;
     }
 
@@ -335,17 +335,17 @@ public sealed class WebApiClient
     public string SendPacked(int kind, int value, int[] payload)
     {
         byte[] bytes = this.Pack(kind, value, payload);
-        AppState.aac.yf(bytes, 0);
+        AppState.Packets.yf(bytes, 0);
         return string.Empty;
     }
 
     public bool TryReceivePacked(ref int kind, ref int value, ref int first, ref int second, ref int[] payload)
     {
-        if (AppState.aac.ye.Count < 1)
+        if (AppState.Packets.ye.Count < 1)
         {
             return false;
         }
-        cf.ch packet = AppState.aac.ye[0];
+        cf.ch packet = AppState.Packets.ye[0];
         kind = packet.yq;
         value = packet.yt;
         byte[] bytes = packet.yu;
@@ -361,7 +361,7 @@ public sealed class WebApiClient
             payload = this.Unpack(ref first, ref second, bytes);
         }
         // Removed only after it is read, so a throw leaves the packet queued.
-        AppState.aac.ye.RemoveAt(0);
+        AppState.Packets.ye.RemoveAt(0);
         return true;
     }
 

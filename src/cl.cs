@@ -31,7 +31,7 @@ public sealed class cl
     {
         get
         {
-            if (this.slotSource == AppState.zj && this.slotLabel != string.Empty)
+            if (this.slotSource == AppState.SlotLayout && this.slotLabel != string.Empty)
             {
                 return this.abk + this.slotLabel + "\\";
             }
@@ -50,9 +50,9 @@ public sealed class cl
     /// <summary>
     /// The layouts in the channel's folder: one entry a sub-folder.
     /// </summary>
-    public List<dd.de> abn()
+    public List<SlotLayouts.Layout> abn()
     {
-        List<dd.de> entries = new List<dd.de>();
+        List<SlotLayouts.Layout> entries = new List<SlotLayouts.Layout>();
         if (!Directory.Exists(this.abk))
         {
             return entries;
@@ -61,8 +61,8 @@ public sealed class cl
         Array.Sort(folders, StringComparer.Ordinal);
         foreach (string folder in folders)
         {
-            dd.de entry = new dd.de();
-            entry.akg = Path.GetFileName(folder);
+            SlotLayouts.Layout entry = new SlotLayouts.Layout();
+            entry.Label = Path.GetFileName(folder);
             entries.Add(entry);
         }
         return entries;
@@ -73,9 +73,9 @@ public sealed class cl
         this.slotSource = source;
     }
 
-    public void abn(dd.de entry)
+    public void abn(SlotLayouts.Layout entry)
     {
-        this.slotLabel = entry.akg;
+        this.slotLabel = entry.Label;
     }
 
     public void abn(int source, string label)

@@ -46,9 +46,9 @@ public class MainWindowTests
             Assert.Equal("ツール", tools.Text);
             Assert.Equal("音声と画像の設定", tools.DropDownItems[6].Text);
             // The pad has its buttons bound to the game's keys.
-            Assert.Equal(Keys.A, AppState.aad.StartKey);
-            Assert.Equal(Keys.Return, AppState.aad.RightShoulderKey);
-            Assert.Contains(Keys.V, AppState.aad.WatchedKeys);
+            Assert.Equal(Keys.A, AppState.Pad.StartKey);
+            Assert.Equal(Keys.Return, AppState.Pad.RightShoulderKey);
+            Assert.Contains(Keys.V, AppState.Pad.WatchedKeys);
             // Of the packets waiting, only the newest is read; the older ones are not read later.
             GamePadInput pad = new GamePadInput();
             pad.PendingPadStates.Add(new GamePadInput.PadState { PacketNumber = 1 });

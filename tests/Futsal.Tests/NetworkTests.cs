@@ -46,7 +46,7 @@ public class NetworkTests
             Assert.True(NetFlags.hm);
             Assert.True(NetFlags.hl);
             Assert.True(form.Session.isDirty);
-            Assert.Empty(AppState.aac.ye);
+            Assert.Empty(AppState.Packets.ye);
 
             // The host picks the match time; a cancel takes the first of the nine, 3000 ticks.
             Program.Session.Teams = new FixtureBuilder().CreateTeams();
@@ -121,7 +121,7 @@ public class NetworkTests
         WebApiClient client = new WebApiClient();
         Assert.StartsWith("http://127.0.0.1/one", client.GetTemplateUrl(1));
         Assert.StartsWith("http://127.0.0.1/two", client.GetTemplateUrl(2));
-        Assert.EndsWith(Profile.pi, client.GetTemplateUrl(2));
+        Assert.EndsWith(Profile.Name, client.GetTemplateUrl(2));
         // No reply at all gives an empty string.
         Assert.Equal(string.Empty, client.FetchWithRetry("http://127.0.0.1:1/none"));
     }

@@ -9,7 +9,7 @@ public class StartupTests
     [Fact]
     public void TryStartFillsTheStateFromTheFirstProfileWhenTheSavedOneIsMissing()
     {
-        TestWorld.SaveSettings(Profile.pi, settings =>
+        TestWorld.SaveSettings(Profile.Name, settings =>
         {
             settings.SelectedProfile = "Gone";
             settings.PlayCount = 1;
@@ -20,20 +20,20 @@ public class StartupTests
 
         Assert.Equal("Futsal", AppState.ScrollState.SelectedProfile);
         Assert.Equal(2, AppState.ScrollState.PlayCount);
-        Assert.EndsWith("\\data\\Futsal", AppState.zc);
-        Assert.Equal(AppState.zc + "\\voice\\", AppState.Navigation.abk);
-        Assert.Equal(AppState.zc + "\\image\\", AppState.zv.abk);
+        Assert.EndsWith("\\data\\Futsal", AppState.ProfileFolder);
+        Assert.Equal(AppState.ProfileFolder + "\\voice\\", AppState.Navigation.abk);
+        Assert.Equal(AppState.ProfileFolder + "\\image\\", AppState.Images.abk);
         // The UI text table shipped in data/Futsal/text.
         Assert.Equal("フットサル", AppState.Messages.GetText(1, 1));
         Assert.Equal(string.Empty, AppState.Messages.GetText(1, 999));
         Assert.EndsWith("bgm_config\\", AppState.DataPath);
         Assert.Equal(InputMode.Keyboard, AppState.CurrentInputMode);
-        Assert.Equal("game_title", AppState.zz.apm);
-        Assert.NotNull(AppState.aac);
-        Assert.NotNull(AppState.aad);
-        Assert.Equal(new[] { "Futsal", "Zulu" }, AppState.axa().ToArray());
-        Assert.True(AppState.aah("Gone"));
-        Assert.False(AppState.aah("Zulu"));
+        Assert.Equal("game_title", AppState.Scene.Name);
+        Assert.NotNull(AppState.Packets);
+        Assert.NotNull(AppState.Pad);
+        Assert.Equal(new[] { "Futsal", "Zulu" }, AppState.GetProfileFolders().ToArray());
+        Assert.True(AppState.IsProfileMissing("Gone"));
+        Assert.False(AppState.IsProfileMissing("Zulu"));
         Directory.Delete(Path.Combine(TestWorld.DataFolder, "Zulu"));
     }
 
@@ -109,13 +109,13 @@ public class StartupTests
         {
             // "No split?" no; "pick from the list?" yes; the list's first row, OK.
             var asked = Ui.AnswerDialogs(null, string.Empty, new[] { DialogResult.No, DialogResult.Yes, DialogResult.OK },
-                () => Assert.True(new Launcher().ProcessSlot(AppState.zo)));
+                () => Assert.True(new Launcher().ProcessSlot(AppState.VoiceSlot)));
             Assert.Equal(3, asked.Count);
             Assert.Contains("ファイル分けしない", asked[0]);
             Assert.Contains("音声の設定", asked[0]);
             Assert.StartsWith("SelectionDialog", asked[2]);
-            Assert.Equal(AppState.zj, AppState.ScrollState.SlotSources[AppState.zo]);
-            Assert.Equal("LayoutA", AppState.ScrollState.SlotLabels[AppState.zo]);
+            Assert.Equal(AppState.SlotLayout, AppState.ScrollState.SlotSources[AppState.VoiceSlot]);
+            Assert.Equal("LayoutA", AppState.ScrollState.SlotLabels[AppState.VoiceSlot]);
             Assert.Equal(AppState.Navigation.abk + "LayoutA\\", AppState.Navigation.KeyPrefix);
         });
     }
@@ -125,12 +125,12 @@ public class StartupTests
     {
         WithLayouts(() =>
         {
-            AppState.ScrollState.SlotSources[AppState.zo] = AppState.zj;
-            AppState.ScrollState.SlotLabels[AppState.zo] = "LayoutB";
-            AppState.ScrollState.SlotSources[AppState.zp] = AppState.zh;
+            AppState.ScrollState.SlotSources[AppState.VoiceSlot] = AppState.SlotLayout;
+            AppState.ScrollState.SlotLabels[AppState.VoiceSlot] = "LayoutB";
+            AppState.ScrollState.SlotSources[AppState.ImageSlotNumber] = AppState.SlotTogether;
             new Launcher().RefreshSlots();
             Assert.Equal(AppState.Navigation.abk + "LayoutB\\", AppState.Navigation.KeyPrefix);
-            Assert.Equal(AppState.zv.abk, AppState.zv.KeyPrefix);
+            Assert.Equal(AppState.Images.abk, AppState.Images.KeyPrefix);
         });
     }
 

@@ -17,7 +17,7 @@ internal static class TestWorld
     {
         CopyFolder(Path.Combine(Root, "data"), DataFolder);
         // Not the first run: the first-run question is a message box.
-        SaveSettings(Profile.pi, settings => settings.PlayCount = 2);
+        SaveSettings(Profile.Name, settings => settings.PlayCount = 2);
         Assert(new Launcher().TryStart(2));
         Program.TeamCommentary = new TeamCommentaryLibrary();
         Program.TeamCommentary.SetKeyPrefix(AppState.TeamVoice.KeyPrefix);
@@ -49,7 +49,7 @@ internal static class TestWorld
     /// </summary>
     public static void SaveSettings(string keyName, System.Action<RegistrySettings> change)
     {
-        AppState.yz = Application.StartupPath;
+        AppState.ProgramFolder = Application.StartupPath;
         RegistrySettings settings = new RegistrySettings();
         settings.BaseKeyName = keyName;
         settings.OpenKeys();
