@@ -44,14 +44,14 @@ internal static class AppState
     public static TextTable Messages;
     public static InputMode CurrentInputMode;
 
-    public static cl Navigation;
-    public static cl Images;
-    public static cl Session;
-    public static cl SoundPlayer;
-    public static cl TeamVoice;
-    public static cl Commentator;
+    public static SoundChannel Navigation;
+    public static SoundChannel Images;
+    public static SoundChannel Session;
+    public static SoundChannel SoundPlayer;
+    public static SoundChannel TeamVoice;
+    public static SoundChannel Commentator;
 
-    public static cf Packets;
+    public static PacketChannel Packets;
     public static GamePadInput Pad;
 
     /// <summary>The three slot-source choices: keep the files together, split them, pick a layout.</summary>
@@ -102,7 +102,7 @@ internal static class AppState
         ImageSlotNumber = 1;
         string[] args = Environment.GetCommandLineArgs();
         StartOption = args.Length > 1 ? Geometry.ParseInt(args[1]) : 0;
-        Packets = new cf();
+        Packets = new PacketChannel();
         Pad = new GamePadInput();
     }
 

@@ -68,27 +68,27 @@ public sealed class Launcher
 		// folder, so the profile must be settled first.
 		AppState.ProfileFolder = AppState.BaseFolder + "\\data\\" + AppState.ScrollState.SelectedProfile;
 		AppState.PatchFolder = AppState.ProfileFolder + "\\patch";
-		AppState.Navigation = new cl();
-		AppState.Images = new cl();
-		AppState.Session = new cl();
-		AppState.SoundPlayer = new cl();
-		AppState.SoundPlayer.axe();
-		AppState.SoundPlayer.abk = AppState.ProgramFolder + "\\";
-		AppState.Session.abk = AppState.ProgramFolder + "\\";
-		AppState.Images.abk = AppState.ProfileFolder + "\\image\\";
-		AppState.Navigation.abk = AppState.ProfileFolder + "\\voice\\";
-		AppState.TeamVoice = new cl();
-		AppState.TeamVoice.abk = AppState.Navigation.abk;
-		AppState.Commentator = new cl();
-		AppState.Commentator.abk = AppState.Navigation.abk;
+		AppState.Navigation = new SoundChannel();
+		AppState.Images = new SoundChannel();
+		AppState.Session = new SoundChannel();
+		AppState.SoundPlayer = new SoundChannel();
+		AppState.SoundPlayer.MakeEffectsChannel();
+		AppState.SoundPlayer.Folder = AppState.ProgramFolder + "\\";
+		AppState.Session.Folder = AppState.ProgramFolder + "\\";
+		AppState.Images.Folder = AppState.ProfileFolder + "\\image\\";
+		AppState.Navigation.Folder = AppState.ProfileFolder + "\\voice\\";
+		AppState.TeamVoice = new SoundChannel();
+		AppState.TeamVoice.Folder = AppState.Navigation.Folder;
+		AppState.Commentator = new SoundChannel();
+		AppState.Commentator.Folder = AppState.Navigation.Folder;
 		AppState.Voices = new VoiceFolder();
-		AppState.Voices.SetFolder(AppState.Navigation.abk);
+		AppState.Voices.SetFolder(AppState.Navigation.Folder);
 		AppState.Messages = new TextTable();
 		AppState.Messages.Load(AppState.ProfileFolder + "\\text\\strings_system.utf");
 		AppState.UserFolder = CreateAppDataFolder(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData));
 		AppState.GameConfigFile = AppState.UserFolder + "\\game_config.xml";
-		AppState.Images.abn();
-		AppState.Navigation.abn();
+		AppState.Images.GetLayouts();
+		AppState.Navigation.GetLayouts();
 		// Ctrl with Shift sets AppState.DebugMode to 1; Ctrl alone asks for the voice and image slot
 		// layouts.
 		if ((Control.ModifierKeys & Keys.Control) == Keys.Control)
@@ -187,19 +187,19 @@ public sealed class Launcher
 	/// accepted one is stored in SlotSources; it returns false if all are declined or the list is
 	/// empty.
 	/// </summary>
-	public bool ChooseSlotSource(string title, cl source, int slot)
+	public bool ChooseSlotSource(string title, SoundChannel source, int slot)
 	{
 		AppState.SetQuestionTitle(title);
-		if (source.abo() && AppState.Ask(GetTextOrDefault(51, 1, "ファイル分けしない")))
+		if (source.HasSeveralLayouts() && AppState.Ask(GetTextOrDefault(51, 1, "ファイル分けしない")))
 		{
-			source.abn(AppState.SlotTogether);
+			source.SetSlotSource(AppState.SlotTogether);
 			AppState.ScrollState.SlotSources[slot] = AppState.SlotTogether;
 			return true;
 		}
 		if (AppState.Ask(GetTextOrDefault(51, 2, "ファイルが複数あるので設定ファイルから選択する")))
 		{
 			int i = 0;
-			List<SlotLayouts.Layout> entries = source.abn();
+			List<SlotLayouts.Layout> entries = source.GetLayouts();
 			if (entries.Count == 0)
 			{
 				return false;
@@ -216,8 +216,8 @@ public sealed class Launcher
 			if (dialog.DialogResult == DialogResult.OK && dialog.SelectedIndex > -1)
 			{
 				SlotLayouts.Layout entry = entries[dialog.SelectedIndex];
-				source.abn(entry);
-				source.abn(AppState.SlotLayout);
+				source.SetLayout(entry);
+				source.SetSlotSource(AppState.SlotLayout);
 				AppState.ScrollState.SlotSources[slot] = AppState.SlotLayout;
 				AppState.ScrollState.SlotLabels[slot] = dialog.SelectedItem;
 				return true;
@@ -225,7 +225,7 @@ public sealed class Launcher
 		}
 		if (AppState.Ask(GetTextOrDefault(51, 3, "ファイル分けする ※注意")))
 		{
-			source.abn(AppState.SlotSplit);
+			source.SetSlotSource(AppState.SlotSplit);
 			AppState.ScrollState.SlotSources[slot] = AppState.SlotSplit;
 			return true;
 		}
@@ -237,12 +237,12 @@ public sealed class Launcher
 	/// </summary>
 	public void CheckSlot(int slot)
 	{
-		cl source = AppState.Navigation;
+		SoundChannel source = AppState.Navigation;
 		if (slot == AppState.ImageSlotNumber)
 		{
 			source = AppState.Images;
 		}
-		if (source != null && !source.abo() && AppState.ScrollState.SlotSources[slot] == 0)
+		if (source != null && !source.HasSeveralLayouts() && AppState.ScrollState.SlotSources[slot] == 0)
 		{
 			ProcessSlot(slot);
 		}
@@ -252,7 +252,7 @@ public sealed class Launcher
 	{
 		CheckSlot(AppState.VoiceSlot);
 		CheckSlot(AppState.ImageSlotNumber);
-		AppState.Navigation.abn(AppState.ScrollState.SlotSources[AppState.VoiceSlot], AppState.ScrollState.SlotLabels[AppState.VoiceSlot]);
-		AppState.Images.abn(AppState.ScrollState.SlotSources[AppState.ImageSlotNumber], AppState.ScrollState.SlotLabels[AppState.ImageSlotNumber]);
+		AppState.Navigation.SetSlot(AppState.ScrollState.SlotSources[AppState.VoiceSlot], AppState.ScrollState.SlotLabels[AppState.VoiceSlot]);
+		AppState.Images.SetSlot(AppState.ScrollState.SlotSources[AppState.ImageSlotNumber], AppState.ScrollState.SlotLabels[AppState.ImageSlotNumber]);
 	}
 }

@@ -236,8 +236,8 @@ public sealed class LyricsView : UserControl
 				// either limit cause no write.
 				if (previousScroll != AppState.ScrollState.LastVersion)
 				{
-					AppState.Session.abi = AppState.ScrollState.LastVersion;
-					AppState.Session.axj(this.dataPath);
+					AppState.Session.MusicVolume = AppState.ScrollState.LastVersion;
+					AppState.Session.PlayMusic(this.dataPath);
 				}
 			}
 			// The index is clamped after all moves; for example with 3 entries, index 1 plus 5
@@ -273,7 +273,7 @@ public sealed class LyricsView : UserControl
 
 	private void LyricsView_MouseClick(object sender, MouseEventArgs e)
 	{
-		AppState.Navigation.axi();
+		AppState.Navigation.Cancel();
 		this.PlayFeedback(1);
 		this.chosenHandler(this.SelectedId());
 	}
@@ -284,7 +284,7 @@ public sealed class LyricsView : UserControl
 		// The session is loaded only when a data path has been set.
 		if (!string.IsNullOrEmpty(this.dataPath))
 		{
-			AppState.Session.axj(this.dataPath);
+			AppState.Session.PlayMusic(this.dataPath);
 		}
 		// Reads entry 0 of the lists, so at least one item must be added before Show is called.
 		string[] lines = new string[]
@@ -292,7 +292,7 @@ public sealed class LyricsView : UserControl
 			this.subtitle,
 			this.details[this.SelectedIndex]
 		};
-		AppState.Navigation.abn(this.title + this.titles[this.SelectedIndex], lines);
+		AppState.Navigation.SpeakParts(this.title + this.titles[this.SelectedIndex], lines);
 		this.Visible = true;
 		this.Focus();
 	}
@@ -301,22 +301,22 @@ public sealed class LyricsView : UserControl
 	{
 		if (kind == 0)
 		{
-			AppState.SoundPlayer.abo(StringTable.arc(125168732));
+			AppState.SoundPlayer.Play(StringTable.arc(125168732));
 			// Speaks the selected entry only for a non-negative index; the move sound plays either
 			// way.
 			if (this.SelectedIndex > -1)
 			{
-				AppState.Navigation.axi();
-				AppState.Navigation.axh(this.titles[this.SelectedIndex], this.details[this.SelectedIndex]);
+				AppState.Navigation.Cancel();
+				AppState.Navigation.Speak(this.titles[this.SelectedIndex], this.details[this.SelectedIndex]);
 			}
 		}
 		if (kind == 1)
 		{
-			AppState.SoundPlayer.abo(StringTable.arc(125149338));
+			AppState.SoundPlayer.Play(StringTable.arc(125149338));
 		}
 		if (kind == 2)
 		{
-			AppState.SoundPlayer.abo(StringTable.arc(125149352));
+			AppState.SoundPlayer.Play(StringTable.arc(125149352));
 		}
 	}
 

@@ -72,11 +72,11 @@ public sealed partial class MainForm : MainWindow
         this.Log.Initialize(2);
         if (!AppState.NoSound)
         {
-            AppState.Navigation.abn(this.Handle);
-            AppState.Images.abn(this.Handle);
-            AppState.Session.abn(this.Handle);
-            AppState.SoundPlayer.abn(this.Handle);
-            AppState.Session.abi = AppState.ScrollState.LastVersion;
+            AppState.Navigation.InitSound(this.Handle);
+            AppState.Images.InitSound(this.Handle);
+            AppState.Session.InitSound(this.Handle);
+            AppState.SoundPlayer.InitSound(this.Handle);
+            AppState.Session.MusicVolume = AppState.ScrollState.LastVersion;
         }
 
 
@@ -126,10 +126,10 @@ public sealed partial class MainForm : MainWindow
         // view.
         AppState.Logger.Write(screen.ToString());
 
-        AppState.Session.abp();
-        AppState.SoundPlayer.abp();
-        AppState.Navigation.abp();
-        AppState.Images.abp();
+        AppState.Session.StopSpeechAndMusic();
+        AppState.SoundPlayer.StopSpeechAndMusic();
+        AppState.Navigation.StopSpeechAndMusic();
+        AppState.Images.StopSpeechAndMusic();
         this.matchScreen.ResumePlay();
         this.matchPanel.ResumePlay();
         this.menuView.ClearItems();
@@ -226,7 +226,7 @@ public sealed partial class MainForm : MainWindow
                 this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeCategoryFour(teamNo));
             }
             // Network play offers no back item, so both peers must complete the choice.
-            if (!NetFlags.hm)
+            if (!NetFlags.Online)
             {
                 this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(100));
             }
@@ -244,7 +244,7 @@ public sealed partial class MainForm : MainWindow
             {
                 this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(61 + i));
             }
-            if (!NetFlags.hm)
+            if (!NetFlags.Online)
             {
                 this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(100));
             }
@@ -266,8 +266,8 @@ public sealed partial class MainForm : MainWindow
             else
             {
                 this.matchScreen.ResetMatchState();
-                this.matchScreen.IsOnline = NetFlags.hm;
-                this.matchScreen.IsHost = NetFlags.hl;
+                this.matchScreen.IsOnline = NetFlags.Online;
+                this.matchScreen.IsHost = NetFlags.Host;
                 this.matchScreen.LastPickIndex = -1;
                 this.matchScreen.KickoffState = -1;
                 Program.Session.ResetScores();
@@ -378,7 +378,7 @@ public sealed partial class MainForm : MainWindow
         //リーグ戦
         if (screen == Screen2.リーグ || screen == Screen2.リーグ結果)
         {
-            AppState.Session.axj(StringTable.arc(125150095));
+            AppState.Session.PlayMusic(StringTable.arc(125150095));
             this.matchPanel.ResetState();
 
             this.matchPanel.TeamIndex = teamNos[0];
@@ -606,11 +606,11 @@ public sealed partial class MainForm : MainWindow
 
             // In network play the host fills the first slot and the guest the second; the choice
             // is sent to the peer and the match only starts once both choices have been recorded.
-            if (NetFlags.hm)
+            if (NetFlags.Online)
             {
                 int[] data = new int[1];
                 data[0] = choice;
-                if (NetFlags.hl)
+                if (NetFlags.Host)
                 {
                     this.teamNos[0] = choice;
                     this.teamSide = 0;
@@ -691,7 +691,7 @@ public sealed partial class MainForm : MainWindow
         if (this.currentScreen == Screen2.時間選択)
         {
             this.secondHalf = true;
-            if (NetFlags.hm && NetFlags.hl)
+            if (NetFlags.Online && NetFlags.Host)
             {
                 // A cancel (-1) from the host takes the first item, so the time is still one of
                 // the nine and is still sent to the peer.
@@ -884,7 +884,7 @@ public sealed partial class MainForm : MainWindow
         Program.CommentaryLibrary.LoadSuffixedKeys(StringTable.arc(125150143));
 
         // The network host picks the match time first; the guest goes straight to team choice.
-        if (NetFlags.hl)
+        if (NetFlags.Host)
         {
             this.ShowScreen(MainForm.Screen2.時間選択);
         }
@@ -985,7 +985,7 @@ public sealed partial class MainForm : MainWindow
     {
         if (mode == ViewModes.Single)
         {
-            if (NetFlags.hl)
+            if (NetFlags.Host)
             {
                 // The remote choice goes into the slot the local side did not fill, mirroring
                 // OnMenuChosen.

@@ -195,9 +195,9 @@ public class MainWindow : Form
     public void StartGame()
     {
         AppState.ScrollState.UserName = StringTable.arc(125169163);
-        AppState.Packets.awz(AppState.ScrollState.SelectedProfile);
+        AppState.Packets.SetProfile(AppState.ScrollState.SelectedProfile);
         AppState.ScrollState.SaveSettings();
-        AppState.Packets.yf(AppState.ScrollState.GetStoredCount());
+        AppState.Packets.SendStoredValue(AppState.ScrollState.GetStoredCount());
     }
 
     private void StartWithMode(int mode)
@@ -214,8 +214,8 @@ public class MainWindow : Form
                 return;
             }
         }
-        AppState.Packets.yf(mode, AppState.ScrollState.SelectedProfile);
-        AppState.Packets.yf(AppState.ScrollState.GetStoredCount());
+        AppState.Packets.StartSession(mode, AppState.ScrollState.SelectedProfile);
+        AppState.Packets.SendStoredValue(AppState.ScrollState.GetStoredCount());
         // Match events arrive only while pollTimer runs; EndSession stops it.
         pollTimer.Start();
     }
@@ -488,24 +488,24 @@ public class MainWindow : Form
             // and any other value leaves it false.
             if (kind == 11)
             {
-                AppState.Packets.xz = false;
-                AppState.Packets.xy = false;
+                AppState.Packets.SecondFlag = false;
+                AppState.Packets.IsHost = false;
 
                 int firstFlag = values[0];
                 secondFlag = values[1];
 
                 if (firstFlag == 1)
                 {
-                    AppState.Packets.xy = true;
+                    AppState.Packets.IsHost = true;
                 }
 
                 if (secondFlag == 1)
                 {
-                    AppState.Packets.xz = true;
+                    AppState.Packets.SecondFlag = true;
                 }
 
-                AppState.Packets.yf(true);
-                BeginSession(AppState.Packets.xy, 0, 0, 0);
+                AppState.Packets.MarkSession(true);
+                BeginSession(AppState.Packets.IsHost, 0, 0, 0);
             }
 
             if (kind == 12)
@@ -516,7 +516,7 @@ public class MainWindow : Form
             if (kind == 18)
             {
                 data = Geometry.oi(values);
-                AppState.Packets.yf(data);
+                AppState.Packets.SendRaw(data);
             }
         }
     }
@@ -740,7 +740,7 @@ public class MainWindow : Form
     {
         if (AppState.Packets != null)
         {
-            AppState.Packets.yf(ref m);
+            AppState.Packets.Receive(ref m);
         }
 
         if (AppState.Pad != null)

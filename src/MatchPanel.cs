@@ -112,7 +112,7 @@ public sealed partial class MatchPanel : MatchControl
     if (propstr != string.Empty)
     {
       dprop.ShowText(propstr);
-      AppState.TeamVoice.voAsync(propstr, conno);
+      AppState.TeamVoice.SpeakQueued(propstr, conno);
     }
 
     memberpos = bres.GetTeamGroup(TeamIndex);
@@ -317,7 +317,7 @@ public sealed partial class MatchPanel : MatchControl
         if (rdesc != string.Empty)
         {
           dprop.ShowText(rdesc);
-          AppState.Navigation.voAsync(rdesc, rcode);
+          AppState.Navigation.SpeakQueued(rdesc, rcode);
         }
       }
 
@@ -327,7 +327,7 @@ public sealed partial class MatchPanel : MatchControl
         if (rdesc != string.Empty)
         {
           dprop.ShowText(rdesc);
-          AppState.Navigation.voAsync(rdesc, rcode);
+          AppState.Navigation.SpeakQueued(rdesc, rcode);
         }
       }
 
@@ -337,7 +337,7 @@ public sealed partial class MatchPanel : MatchControl
         if (rdesc != string.Empty)
         {
           dprop.ShowText(rdesc);
-          AppState.TeamVoice.voAsync(rdesc, rcode);
+          AppState.TeamVoice.SpeakQueued(rdesc, rcode);
         }
       }
 

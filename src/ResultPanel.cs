@@ -50,7 +50,7 @@ public sealed class ResultPanel : UserControl
     /// </summary>
     public void ace()
     {
-        AppState.Navigation.abn(string.Join(Environment.NewLine, this.lines.ToArray()), this.voices.ToArray());
+        AppState.Navigation.SpeakParts(string.Join(Environment.NewLine, this.lines.ToArray()), this.voices.ToArray());
         this.Invalidate();
     }
 

@@ -335,20 +335,20 @@ public sealed class WebApiClient
     public string SendPacked(int kind, int value, int[] payload)
     {
         byte[] bytes = this.Pack(kind, value, payload);
-        AppState.Packets.yf(bytes, 0);
+        AppState.Packets.Send(bytes, 0);
         return string.Empty;
     }
 
     public bool TryReceivePacked(ref int kind, ref int value, ref int first, ref int second, ref int[] payload)
     {
-        if (AppState.Packets.ye.Count < 1)
+        if (AppState.Packets.Received.Count < 1)
         {
             return false;
         }
-        cf.ch packet = AppState.Packets.ye[0];
-        kind = packet.yq;
-        value = packet.yt;
-        byte[] bytes = packet.yu;
+        PacketChannel.Packet packet = AppState.Packets.Received[0];
+        kind = packet.Kind;
+        value = packet.Value;
+        byte[] bytes = packet.Bytes;
         payload = new int[bytes.Length];
         // Kinds 15 and 11 carry raw bytes, widened one byte per int. The outputs first and second
         // are left unchanged for them.
@@ -361,7 +361,7 @@ public sealed class WebApiClient
             payload = this.Unpack(ref first, ref second, bytes);
         }
         // Removed only after it is read, so a throw leaves the packet queued.
-        AppState.Packets.ye.RemoveAt(0);
+        AppState.Packets.Received.RemoveAt(0);
         return true;
     }
 

@@ -142,10 +142,10 @@ public class LeagueTests
         using (MainForm form = MainWindowTests.Open())
         {
             // As the guest of a network match, the team choice fills the second slot.
-            NetFlags.hm = true;
+            NetFlags.Online = true;
             Ui.Call(form, "ShowScreen", MainForm.Screen2.チーム選択);
             MainWindowTests.Choose(form, 9);
-            NetFlags.hm = false;
+            NetFlags.Online = false;
 
             // Then a saved league game of team 5 against 7 is continued.
             Program.Session.Game = null;

@@ -7,8 +7,8 @@ public class MainWindowTests
     internal static MainForm Open()
     {
         TestWorld.Start();
-        NetFlags.hm = false;
-        NetFlags.hl = false;
+        NetFlags.Online = false;
+        NetFlags.Host = false;
         MainForm form = new MainForm();
         // A resumable companion session would relaunch the companion and end this process.
         form.CheckOnLoad = false;

@@ -43,10 +43,10 @@ public class NetworkTests
             // Kind 11: the session begins, this side hosting. MainForm then loads the team data
             // (the team file is read back by hidden markers).
             TestWorld.PastHiddenStrings(() => FromCompanion(form, 11, new byte[] { 1, 0 }));
-            Assert.True(NetFlags.hm);
-            Assert.True(NetFlags.hl);
+            Assert.True(NetFlags.Online);
+            Assert.True(NetFlags.Host);
             Assert.True(form.Session.isDirty);
-            Assert.Empty(AppState.Packets.ye);
+            Assert.Empty(AppState.Packets.Received);
 
             // The host picks the match time; a cancel takes the first of the nine, 3000 ticks.
             Program.Session.Teams = new FixtureBuilder().CreateTeams();
@@ -65,8 +65,8 @@ public class NetworkTests
             // Kind 12: the peer's choice (slot, mode, team); with both in, the match starts.
             TestWorld.PastHiddenStrings(() => FromCompanion(form, 12, Geometry.oi(new[] { 0, ViewModes.Single, 9 })));
             Assert.Equal(new[] { 4, 9 }, Ui.Get<int[]>(form, "teamNos"));
-            NetFlags.hm = false;
-            NetFlags.hl = false;
+            NetFlags.Online = false;
+            NetFlags.Host = false;
         }
     }
 

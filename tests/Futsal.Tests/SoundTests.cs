@@ -6,20 +6,20 @@ using Xunit;
 [Collection("program")]
 public class SoundTests
 {
-    private static cl Channel()
+    private static SoundChannel Channel()
     {
-        cl channel = new cl();
-        channel.abk = Path.Combine(Path.GetTempPath(), "futsal-voice-" + Guid.NewGuid().ToString("N")) + "/";
-        Directory.CreateDirectory(channel.abk);
+        SoundChannel channel = new SoundChannel();
+        channel.Folder = Path.Combine(Path.GetTempPath(), "futsal-voice-" + Guid.NewGuid().ToString("N")) + "/";
+        Directory.CreateDirectory(channel.Folder);
         // Starts the sound library (the stand-in in stubs/) as MainForm_Load does.
-        channel.abn(IntPtr.Zero);
+        channel.InitSound(IntPtr.Zero);
         return channel;
     }
 
     [Fact]
     public void VoicesPlayInTheOrderTheyAreQueuedAndEachFileIsLoadedOnce()
     {
-        cl channel = Channel();
+        SoundChannel channel = Channel();
         channel.Enqueue("first.wav");
         channel.Enqueue(string.Empty);
         channel.SpeakParts("both", new[] { "second.wav", "third.wav" }, true);

@@ -21,8 +21,8 @@ public class StartupTests
         Assert.Equal("Futsal", AppState.ScrollState.SelectedProfile);
         Assert.Equal(2, AppState.ScrollState.PlayCount);
         Assert.EndsWith("\\data\\Futsal", AppState.ProfileFolder);
-        Assert.Equal(AppState.ProfileFolder + "\\voice\\", AppState.Navigation.abk);
-        Assert.Equal(AppState.ProfileFolder + "\\image\\", AppState.Images.abk);
+        Assert.Equal(AppState.ProfileFolder + "\\voice\\", AppState.Navigation.Folder);
+        Assert.Equal(AppState.ProfileFolder + "\\image\\", AppState.Images.Folder);
         // The UI text table shipped in data/Futsal/text.
         Assert.Equal("フットサル", AppState.Messages.GetText(1, 1));
         Assert.Equal(string.Empty, AppState.Messages.GetText(1, 999));
@@ -116,7 +116,7 @@ public class StartupTests
             Assert.StartsWith("SelectionDialog", asked[2]);
             Assert.Equal(AppState.SlotLayout, AppState.ScrollState.SlotSources[AppState.VoiceSlot]);
             Assert.Equal("LayoutA", AppState.ScrollState.SlotLabels[AppState.VoiceSlot]);
-            Assert.Equal(AppState.Navigation.abk + "LayoutA\\", AppState.Navigation.KeyPrefix);
+            Assert.Equal(AppState.Navigation.Folder + "LayoutA\\", AppState.Navigation.KeyPrefix);
         });
     }
 
@@ -129,8 +129,8 @@ public class StartupTests
             AppState.ScrollState.SlotLabels[AppState.VoiceSlot] = "LayoutB";
             AppState.ScrollState.SlotSources[AppState.ImageSlotNumber] = AppState.SlotTogether;
             new Launcher().RefreshSlots();
-            Assert.Equal(AppState.Navigation.abk + "LayoutB\\", AppState.Navigation.KeyPrefix);
-            Assert.Equal(AppState.Images.abk, AppState.Images.KeyPrefix);
+            Assert.Equal(AppState.Navigation.Folder + "LayoutB\\", AppState.Navigation.KeyPrefix);
+            Assert.Equal(AppState.Images.Folder, AppState.Images.KeyPrefix);
         });
     }
 
@@ -140,7 +140,7 @@ public class StartupTests
     private static void WithLayouts(System.Action test)
     {
         TestWorld.Start();
-        string voice = AppState.Navigation.abk.Replace('\\', '/');
+        string voice = AppState.Navigation.Folder.Replace('\\', '/');
         Directory.CreateDirectory(Path.Combine(voice, "LayoutA"));
         Directory.CreateDirectory(Path.Combine(voice, "LayoutB"));
         try

@@ -4,15 +4,15 @@ using System.IO;
 
 /// <summary>
 /// One voice and sound channel. Voices, effects and music are files in the channel's folder
-/// (abk), played through SoundPlayer. Voices wait in a queue and play one after another; a loop
+/// (Folder), played through SoundPlayer. Voices wait in a queue and play one after another; a loop
 /// (the channel's music) plays beside them.
 /// </summary>
-public sealed class cl
+public sealed class SoundChannel
 {
     /// <summary>The channel's folder, with its trailing separator.</summary>
-    public string abk = string.Empty;
+    public string Folder = string.Empty;
     /// <summary>The music volume handed to the sound library (0 is full, -10000 silent).</summary>
-    public int abi;
+    public int MusicVolume;
     /// <summary>The text last spoken.</summary>
     public string Text = string.Empty;
 
@@ -33,16 +33,16 @@ public sealed class cl
         {
             if (this.slotSource == AppState.SlotLayout && this.slotLabel != string.Empty)
             {
-                return this.abk + this.slotLabel + "\\";
+                return this.Folder + this.slotLabel + "\\";
             }
-            return this.abk;
+            return this.Folder;
         }
     }
 
     /// <summary>
     /// Starts the sound library for the window.
     /// </summary>
-    public void abn(IntPtr handle)
+    public void InitSound(IntPtr handle)
     {
         this.player.InitSoundDx(handle);
     }
@@ -50,14 +50,14 @@ public sealed class cl
     /// <summary>
     /// The layouts in the channel's folder: one entry a sub-folder.
     /// </summary>
-    public List<SlotLayouts.Layout> abn()
+    public List<SlotLayouts.Layout> GetLayouts()
     {
         List<SlotLayouts.Layout> entries = new List<SlotLayouts.Layout>();
-        if (!Directory.Exists(this.abk))
+        if (!Directory.Exists(this.Folder))
         {
             return entries;
         }
-        string[] folders = Directory.GetDirectories(this.abk);
+        string[] folders = Directory.GetDirectories(this.Folder);
         Array.Sort(folders, StringComparer.Ordinal);
         foreach (string folder in folders)
         {
@@ -68,50 +68,34 @@ public sealed class cl
         return entries;
     }
 
-    public void abn(int source)
+    public void SetSlotSource(int source)
     {
         this.slotSource = source;
     }
 
-    public void abn(SlotLayouts.Layout entry)
+    public void SetLayout(SlotLayouts.Layout entry)
     {
         this.slotLabel = entry.Label;
     }
 
-    public void abn(int source, string label)
+    public void SetSlot(int source, string label)
     {
         this.slotSource = source;
         this.slotLabel = label ?? string.Empty;
     }
 
     /// <summary>
-    /// Cuts what is being said, then says the voices in order.
-    /// </summary>
-    public void abn(string text, string[] voices)
-    {
-        this.SpeakParts(text, voices);
-    }
-
-    /// <summary>
     /// Whether the folder holds several layouts.
     /// </summary>
-    public bool abo()
+    public bool HasSeveralLayouts()
     {
-        return this.abn().Count > 1;
-    }
-
-    /// <summary>
-    /// Plays an effect once, beside any voice.
-    /// </summary>
-    public int abo(string name)
-    {
-        return this.player.Play(this.abk + name);
+        return this.GetLayouts().Count > 1;
     }
 
     /// <summary>
     /// Stops speech and music.
     /// </summary>
-    public void abp()
+    public void StopSpeechAndMusic()
     {
         this.Cancel();
         this.Stop();
@@ -120,31 +104,15 @@ public sealed class cl
     /// <summary>
     /// Makes this an effects channel: its sounds are not in the group that cutting a voice stops.
     /// </summary>
-    public void axe()
+    public void MakeEffectsChannel()
     {
         this.player.Group = SoundPlayer.NoGroup;
     }
 
     /// <summary>
-    /// Says a menu entry: its title and voice.
+    /// Plays a screen's music in a loop at the volume MusicVolume.
     /// </summary>
-    public void axh(string title, string voice)
-    {
-        this.Speak(title, voice);
-    }
-
-    /// <summary>
-    /// Cuts speech.
-    /// </summary>
-    public void axi()
-    {
-        this.Cancel();
-    }
-
-    /// <summary>
-    /// Plays a screen's music in a loop at the volume abi.
-    /// </summary>
-    public void axj(string name)
+    public void PlayMusic(string name)
     {
         this.Stop();
         this.PlayLoop(name);
@@ -189,7 +157,7 @@ public sealed class cl
     /// <summary>
     /// Queues a voice without cutting what is being said.
     /// </summary>
-    public void voAsync(string text, string voice)
+    public void SpeakQueued(string text, string voice)
     {
         this.Text = text;
         this.Enqueue(voice);
@@ -219,8 +187,8 @@ public sealed class cl
 
     public int PlayLoop(string name)
     {
-        this.musicHandle = this.player.PlayLoop(this.abk + name);
-        this.player.SetVolume(this.musicHandle, this.abi);
+        this.musicHandle = this.player.PlayLoop(this.Folder + name);
+        this.player.SetVolume(this.musicHandle, this.MusicVolume);
         return this.musicHandle;
     }
 
@@ -231,7 +199,7 @@ public sealed class cl
 
     public int Play(string name)
     {
-        return this.player.Play(this.abk + name);
+        return this.player.Play(this.Folder + name);
     }
 
     /// <summary>
@@ -251,7 +219,7 @@ public sealed class cl
     /// </summary>
     public void StopAll()
     {
-        this.abp();
+        this.StopSpeechAndMusic();
         this.player.Clear();
     }
 
@@ -276,6 +244,6 @@ public sealed class cl
         }
         string voice = this.queue[0];
         this.queue.RemoveAt(0);
-        this.voiceHandle = this.player.Play(this.abk + voice);
+        this.voiceHandle = this.player.Play(this.Folder + voice);
     }
 }

@@ -5,19 +5,19 @@ using System.Windows.Forms;
 
 /// <summary>
 /// The packet channel to the companion program that relays the network match. Packets arrive as
-/// WM_COPYDATA messages (dwData the kind, the data the bytes) and wait on ye; packets for the
+/// WM_COPYDATA messages (dwData the kind, the data the bytes) and wait on Received; packets for the
 /// companion go to its window the same way.
 /// </summary>
-internal sealed class cf
+internal sealed class PacketChannel
 {
     private const int WM_COPYDATA = 0x004A;
 
     /// <summary>One packet: its kind, a value and its bytes.</summary>
-    public sealed class ch
+    public sealed class Packet
     {
-        public int yq;
-        public int yt;
-        public byte[] yu;
+        public int Kind;
+        public int Value;
+        public byte[] Bytes;
     }
 
     [StructLayout(LayoutKind.Sequential)]
@@ -32,42 +32,42 @@ internal sealed class cf
     private static extern IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, ref CopyData data);
 
     /// <summary>The packets received and not yet read.</summary>
-    public List<ch> ye = new List<ch>();
+    public List<Packet> Received = new List<Packet>();
     /// <summary>This side hosts the session (the first flag of the kind-11 packet).</summary>
-    public bool xy;
+    public bool IsHost;
     /// <summary>The second flag of the kind-11 packet.</summary>
-    public bool xz;
+    public bool SecondFlag;
     /// <summary>The companion's window, learnt from the messages it sends.</summary>
     public IntPtr Companion = IntPtr.Zero;
     /// <summary>The profile the companion is told about.</summary>
     public string ProfileName = string.Empty;
 
     /// <summary>
-    /// Takes a WM_COPYDATA message from the companion onto ye; other messages are left alone.
+    /// Takes a WM_COPYDATA message from the companion onto Received; other messages are left alone.
     /// </summary>
-    public void yf(ref Message m)
+    public void Receive(ref Message m)
     {
         if (m.Msg != WM_COPYDATA || m.LParam == IntPtr.Zero)
         {
             return;
         }
         CopyData data = (CopyData)Marshal.PtrToStructure(m.LParam, typeof(CopyData));
-        ch packet = new ch();
-        packet.yq = data.dwData.ToInt32();
-        packet.yt = 0;
-        packet.yu = new byte[data.cbData];
+        Packet packet = new Packet();
+        packet.Kind = data.dwData.ToInt32();
+        packet.Value = 0;
+        packet.Bytes = new byte[data.cbData];
         if (data.cbData > 0)
         {
-            Marshal.Copy(data.lpData, packet.yu, 0, data.cbData);
+            Marshal.Copy(data.lpData, packet.Bytes, 0, data.cbData);
         }
         this.Companion = m.WParam;
-        this.ye.Add(packet);
+        this.Received.Add(packet);
     }
 
     /// <summary>
     /// Sends bytes of a kind to the companion's window; false when that window is not known.
     /// </summary>
-    public bool yf(byte[] bytes, int kind)
+    public bool Send(byte[] bytes, int kind)
     {
         if (this.Companion == IntPtr.Zero)
         {
@@ -92,51 +92,51 @@ internal sealed class cf
     /// <summary>
     /// Raw bytes for the companion (kind 18).
     /// </summary>
-    public bool yf(byte[] bytes)
+    public bool SendRaw(byte[] bytes)
     {
-        return this.yf(bytes, 18);
+        return this.Send(bytes, 18);
     }
 
     /// <summary>
-    /// Marks the session the companion began: online, and host when xy is set.
+    /// Marks the session the companion began: online, and host when IsHost is set.
     /// </summary>
-    public void yf(bool online)
+    public void MarkSession(bool online)
     {
-        NetFlags.hm = online;
-        NetFlags.hl = online && this.xy;
+        NetFlags.Online = online;
+        NetFlags.Host = online && this.IsHost;
     }
 
     /// <summary>
     /// Asks the companion to start a session in a mode for a profile (kind 13).
     /// </summary>
-    public bool yf(int mode, string profile)
+    public bool StartSession(int mode, string profile)
     {
         byte[] name = System.Text.Encoding.UTF8.GetBytes(profile ?? string.Empty);
         byte[] bytes = new byte[name.Length + 4];
         BitConverter.GetBytes(mode).CopyTo(bytes, 0);
         name.CopyTo(bytes, 4);
-        return this.yf(bytes, 13);
+        return this.Send(bytes, 13);
     }
 
     /// <summary>
     /// Hands the companion a stored value (kind 14).
     /// </summary>
-    public bool yf(int value)
+    public bool SendStoredValue(int value)
     {
-        return this.yf(BitConverter.GetBytes(value), 14);
+        return this.Send(BitConverter.GetBytes(value), 14);
     }
 
-    public void awz(string profile)
+    public void SetProfile(string profile)
     {
         this.ProfileName = profile ?? string.Empty;
     }
 }
 
 /// <summary>
-/// The network session's flags: hm online, hl this side hosts.
+/// The network session's flags: Online online, Host this side hosts.
 /// </summary>
 internal static class NetFlags
 {
-    public static bool hm;
-    public static bool hl;
+    public static bool Online;
+    public static bool Host;
 }
