@@ -2,12 +2,12 @@ using System.Drawing;
 using System.Windows.Forms;
 
 /// <summary>
-/// Shows two lines of information (su above sv) with an OK button.
+/// Shows two lines of information (FirstLine above SecondLine) with an OK button.
 /// </summary>
 internal sealed class InfoDialog : Form
 {
-    public string su = string.Empty;
-    public string sv = string.Empty;
+    public string FirstLine = string.Empty;
+    public string SecondLine = string.Empty;
     private readonly Label label = new Label();
 
     public InfoDialog()
@@ -16,16 +16,16 @@ internal sealed class InfoDialog : Form
         this.Controls.Add(this.label);
         OkButton.AddTo(this);
         this.ClientSize = new Size(360, 160);
-        this.Load += (sender, e) => this.label.Text = this.su + "\n" + this.sv;
+        this.Load += (sender, e) => this.label.Text = this.FirstLine + "\n" + this.SecondLine;
     }
 }
 
 /// <summary>
-/// Asks for the player's name sent with a record; pm holds it after OK.
+/// Asks for the player's name sent with a record; PlayerName holds it after OK.
 /// </summary>
 internal sealed class PlayerPickDialog : Form
 {
-    public string pm = string.Empty;
+    public string PlayerName = string.Empty;
     private readonly TextBox nameBox = new TextBox();
 
     public PlayerPickDialog()
@@ -34,7 +34,7 @@ internal sealed class PlayerPickDialog : Form
         this.Controls.Add(this.nameBox);
         OkButton.AddTo(this);
         this.ClientSize = new Size(300, 80);
-        this.FormClosing += (sender, e) => this.pm = this.nameBox.Text;
+        this.FormClosing += (sender, e) => this.PlayerName = this.nameBox.Text;
     }
 }
 

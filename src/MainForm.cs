@@ -133,7 +133,7 @@ public sealed partial class MainForm : MainWindow
         this.matchScreen.ResumePlay();
         this.matchPanel.ResumePlay();
         this.menuView.ClearItems();
-        this.resultPanel.acd();
+        this.resultPanel.ClearLines();
 
         //トップメニュー
         if (screen == Screen2.TOPメニュー)
@@ -177,10 +177,10 @@ public sealed partial class MainForm : MainWindow
         if (screen == Screen2.ゲームオーバー)
         {
 
-            this.resultPanel.acd(Program.CommentaryLibrary.DescribeAllDefault(50));
-            this.resultPanel.acd(StringTable.arc(125150104));
+            this.resultPanel.AddEntry(Program.CommentaryLibrary.DescribeAllDefault(50));
+            this.resultPanel.AddLine(StringTable.arc(125150104));
             this.resultPanel.Visible = true;
-            this.resultPanel.ace();
+            this.resultPanel.ShowLines();
             this.resultPanel.Focus();
         }
         if (screen == Screen2.優勝 || screen == Screen2.予選突破 || screen == Screen2.決勝突破)
@@ -188,18 +188,18 @@ public sealed partial class MainForm : MainWindow
 
             if (screen == Screen2.優勝)
             {
-                this.resultPanel.acd(Program.CommentaryLibrary.DescribeAllDefault(51));
+                this.resultPanel.AddEntry(Program.CommentaryLibrary.DescribeAllDefault(51));
             }
             else if (screen == Screen2.予選突破)
             {
-                this.resultPanel.acd(Program.CommentaryLibrary.DescribeAllDefault(52));
+                this.resultPanel.AddEntry(Program.CommentaryLibrary.DescribeAllDefault(52));
             }
             else
             {
-                this.resultPanel.acd(Program.CommentaryLibrary.DescribeAllDefault(53));
+                this.resultPanel.AddEntry(Program.CommentaryLibrary.DescribeAllDefault(53));
             }
-            this.resultPanel.acd(StringTable.arc(125150125));
-            this.resultPanel.ace();
+            this.resultPanel.AddLine(StringTable.arc(125150125));
+            this.resultPanel.ShowLines();
             this.resultPanel.Visible = true;
             this.resultPanel.Focus();
         }
@@ -402,9 +402,9 @@ public sealed partial class MainForm : MainWindow
         //ネット対戦相手待ち
         if (screen == Screen2.ネット待ち)
         {
-            this.resultPanel.acd(Program.CommentaryLibrary.DescribeAllDefault(30));
+            this.resultPanel.AddEntry(Program.CommentaryLibrary.DescribeAllDefault(30));
             this.resultPanel.Visible = true;
-            this.resultPanel.ace();
+            this.resultPanel.ShowLines();
             this.resultPanel.Focus();
         }
         // The screen is recorded last, so OnMenuChosen and the other handlers dispatch on the
@@ -880,7 +880,7 @@ public sealed partial class MainForm : MainWindow
 
         Program.Session.LoadTeams();
 
-        Program.TeamCommentary.amm(StringTable.arc(125150143));
+        Program.TeamCommentary.LoadSuffixedKeys(StringTable.arc(125150143));
         Program.CommentaryLibrary.LoadSuffixedKeys(StringTable.arc(125150143));
 
         // The network host picks the match time first; the guest goes straight to team choice.
@@ -1664,7 +1664,7 @@ public sealed partial class MainForm : MainWindow
         this.resultPanel.Name = StringTable.arc(125149942);
         this.resultPanel.Size = new Size(735, 554);
         this.resultPanel.TabIndex = 9;
-        this.resultPanel.acd(new CommandHandler(this.OnResultCommand));
+        this.resultPanel.AddCommandHandler(new CommandHandler(this.OnResultCommand));
         this.cupMenuItem.Name = StringTable.arc(125149703);
         this.cupMenuItem.Size = new Size(152, 22);
         this.cupMenuItem.Text = StringTable.arc(125149748); 

@@ -70,7 +70,7 @@ public class MainWindow : Form
         // The server must be started before the window handle is written into its shared state;
         // other programs reach this window through that handle.
         channel.StartServer(StringTable.arc(125169367));
-        channel.sharedState.rp()[0] = (int)Handle;
+        channel.sharedState.GetValues()[0] = (int)Handle;
 
         AppState.ScrollState.SetCounter((int)Handle);
     }
@@ -274,12 +274,12 @@ public class MainWindow : Form
 
     public void OnPresetOneClick(object sender, System.EventArgs e)
     {
-        OpenFile(PresetCodes.apz);
+        OpenFile(PresetCodes.PresetOneUrl);
     }
 
     public void OnPresetTwoClick(object sender, System.EventArgs e)
     {
-        OpenFile(PresetCodes.aqa);
+        OpenFile(PresetCodes.PresetTwoUrl);
     }
 
     // *******************************************************************
@@ -308,7 +308,7 @@ public class MainWindow : Form
 
         if (pick.DialogResult == DialogResult.OK)
         {
-            playerName = pick.pm;
+            playerName = pick.PlayerName;
         }
 
         return Session.SubmitDetailedRecord(value1, value2, value3, value4, value5, value6, value7, value8, value9, text1, text2, text3, text4, text5, playerName);
@@ -365,7 +365,7 @@ public class MainWindow : Form
     {
         // Starts the companion with the data folder and profile path; on success LaunchExternal
         // ends this process.
-        return LaunchExternal(fileName, AppState.ProgramFolder, AppState.ProgramFolder + StringTable.arc(125146891) + Profile.Name + StringTable.arc(125169199), DataFileNames.apt);
+        return LaunchExternal(fileName, AppState.ProgramFolder, AppState.ProgramFolder + StringTable.arc(125146891) + Profile.Name + StringTable.arc(125169199), DataFileNames.GameFile);
     }
 
     public bool LaunchViewerInFolder(string fileName, string slot)
@@ -377,7 +377,7 @@ public class MainWindow : Form
         return LaunchExternal(fileName,
                 folder,
                 AppState.ProgramFolder + StringTable.arc(125146891) + Profile.Name + StringTable.arc(125169199),
-                DataFileNames.apv + slot);
+                DataFileNames.Slot + slot);
     }
 
     public bool LaunchExternal(string fileName, string workFolder, string profilePath, string dataName)
@@ -420,8 +420,8 @@ public class MainWindow : Form
     public void ShowInfo(string first, string second)
     {
         InfoDialog dialog = new InfoDialog();
-        dialog.su = first;
-        dialog.sv = second;
+        dialog.FirstLine = first;
+        dialog.SecondLine = second;
         dialog.ShowDialog();
     }
 
@@ -600,23 +600,23 @@ public class MainWindow : Form
         try
         { 
             SaveFile save = new SaveFile();
-            save.xg = ExtraArguments;
+            save.ExtraArguments = ExtraArguments;
             string target = AppState.UserFolder + StringTable.arc(125169048);
 
             // Returns quietly when the save for the current UserName cannot be read; only a missing
             // resumable state shows a message, and only when showMessage is set.
-            if (!save.xi(DataFileNames.apu + StringTable.arc(125146899) + AppState.ScrollState.UserName))
+            if (!save.Read(DataFileNames.Viewer + StringTable.arc(125146899) + AppState.ScrollState.UserName))
             {
                 return false;
             }
 
-            save.xj(DataFileNames.apt, AppState.ProgramFolder);
+            save.SetLocation(DataFileNames.GameFile, AppState.ProgramFolder);
 
-            if (save.xi(0))
+            if (save.Holds(0))
             {
                 if (MessageBox.Show(AppState.Messages.GetText(1, 2), StringTable.arc(125169070), MessageBoxButtons.YesNo) == DialogResult.Yes)
                 {
-                    save.xo(DataFileNames.apu + StringTable.arc(125169082), target);
+                    save.CopyFile(DataFileNames.Viewer + StringTable.arc(125169082), target);
                     if (!LaunchViewer(target))
                     {
                         return false;
@@ -661,7 +661,7 @@ public class MainWindow : Form
             // A list selection clears ExtraArguments; a direct load passes them to the save.
             if (!selectFromList)
             {
-                save.xg = ExtraArguments;
+                save.ExtraArguments = ExtraArguments;
             }
 
             if (selectFromList)
@@ -671,11 +671,11 @@ public class MainWindow : Form
 
             string target = AppState.UserFolder + StringTable.arc(125169048);
 
-            save.xj(DataFileNames.apv, AppState.BaseFolder);
+            save.SetLocation(DataFileNames.Slot, AppState.BaseFolder);
 
             if (!selectFromList)
             {
-                if (!save.xi(1))
+                if (!save.Holds(1))
                 {
                     return false;
                 }
@@ -683,13 +683,13 @@ public class MainWindow : Form
                 
                 // selectFromList is always false here, so this fails only when the slot cannot be
                 // loaded.
-                if (!save.xo(slot) && !selectFromList)
+                if (!save.SlotExists(slot) && !selectFromList)
                 {
                     return false;
                 }
 
-                save.xo(DataFileNames.apu + StringTable.arc(125169082), target);
-                save.xi(AppState.BaseFolder, slot);
+                save.CopyFile(DataFileNames.Viewer + StringTable.arc(125169082), target);
+                save.MarkResumeSlot(AppState.BaseFolder, slot);
             
                 if (!LaunchViewerInFolder(target, AppState.ScrollState.SelectedProfile))
                 {
@@ -699,15 +699,15 @@ public class MainWindow : Form
                 return true;
             }
 
-            save.xp(slot);
+            save.ListSlots(slot);
 
             SelectionDialog dialog = new SelectionDialog();
-            dialog.Items = save.xc;
+            dialog.Items = save.Slots;
             dialog.ShowDialog();
 
             if (dialog.DialogResult == DialogResult.OK)
             {
-                save.xo(DataFileNames.apu + StringTable.arc(125169082), target);
+                save.CopyFile(DataFileNames.Viewer + StringTable.arc(125169082), target);
                 if (!LaunchViewerInFolder(target, dialog.SelectedItem))
                 {
                     return false;

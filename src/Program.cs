@@ -64,26 +64,26 @@ static class Program
   /// </summary>
   public static int GetGamePhase()
   {
-    int vr=0;
+    int phase=0;
     if (Session.Game == null) return 0;
 
     if (Session.Game.GameCnt > 5)
     {
-      vr= 3;
+      phase= 3;
     }
     else if (Session.Game.GameCnt == 5)
     {
-      vr = 3;
+      phase = 3;
     }
     else if (Session.Game.GameCnt == 2)
     {
-      vr = 1;
+      phase = 1;
     }
     else if (Session.Game.GameCnt > 2)
     {
-      vr = 2;
+      phase = 2;
     }
 
-    return vr;
+    return phase;
   }
 }

@@ -73,7 +73,7 @@ internal sealed class RemoteChannel
         /// <summary>
         /// The shared numbers; slot 0 holds the main window's handle.
         /// </summary>
-        public int[] rp()
+        public int[] GetValues()
         {
             return this.values;
         }

@@ -20,7 +20,7 @@ public sealed class ResultPanel : UserControl
         this.Paint += new PaintEventHandler(this.ResultPanel_Paint);
     }
 
-    public void acd()
+    public void ClearLines()
     {
         this.lines.Clear();
         this.voices.Clear();
@@ -29,18 +29,18 @@ public sealed class ResultPanel : UserControl
     /// <summary>
     /// Adds an entry [text, voice, id] as TextKeyBuilder gives it.
     /// </summary>
-    public void acd(string[] entry)
+    public void AddEntry(string[] entry)
     {
         this.lines.Add(entry[0]);
         this.voices.Add(entry[1]);
     }
 
-    public void acd(string line)
+    public void AddLine(string line)
     {
         this.lines.Add(line);
     }
 
-    public void acd(CommandHandler handler)
+    public void AddCommandHandler(CommandHandler handler)
     {
         this.commandHandler += handler;
     }
@@ -48,7 +48,7 @@ public sealed class ResultPanel : UserControl
     /// <summary>
     /// Shows the lines and says them.
     /// </summary>
-    public void ace()
+    public void ShowLines()
     {
         AppState.Navigation.SpeakParts(string.Join(Environment.NewLine, this.lines.ToArray()), this.voices.ToArray());
         this.Invalidate();

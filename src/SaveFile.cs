@@ -8,9 +8,9 @@ using System.IO;
 internal sealed class SaveFile
 {
     /// <summary>Extra arguments handed on to the companion.</summary>
-    public string xg = string.Empty;
-    /// <summary>The slot names xp found.</summary>
-    public List<string> xc = new List<string>();
+    public string ExtraArguments = string.Empty;
+    /// <summary>The slot names ListSlots found.</summary>
+    public List<string> Slots = new List<string>();
     private string state = string.Empty;
     private string name = string.Empty;
     private string folder = string.Empty;
@@ -18,7 +18,7 @@ internal sealed class SaveFile
     /// <summary>
     /// Reads a save; false when it is missing.
     /// </summary>
-    public bool xi(string path)
+    public bool Read(string path)
     {
         if (!File.Exists(path))
         {
@@ -31,7 +31,7 @@ internal sealed class SaveFile
     /// <summary>
     /// 0: whether the save read holds a state to resume; 1: whether the folder holds a slot.
     /// </summary>
-    public bool xi(int what)
+    public bool Holds(int what)
     {
         if (what == 0)
         {
@@ -43,7 +43,7 @@ internal sealed class SaveFile
     /// <summary>
     /// Marks the slot as the one to resume in the folder.
     /// </summary>
-    public bool xi(string target, string slot)
+    public bool MarkResumeSlot(string target, string slot)
     {
         if (!Directory.Exists(target))
         {
@@ -56,7 +56,7 @@ internal sealed class SaveFile
     /// <summary>
     /// The file name and folder the saves are kept under.
     /// </summary>
-    public void xj(string fileName, string saveFolder)
+    public void SetLocation(string fileName, string saveFolder)
     {
         this.name = fileName;
         this.folder = saveFolder;
@@ -65,7 +65,7 @@ internal sealed class SaveFile
     /// <summary>
     /// Whether the slot exists in the folder.
     /// </summary>
-    public bool xo(string slot)
+    public bool SlotExists(string slot)
     {
         return slot != string.Empty && Directory.Exists(Path.Combine(this.folder, slot));
     }
@@ -73,7 +73,7 @@ internal sealed class SaveFile
     /// <summary>
     /// Copies a file of the folder to the target.
     /// </summary>
-    public bool xo(string fileName, string target)
+    public bool CopyFile(string fileName, string target)
     {
         string source = Path.Combine(this.folder, fileName);
         if (!File.Exists(source))
@@ -85,11 +85,11 @@ internal sealed class SaveFile
     }
 
     /// <summary>
-    /// Lists the slots of the folder into xc, the given one first when it is there.
+    /// Lists the slots of the folder into Slots, the given one first when it is there.
     /// </summary>
-    public void xp(string slot)
+    public void ListSlots(string slot)
     {
-        this.xc.Clear();
+        this.Slots.Clear();
         if (!Directory.Exists(this.folder))
         {
             return;
@@ -99,11 +99,11 @@ internal sealed class SaveFile
             string found = Path.GetFileName(path);
             if (found == slot)
             {
-                this.xc.Insert(0, found);
+                this.Slots.Insert(0, found);
             }
             else
             {
-                this.xc.Add(found);
+                this.Slots.Add(found);
             }
         }
     }

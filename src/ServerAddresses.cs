@@ -3,13 +3,13 @@ using System.Configuration;
 /// <summary>
 /// The ranking server's addresses, from the program's .config (appSettings).
 /// </summary>
-internal static class df
+internal static class ServerAddresses
 {
-    public static string akl = Setting("SubmitUrl");
-    public static string akm = Setting("RankingUrl");
-    public static string akn = Setting("RecordsUrl");
-    public static string ako = Setting("ExtraUrl");
-    public static string akp = Setting("BaseUrl");
+    public static string SubmitUrl = Setting("SubmitUrl");
+    public static string RankingUrl = Setting("RankingUrl");
+    public static string RecordsUrl = Setting("RecordsUrl");
+    public static string ExtraUrl = Setting("ExtraUrl");
+    public static string BaseUrl = Setting("BaseUrl");
 
     public static string Setting(string name)
     {
@@ -22,11 +22,11 @@ internal static class df
 /// </summary>
 internal static class PresetCodes
 {
-    public static string apw = df.Setting("TemplateUrl");
-    public static string apx = df.Setting("AlternateTemplateUrl");
-    public static string apy = df.Setting("RecordUrl");
-    public static string apz = df.Setting("PresetOneUrl");
-    public static string aqa = df.Setting("PresetTwoUrl");
+    public static string TemplateUrl = ServerAddresses.Setting("TemplateUrl");
+    public static string AlternateTemplateUrl = ServerAddresses.Setting("AlternateTemplateUrl");
+    public static string RecordUrl = ServerAddresses.Setting("RecordUrl");
+    public static string PresetOneUrl = ServerAddresses.Setting("PresetOneUrl");
+    public static string PresetTwoUrl = ServerAddresses.Setting("PresetTwoUrl");
 }
 
 /// <summary>
@@ -34,7 +34,7 @@ internal static class PresetCodes
 /// </summary>
 internal static class DataFileNames
 {
-    public static string apt = "game.dat";
-    public static string apu = "viewer";
-    public static string apv = "slot";
+    public static string GameFile = "game.dat";
+    public static string Viewer = "viewer";
+    public static string Slot = "slot";
 }

@@ -27,7 +27,7 @@ namespace BariBariFutsal
         /// <summary>
         /// Loads a second set of entry files named after x, as TextKeyBuilder.LoadSuffixedKeys does.
         /// </summary>
-        public bool amm(string x)
+        public bool LoadSuffixedKeys(string x)
         {
             this.ParseFile(this.keyPrefix + "line_" + x + ".txt", ref this.lineEntries);
             this.ParseFile(this.keyPrefix + "player_" + x + ".txt", ref this.playerEntries);

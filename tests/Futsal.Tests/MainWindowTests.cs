@@ -57,7 +57,7 @@ public class MainWindowTests
             Assert.Equal(2, pad.PacketNumber);
             Assert.False(pad.ReadLatestState());
             // The window handle is shared for other programs.
-            Assert.Equal((int)form.Handle, Ui.Get<object>(form, "channel") is RemoteChannel channel ? channel.sharedState.rp()[0] : 0);
+            Assert.Equal((int)form.Handle, Ui.Get<object>(form, "channel") is RemoteChannel channel ? channel.sharedState.GetValues()[0] : 0);
         }
     }
 

@@ -80,7 +80,7 @@ public class NetworkTests
             try
             {
                 WaitForPort(port);
-                PresetCodes.apy = "http://127.0.0.1:" + port + "/record";
+                PresetCodes.RecordUrl = "http://127.0.0.1:" + port + "/record";
                 using (MainForm form = MainWindowTests.Open())
                 {
                     AppState.ScrollState.Field3Value = "FC Test";
@@ -116,8 +116,8 @@ public class NetworkTests
     public void PageAddressesCarryTheIdPartsAndTheProfile()
     {
         TestWorld.Start();
-        PresetCodes.apw = "http://127.0.0.1/one";
-        PresetCodes.apx = "http://127.0.0.1/two";
+        PresetCodes.TemplateUrl = "http://127.0.0.1/one";
+        PresetCodes.AlternateTemplateUrl = "http://127.0.0.1/two";
         WebApiClient client = new WebApiClient();
         Assert.StartsWith("http://127.0.0.1/one", client.GetTemplateUrl(1));
         Assert.StartsWith("http://127.0.0.1/two", client.GetTemplateUrl(2));
