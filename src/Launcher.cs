@@ -198,14 +198,13 @@ public sealed class Launcher
 		}
 		if (AppState.Ask(GetTextOrDefault(51, 2, "ファイルが複数あるので設定ファイルから選択する")))
 		{
-			int i = 0;
 			List<SlotLayouts.Layout> entries = source.GetLayouts();
 			if (entries.Count == 0)
 			{
 				return false;
 			}
 			SelectionDialog dialog = new SelectionDialog();
-			for (i = 0; i < entries.Count; i++)
+			for (int i = 0; i < entries.Count; i++)
 			{
 				dialog.Items.Add(entries[i].Label);
 			}

@@ -134,11 +134,11 @@ public sealed class LyricsView : UserControl
 			y += 70;
 			if (i == this.SelectedIndex)
 			{
-				graphics.DrawString(this.titles[i], this.itemFont, this.highlightBrush, (float)x, (float)y);
+				graphics.DrawString(this.titles[i], this.itemFont, this.highlightBrush, x, y);
 			}
 			else
 			{
-				graphics.DrawString(this.titles[i], this.itemFont, this.normalBrush, (float)x, (float)y);
+				graphics.DrawString(this.titles[i], this.itemFont, this.normalBrush, x, y);
 			}
 			// A new column of 400 pixels starts when the next row would come within 140 pixels of
 			// the bottom; the offsets list is rebuilt on every draw and always starts with 0.
@@ -264,7 +264,6 @@ public sealed class LyricsView : UserControl
 
 	private void LyricsView_MouseMove(object sender, MouseEventArgs e)
 	{
-		int count = this.titles.Count;
 	}
 
 	private void LyricsView_KeyPress(object sender, KeyPressEventArgs e)

@@ -303,7 +303,6 @@ public sealed partial class MainForm : MainWindow
                 }
                 else if (this.playMode == MainForm.PlayMode.チャンピオンズカップ)
                 {
-                    GameDataFactory factory = new GameDataFactory();
                     if (Program.Session.Standings == null)
                     {
                         Program.Session.CreateStandings(this.teamNos[0]);
