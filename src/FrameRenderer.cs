@@ -10,32 +10,32 @@ using System.Windows.Forms;
 internal class FrameRenderer
 {
     /// <summary>The frame buffer: draw on its Graphics, then Render() shows it.</summary>
-    public BufferedGraphics ani;
+    public BufferedGraphics Buffer;
     /// <summary>The control drawn on.</summary>
-    public UserControl ank;
+    public UserControl Surface;
     /// <summary>Set once the match is ready to be drawn.</summary>
     public bool IsActive;
 
-    public Pen amy = new Pen(Color.White, 2f);
-    public Pen amz = new Pen(Color.White, 3f);
-    public Pen anb = new Pen(Color.Yellow, 3f);
-    public Font anl = new Font(FontFamily.GenericSansSerif, 28f);
-    public Font ann = new Font(FontFamily.GenericSansSerif, 20f);
-    public Font ano = new Font(FontFamily.GenericSansSerif, 32f);
-    public Brush anq = new SolidBrush(Color.White);
-    public Brush ant = new SolidBrush(Color.Yellow);
-    public Brush anu = new SolidBrush(Color.White);
-    public Brush anw = new SolidBrush(Color.Black);
-    public Brush anx = new SolidBrush(Color.FromArgb(32, 32, 32));
-    public Brush any = new SolidBrush(Color.White);
-    public Brush anz = new SolidBrush(Color.DarkGreen);
+    public Pen BoxPen = new Pen(Color.White, 2f);
+    public Pen LinePen = new Pen(Color.White, 3f);
+    public Pen CursorPen = new Pen(Color.Yellow, 3f);
+    public Font CaptionFont = new Font(FontFamily.GenericSansSerif, 28f);
+    public Font SmallFont = new Font(FontFamily.GenericSansSerif, 20f);
+    public Font ScoreFont = new Font(FontFamily.GenericSansSerif, 32f);
+    public Brush TextBrush = new SolidBrush(Color.White);
+    public Brush HighlightBrush = new SolidBrush(Color.Yellow);
+    public Brush NumberBrush = new SolidBrush(Color.White);
+    public Brush BoxBrush = new SolidBrush(Color.Black);
+    public Brush PanelBrush = new SolidBrush(Color.FromArgb(32, 32, 32));
+    public Brush BallBrush = new SolidBrush(Color.White);
+    public Brush PitchBrush = new SolidBrush(Color.DarkGreen);
 
     /// <summary>The menu's area.</summary>
-    public Rectangle aof;
+    public Rectangle MenuArea;
     /// <summary>The caption's area.</summary>
-    public Rectangle aog;
+    public Rectangle CaptionArea;
     /// <summary>The subtitle's area.</summary>
-    public Rectangle aoh;
+    public Rectangle SubtitleArea;
 
     private readonly List<string> menuTexts = new List<string>();
     private readonly List<string> menuVoices = new List<string>();
@@ -49,13 +49,13 @@ internal class FrameRenderer
 
     public virtual void Initialize(UserControl x)
     {
-        this.ank = x;
-        if (this.ani != null)
+        this.Surface = x;
+        if (this.Buffer != null)
         {
-            this.ani.Dispose();
+            this.Buffer.Dispose();
         }
         Rectangle area = new Rectangle(0, 0, Math.Max(1, x.Width), Math.Max(1, x.Height));
-        this.ani = BufferedGraphicsManager.Current.Allocate(x.CreateGraphics(), area);
+        this.Buffer = BufferedGraphicsManager.Current.Allocate(x.CreateGraphics(), area);
     }
 
     public virtual void ResetMatchState()
@@ -73,11 +73,11 @@ internal class FrameRenderer
     /// </summary>
     public virtual bool DrawFrame()
     {
-        if (this.ani == null)
+        if (this.Buffer == null)
         {
             return false;
         }
-        this.ani.Graphics.Clear(Color.Black);
+        this.Buffer.Graphics.Clear(Color.Black);
         return true;
     }
 
@@ -173,7 +173,7 @@ internal class FrameRenderer
     }
 
     /// <summary>
-    /// Chooses which of the mode names aoo(string) added is shown.
+    /// Chooses which of the mode names AddModeName(string) added is shown.
     /// </summary>
     public void SetMode(int value)
     {
@@ -183,7 +183,7 @@ internal class FrameRenderer
     /// <summary>
     /// Adds a mode name.
     /// </summary>
-    public void aoo(string name)
+    public void AddModeName(string name)
     {
         this.modeNames.Add(name);
     }
@@ -191,47 +191,47 @@ internal class FrameRenderer
     /// <summary>
     /// Draws the menu in the area, the chosen entry highlighted.
     /// </summary>
-    public void aoo(Rectangle area)
+    public void DrawMenu(Rectangle area)
     {
         for (int i = 0; i < this.menuTexts.Count; i++)
         {
-            Brush brush = i == this.selectedIndex ? this.ant : this.anq;
-            this.ani.Graphics.DrawString(this.menuTexts[i], this.ann, brush, area.Left, area.Top + i * 30);
+            Brush brush = i == this.selectedIndex ? this.HighlightBrush : this.TextBrush;
+            this.Buffer.Graphics.DrawString(this.menuTexts[i], this.SmallFont, brush, area.Left, area.Top + i * 30);
         }
     }
 
     /// <summary>
     /// Draws the mode name at the given line of the caption's area.
     /// </summary>
-    public void aoo(int line)
+    public void DrawModeName(int line)
     {
         if (this.mode >= 0 && this.mode < this.modeNames.Count)
         {
-            this.ani.Graphics.DrawString(this.modeNames[this.mode], this.ann, this.anq, this.aog.Left, this.aog.Top + line * 40);
+            this.Buffer.Graphics.DrawString(this.modeNames[this.mode], this.SmallFont, this.TextBrush, this.CaptionArea.Left, this.CaptionArea.Top + line * 40);
         }
     }
 
     /// <summary>
     /// Draws the caption at the given line of the caption's area.
     /// </summary>
-    public void aop(int line)
+    public void DrawCaption(int line)
     {
-        this.ani.Graphics.DrawString(this.caption, this.anl, this.anq, this.aog.Left, this.aog.Top + line * 40);
+        this.Buffer.Graphics.DrawString(this.caption, this.CaptionFont, this.TextBrush, this.CaptionArea.Left, this.CaptionArea.Top + line * 40);
     }
 
     /// <summary>
     /// Draws the subtitle in its area.
     /// </summary>
-    public void aor()
+    public void DrawSubtitle()
     {
-        this.ani.Graphics.DrawString(this.subtitle, this.anl, this.ant, this.aoh);
+        this.Buffer.Graphics.DrawString(this.subtitle, this.CaptionFont, this.HighlightBrush, this.SubtitleArea);
     }
 
     /// <summary>
     /// Draws the score text at the top of the caption's area.
     /// </summary>
-    public void aot()
+    public void DrawScore()
     {
-        this.ani.Graphics.DrawString(this.scoreText, this.ano, this.anq, this.aog.Left, this.aog.Top);
+        this.Buffer.Graphics.DrawString(this.scoreText, this.ScoreFont, this.TextBrush, this.CaptionArea.Left, this.CaptionArea.Top);
     }
 }

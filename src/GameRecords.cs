@@ -132,10 +132,10 @@ namespace BariBariFutsal
     /// </summary>
     public class ScheduleRecord
     {
-        public int aqo;
-        public int aqp;
-        public int aqq;
-        public int aqr;
-        public string aqs;
+        public int First;
+        public int Second;
+        public int Third;
+        public int Fourth;
+        public string Text;
     }
 }

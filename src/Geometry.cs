@@ -56,7 +56,7 @@ internal static class Geometry
     /// <summary>
     /// Distance on the field between (x1, z1) and (x2, z2).
     /// </summary>
-    public static float oh(float x1, float z1, float x2, float z2)
+    public static float Distance(float x1, float z1, float x2, float z2)
     {
         return (float)Math.Sqrt((x1 - x2) * (x1 - x2) + (z1 - z2) * (z1 - z2));
     }
@@ -64,14 +64,14 @@ internal static class Geometry
     /// <summary>
     /// Four little-endian bytes per int.
     /// </summary>
-    public static byte[] oi(int[] values)
+    public static byte[] ToBytes(int[] values)
     {
         byte[] bytes = new byte[values.Length * 4];
         Buffer.BlockCopy(values, 0, bytes, 0, bytes.Length);
         return bytes;
     }
 
-    public static int[] oi(byte[] bytes)
+    public static int[] ToInts(byte[] bytes)
     {
         int[] values = new int[bytes.Length / 4];
         Buffer.BlockCopy(bytes, 0, values, 0, values.Length * 4);
@@ -81,7 +81,7 @@ internal static class Geometry
     /// <summary>
     /// The digit a number key stands for, 0 to 9; -1 for any other key.
     /// </summary>
-    public static int aue(Keys key)
+    public static int DigitOf(Keys key)
     {
         if (key >= Keys.D0 && key <= Keys.D9)
         {
@@ -170,7 +170,7 @@ internal static class Geometry
     /// <summary>
     /// Scrolls the view towards its start.
     /// </summary>
-    public static bool oj(Keys key)
+    public static bool IsScrollToStartKey(Keys key)
     {
         return key == Keys.Right;
     }
@@ -178,27 +178,27 @@ internal static class Geometry
     /// <summary>
     /// Scrolls the view towards its end.
     /// </summary>
-    public static bool ok(Keys key)
+    public static bool IsScrollToEndKey(Keys key)
     {
         return key == Keys.Left;
     }
 
-    public static bool ol(Keys key)
+    public static bool IsPageUpKey(Keys key)
     {
         return key == Keys.PageUp;
     }
 
-    public static bool om(Keys key)
+    public static bool IsPageDownKey(Keys key)
     {
         return key == Keys.PageDown;
     }
 
-    public static bool oo(Keys key)
+    public static bool IsHomeKey(Keys key)
     {
         return key == Keys.Home;
     }
 
-    public static bool op(Keys key)
+    public static bool IsEndKey(Keys key)
     {
         return key == Keys.End;
     }

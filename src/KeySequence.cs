@@ -22,7 +22,7 @@ public sealed class KeySequence
             return KeySequence.InputResult.なし;
         }
         // A negative mapping means the key is not a valid input and stage is unchanged.
-        int value = Geometry.aue(key);
+        int value = Geometry.DigitOf(key);
         if (value < 0)
         {
             return KeySequence.InputResult.範囲外;

@@ -195,30 +195,30 @@ public sealed class LyricsView : UserControl
 			{
 				this.SelectedIndex++;
 			}
-			if (Geometry.ol(e.KeyCode))
+			if (Geometry.IsPageUpKey(e.KeyCode))
 			{
 				this.SelectedIndex -= 5;
 			}
-			if (Geometry.om(e.KeyCode))
+			if (Geometry.IsPageDownKey(e.KeyCode))
 			{
 				this.SelectedIndex += 5;
 			}
-			if (Geometry.oo(e.KeyCode))
+			if (Geometry.IsHomeKey(e.KeyCode))
 			{
 				this.SelectedIndex = 0;
 			}
-			if (Geometry.op(e.KeyCode))
+			if (Geometry.IsEndKey(e.KeyCode))
 			{
 				this.SelectedIndex = this.titles.Count - 1;
 			}
 			if (this.ScrollEnabled)
 			{
 				int previousScroll = AppState.ScrollState.LastVersion;
-				if (Geometry.oj(e.KeyCode))
+				if (Geometry.IsScrollToStartKey(e.KeyCode))
 				{
 					AppState.ScrollState.LastVersion = AppState.ScrollState.LastVersion + 50;
 				}
-				if (Geometry.ok(e.KeyCode))
+				if (Geometry.IsScrollToEndKey(e.KeyCode))
 				{
 					AppState.ScrollState.LastVersion = AppState.ScrollState.LastVersion - 50;
 				}

@@ -515,7 +515,7 @@ public class MainWindow : Form
 
             if (kind == 18)
             {
-                data = Geometry.oi(values);
+                data = Geometry.ToBytes(values);
                 AppState.Packets.SendRaw(data);
             }
         }

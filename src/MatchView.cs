@@ -51,28 +51,28 @@ internal sealed class MatchView : FrameRenderer
 	/// </summary>
 	public override void ResetMatchState()
 	{
-		this.aoh = new Rectangle(this.ank.Width / 2, this.messageArea.Bottom, this.ank.Width / 3, this.ank.Bottom / 3);
-		this.aog = new Rectangle(this.ank.Width / 4, 50, this.ank.Width / 2, this.ank.Bottom / 3 * 2 - 50);
+		this.SubtitleArea = new Rectangle(this.Surface.Width / 2, this.messageArea.Bottom, this.Surface.Width / 3, this.Surface.Bottom / 3);
+		this.CaptionArea = new Rectangle(this.Surface.Width / 4, 50, this.Surface.Width / 2, this.Surface.Bottom / 3 * 2 - 50);
 		// A new match starts with the cursor hidden at cell (-1, -1) until ShowCursor places it.
 		this.cursorVisible = false;
 		this.cursorX = -1;
 		this.cursorY = -1;
 		this.SetCaption(StringTable.arc(125151065));
-		this.aoo(StringTable.arc(125151060));
-		this.aoo(StringTable.arc(125151098));
-		this.aoo(StringTable.arc(125150859));
-		this.aoo(StringTable.arc(125150874));
-		this.aoo(StringTable.arc(125150889));
-		this.aoo(StringTable.arc(125150906));
-		this.aoo(StringTable.arc(125150920));
-		this.aoo(StringTable.arc(125150942));
-		this.aoo(StringTable.arc(125150947));
-		this.aoo(StringTable.arc(125150972));
-		this.aoo(StringTable.arc(125150735));
-		this.aoo(StringTable.arc(125150751));
-		this.aoo(StringTable.arc(125150760));
-		this.aoo(StringTable.arc(125150781));
-		this.aoo(StringTable.arc(125150786));
+		this.AddModeName(StringTable.arc(125151060));
+		this.AddModeName(StringTable.arc(125151098));
+		this.AddModeName(StringTable.arc(125150859));
+		this.AddModeName(StringTable.arc(125150874));
+		this.AddModeName(StringTable.arc(125150889));
+		this.AddModeName(StringTable.arc(125150906));
+		this.AddModeName(StringTable.arc(125150920));
+		this.AddModeName(StringTable.arc(125150942));
+		this.AddModeName(StringTable.arc(125150947));
+		this.AddModeName(StringTable.arc(125150972));
+		this.AddModeName(StringTable.arc(125150735));
+		this.AddModeName(StringTable.arc(125150751));
+		this.AddModeName(StringTable.arc(125150760));
+		this.AddModeName(StringTable.arc(125150781));
+		this.AddModeName(StringTable.arc(125150786));
 	}
 
 	public override void Initialize(UserControl x)
@@ -82,7 +82,7 @@ internal sealed class MatchView : FrameRenderer
 		base.Initialize(x);
 		this.clockArea = new Rectangle(x.Width / 6, 0, x.Width / 3 * 2, 50);
 		this.pitchArea = new Rectangle(x.Width / 6, 50, x.Width / 3 * 2, x.Bottom / 3 * 2 - 50);
-		this.aof = new Rectangle(0, 50, x.Width / 2, x.Bottom / 3 * 2 - 50);
+		this.MenuArea = new Rectangle(0, 50, x.Width / 2, x.Bottom / 3 * 2 - 50);
 		this.messageArea = new Rectangle(x.Width / 2, 50, x.Width / 2, x.Bottom / 3 - 50);
 		this.teamAreas = new Rectangle[2];
 		// Panels are one sixth of the width at the left and right edges. Clock and pitch take the
@@ -97,7 +97,7 @@ internal sealed class MatchView : FrameRenderer
 	{
 		// With no surface, or before it is marked ready, or when the base frame fails, nothing is
 		// drawn and the caller gets false.
-		if (this.ani == null)
+		if (this.Buffer == null)
 		{
 			return false;
 		}
@@ -124,12 +124,12 @@ internal sealed class MatchView : FrameRenderer
 		this.DrawBall(this.pitchArea);
 		this.DrawCursor(this.pitchArea);
 		this.DrawMessages(this.messageArea);
-		this.aop(1);
-		this.aoo(this.aof);
-		this.aor();
-		this.aot();
-		this.aoo(1);
-		this.ani.Render();
+		this.DrawCaption(1);
+		this.DrawMenu(this.MenuArea);
+		this.DrawSubtitle();
+		this.DrawScore();
+		this.DrawModeName(1);
+		this.Buffer.Render();
 		return true;
 	}
 
@@ -143,13 +143,13 @@ internal sealed class MatchView : FrameRenderer
 		{
 			return;
 		}
-		this.ani.Graphics.FillRectangle(this.anw, x);
-		this.ani.Graphics.DrawRectangle(this.amy, x.Left, x.Top, x.Width, x.Height);
+		this.Buffer.Graphics.FillRectangle(this.BoxBrush, x);
+		this.Buffer.Graphics.DrawRectangle(this.BoxPen, x.Left, x.Top, x.Width, x.Height);
 		// Each message is placed 70 px below the previous one. The box is drawn at a fixed size
 		// whatever the count.
 		for (int i = 0; i < this.Messages.Count; i++)
 		{
-			this.ani.Graphics.DrawString(this.Messages[i], this.anl, this.ant, (float)x.Left, (float)(x.Top + i * 70));
+			this.Buffer.Graphics.DrawString(this.Messages[i], this.CaptionFont, this.HighlightBrush, (float)x.Left, (float)(x.Top + i * 70));
 		}
 	}
 
@@ -160,9 +160,9 @@ internal sealed class MatchView : FrameRenderer
 		int num = this.ElapsedSeconds / 600;
 		int num2 = this.ElapsedSeconds / 10 % 60;
 		string text = num.ToString() + StringTable.arc(125150807) + num2.ToString(StringTable.arc(125150831));
-		this.ani.Graphics.FillRectangle(this.anw, x);
-		this.ani.Graphics.DrawRectangle(this.amy, x.Left, x.Top, x.Width, x.Height);
-		this.ani.Graphics.DrawString(text, this.ano, this.anq, (float)x.Left, (float)x.Top);
+		this.Buffer.Graphics.FillRectangle(this.BoxBrush, x);
+		this.Buffer.Graphics.DrawRectangle(this.BoxPen, x.Left, x.Top, x.Width, x.Height);
+		this.Buffer.Graphics.DrawString(text, this.ScoreFont, this.TextBrush, (float)x.Left, (float)x.Top);
 	}
 
 	public void DrawGoal(Rectangle x)
@@ -171,12 +171,12 @@ internal sealed class MatchView : FrameRenderer
 		// 50 x 120 boxes are laid out from it.
 		float num = (float)x.Left + (float)x.Width / 2f;
 		float num2 = (float)x.Top + (float)x.Height / 2f;
-		this.ani.Graphics.FillRectangle(this.anz, x);
-		this.ani.Graphics.DrawRectangle(this.amz, x.Left, x.Top, x.Width, x.Height);
-		this.ani.Graphics.DrawLine(this.amz, num, (float)x.Top, num, (float)x.Bottom);
-		this.ani.Graphics.DrawEllipse(this.amz, num - 50f, num2 - 50f, 100f, 100f);
-		this.ani.Graphics.DrawRectangle(this.amz, (float)x.Left, num2 - 60f, 50f, 120f);
-		this.ani.Graphics.DrawRectangle(this.amz, (float)(x.Right - 50), num2 - 60f, 50f, 120f);
+		this.Buffer.Graphics.FillRectangle(this.PitchBrush, x);
+		this.Buffer.Graphics.DrawRectangle(this.LinePen, x.Left, x.Top, x.Width, x.Height);
+		this.Buffer.Graphics.DrawLine(this.LinePen, num, (float)x.Top, num, (float)x.Bottom);
+		this.Buffer.Graphics.DrawEllipse(this.LinePen, num - 50f, num2 - 50f, 100f, 100f);
+		this.Buffer.Graphics.DrawRectangle(this.LinePen, (float)x.Left, num2 - 60f, 50f, 120f);
+		this.Buffer.Graphics.DrawRectangle(this.LinePen, (float)(x.Right - 50), num2 - 60f, 50f, 120f);
 	}
 
 	public void DrawPlayers(Rectangle x)
@@ -208,15 +208,15 @@ internal sealed class MatchView : FrameRenderer
 					// value is red.
 					if (this.Teams[i].tacticIndex == 0)
 					{
-						this.ani.Graphics.FillEllipse(Brushes.Blue, rect);
+						this.Buffer.Graphics.FillEllipse(Brushes.Blue, rect);
 					}
 					else
 					{
-						this.ani.Graphics.FillEllipse(Brushes.Red, rect);
+						this.Buffer.Graphics.FillEllipse(Brushes.Red, rect);
 					}
 					// The label is nudged 5 px up and left from the centre so it sits inside the
 					// 50 px disc.
-					this.ani.Graphics.DrawString(playerData.position.ToString(), this.ann, this.anu, (float)(num - 5), (float)(num2 - 5));
+					this.Buffer.Graphics.DrawString(playerData.position.ToString(), this.SmallFont, this.NumberBrush, (float)(num - 5), (float)(num2 - 5));
 				}
 			}
 		}
@@ -235,7 +235,7 @@ internal sealed class MatchView : FrameRenderer
 		int num = left + (int)((float)x.Width / 2f / FieldConstants.goalDepth * (float)this.Ball.PosX);
 		int num2 = top + (int)((float)x.Height / 2f / FieldConstants.sideWidth * (float)this.Ball.PosZ);
 		Rectangle rect = new Rectangle(num - this.ballSize / 2, num2 - this.ballSize / 2, this.ballSize, this.ballSize);
-		this.ani.Graphics.FillEllipse(this.any, rect);
+		this.Buffer.Graphics.FillEllipse(this.BallBrush, rect);
 	}
 
 	public void DrawTeamPanel(Rectangle x, Team y)
@@ -253,18 +253,18 @@ internal sealed class MatchView : FrameRenderer
 			return;
 		}
 		int top = x.Top;
-		this.ani.Graphics.FillRectangle(this.anx, x);
-		this.ani.Graphics.DrawString(y.data.name, this.ann, this.anq, (float)(x.Left + 10), (float)top);
+		this.Buffer.Graphics.FillRectangle(this.PanelBrush, x);
+		this.Buffer.Graphics.DrawString(y.data.name, this.SmallFont, this.TextBrush, (float)(x.Left + 10), (float)top);
 		top += 80;
 		// The second line shows either the SumValues total or the stored tokuten, depending on
 		// ShowScoreTotals.
 		if (this.ShowScoreTotals)
 		{
-			this.ani.Graphics.DrawString(y.SumValues().ToString(), this.ann, this.anq, (float)(x.Left + 10), (float)top);
+			this.Buffer.Graphics.DrawString(y.SumValues().ToString(), this.SmallFont, this.TextBrush, (float)(x.Left + 10), (float)top);
 		}
 		else
 		{
-			this.ani.Graphics.DrawString(y.data.tokuten.ToString(), this.ann, this.anq, (float)(x.Left + 10), (float)top);
+			this.Buffer.Graphics.DrawString(y.data.tokuten.ToString(), this.SmallFont, this.TextBrush, (float)(x.Left + 10), (float)top);
 		}
 		top += 80;
 		for (int i = 0; i < y.players.Length; i++)
@@ -276,11 +276,11 @@ internal sealed class MatchView : FrameRenderer
 				// matching player is drawn in the highlight brush.
 				if ((object)Program.Audio.Target == (object)y.players[i])
 				{
-					this.ani.Graphics.DrawString(playerData.position.ToString() + StringTable.arc(125149434) + playerData.name, this.ann, this.ant, (float)(x.Left + 10), (float)top);
+					this.Buffer.Graphics.DrawString(playerData.position.ToString() + StringTable.arc(125149434) + playerData.name, this.SmallFont, this.HighlightBrush, (float)(x.Left + 10), (float)top);
 				}
 				else
 				{
-					this.ani.Graphics.DrawString(playerData.position.ToString() + StringTable.arc(125149434) + playerData.name, this.ann, this.anq, (float)(x.Left + 10), (float)top);
+					this.Buffer.Graphics.DrawString(playerData.position.ToString() + StringTable.arc(125149434) + playerData.name, this.SmallFont, this.TextBrush, (float)(x.Left + 10), (float)top);
 				}
 				// Only regular players take a row, so benched players leave no gaps.
 				top += 50;
@@ -297,14 +297,14 @@ internal sealed class MatchView : FrameRenderer
 		int num = (int)((float)x.Left + (float)x.Width / 2f);
 		int num2 = (int)((float)x.Top + (float)x.Height / 2f);
 		// Cell size uses integer division, so the cursor grid can be slightly smaller than the
-		// pitch. For an 800 px pitch with goalDepth 10, each cell is 40 px.
+		// pitch. For an 800 px pitch with goalDepth 20, each cell is 20 px.
 		int num3 = x.Width / (FieldConstants.goalDepth * 2);
 		int num4 = x.Height / (FieldConstants.sideWidth * 2);
 		// The cursor cell's top-left corner is offset from the centre, so cell 0 starts at the
 		// centre and grows right and down.
 		int num5 = num + this.cursorX * num3;
 		int num6 = num2 + this.cursorY * num4;
-		this.ani.Graphics.DrawRectangle(this.anb, num5, num6, num3, num4);
+		this.Buffer.Graphics.DrawRectangle(this.CursorPen, num5, num6, num3, num4);
 	}
 
 	public void UpdateSelection()

@@ -177,7 +177,7 @@ internal sealed partial class Mover
     return this.PreviousTarget != null ? this.PreviousTarget.Data.shoot - this.Step : 1;
   }
 
-  public int GetDistance() => (int) Geometry.oh(this.PosX, this.PosZ, this.GoalX, this.GoalZ);
+  public int GetDistance() => (int) Geometry.Distance(this.PosX, this.PosZ, this.GoalX, this.GoalZ);
 
   public bool IsPreviousInRange()
   {
@@ -186,11 +186,11 @@ internal sealed partial class Mover
 
   public bool HasReachedGoal()
   {
-    return this.Target != null && (double) Geometry.oh(this.Target.Data.x, this.Target.Data.z, this.Target.Data.GoalX, 0.0f) < 2.0;
+    return this.Target != null && (double) Geometry.Distance(this.Target.Data.x, this.Target.Data.z, this.Target.Data.GoalX, 0.0f) < 2.0;
   }
 
   public bool IsTargetAway()
   {
-    return this.Target == null || (double) Geometry.oh(this.Target.Data.x, this.Target.Data.z, this.PosX, this.PosZ) > 1.0;
+    return this.Target == null || (double) Geometry.Distance(this.Target.Data.x, this.Target.Data.z, this.PosX, this.PosZ) > 1.0;
   }
 }

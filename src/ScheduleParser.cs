@@ -62,26 +62,26 @@ class ScheduleParser
     {
         int index;
         ScheduleRecord record = new ScheduleRecord();
-        record.aqo = -1;
-        record.aqp = -1;
-        record.aqq = -1;
-        record.aqr = -1;
+        record.First = -1;
+        record.Second = -1;
+        record.Third = -1;
+        record.Fourth = -1;
 
         string[] fields = line.Split(new char[] { ',' });
 
         for (index = 0; index < 4; index++)
         {
             // The last field is always kept as the name, so only fields before it become numbers.
-            // For example, "1,2,x" gives aqo=1, aqp=2, aqq=aqr=-1 and the name "x".
+            // For example, "1,2,x" gives First=1, Second=2, Third=Fourth=-1 and the name "x".
             if (index >= (fields.Length - 1)) { break; }
 
-            if (index == 0) { record.aqo = Geometry.ParseInt(fields[0]); }
-            if (index == 1) { record.aqp = Geometry.ParseInt(fields[1]); }
-            if (index == 2) { record.aqq = Geometry.ParseInt(fields[2]); }
-            if (index == 3) { record.aqr = Geometry.ParseInt(fields[3]); }
+            if (index == 0) { record.First = Geometry.ParseInt(fields[0]); }
+            if (index == 1) { record.Second = Geometry.ParseInt(fields[1]); }
+            if (index == 2) { record.Third = Geometry.ParseInt(fields[2]); }
+            if (index == 3) { record.Fourth = Geometry.ParseInt(fields[3]); }
         }
 
-        record.aqs = fields[index];
+        record.Text = fields[index];
         return record;
     }
 
@@ -99,14 +99,14 @@ class ScheduleParser
         {
             ScheduleRecord record = records[index];
 
-            if ((record.aqo != first) ||
-                (record.aqp != second) ||
-                (record.aqq != third))
+            if ((record.First != first) ||
+                (record.Second != second) ||
+                (record.Third != third))
             {
                 continue;
             }
 
-            candidates.Add(record.aqr);
+            candidates.Add(record.Fourth);
         }
 
         // With no match the result is 1.
@@ -138,13 +138,13 @@ class ScheduleParser
         {
             ScheduleRecord c = records[i];
 
-            if (c.aqo != first) { continue; }
-            if (c.aqp != second) { continue; }
-            if (c.aqq != third) { continue; }
-            if (c.aqr != fourth) { continue; }
+            if (c.First != first) { continue; }
+            if (c.Second != second) { continue; }
+            if (c.Third != third) { continue; }
+            if (c.Fourth != fourth) { continue; }
 
             // TrimStart with an empty array removes leading white space.
-            return c.aqs.TrimStart(new char[0]);
+            return c.Text.TrimStart(new char[0]);
         }
 
         return String.Empty;

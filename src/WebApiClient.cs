@@ -315,12 +315,12 @@ public sealed class WebApiClient
         {
             all[i + 2] = payload[i];
         }
-        return Geometry.oi(all);
+        return Geometry.ToBytes(all);
     }
 
     private int[] Unpack(ref int kind, ref int value, byte[] bytes)
     {
-        int[] all = Geometry.oi(bytes);
+        int[] all = Geometry.ToInts(bytes);
         kind = all[0];
         value = all[1];
         // The buffer must hold at least two ints, or this throws.

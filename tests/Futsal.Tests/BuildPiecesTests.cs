@@ -7,7 +7,7 @@ public class BuildPiecesTests
 {
     private static ScheduleRecord Record(int a, int b, int c, int d, string text)
     {
-        return new ScheduleRecord { aqo = a, aqp = b, aqq = c, aqr = d, aqs = text };
+        return new ScheduleRecord { First = a, Second = b, Third = c, Fourth = d, Text = text };
     }
 
     [Fact]

@@ -261,11 +261,11 @@ public class MatchTests
             {
                 using (Graphics graphics = Graphics.FromImage(frame))
                 {
-                    view.ani.Render(graphics);
+                    view.Buffer.Render(graphics);
                 }
                 // The pitch, filled with the view's pitch brush: the middle two thirds across, below
                 // the clock.
-                int pitch = ((SolidBrush)view.anz).Color.ToArgb();
+                int pitch = ((SolidBrush)view.PitchBrush).Color.ToArgb();
                 int green = 0;
                 int all = 0;
                 for (int x = screen.Width / 6 + 5; x < screen.Width / 2; x += 7)

@@ -63,7 +63,7 @@ public class NetworkTests
             Assert.Equal(MainForm.Screen2.ネット待ち, MainWindowTests.Screen(form));
 
             // Kind 12: the peer's choice (slot, mode, team); with both in, the match starts.
-            TestWorld.PastHiddenStrings(() => FromCompanion(form, 12, Geometry.oi(new[] { 0, ViewModes.Single, 9 })));
+            TestWorld.PastHiddenStrings(() => FromCompanion(form, 12, Geometry.ToBytes(new[] { 0, ViewModes.Single, 9 })));
             Assert.Equal(new[] { 4, 9 }, Ui.Get<int[]>(form, "teamNos"));
             NetFlags.Online = false;
             NetFlags.Host = false;
