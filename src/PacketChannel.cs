@@ -133,7 +133,7 @@ internal sealed class PacketChannel
 }
 
 /// <summary>
-/// The network session's flags: Online online, Host this side hosts.
+/// The network session's flags: Online when a session runs, Host when this side hosts it.
 /// </summary>
 internal static class NetFlags
 {
