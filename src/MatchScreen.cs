@@ -680,7 +680,7 @@ public sealed partial class MatchScreen : MatchControl
             {
                 kickingSide = 1;
             }
-            Program.Audio.SetRoute((Team)null);
+            Program.Audio.SetRoute(null);
         }
         if (restartType == 0)
         {

@@ -149,7 +149,7 @@ internal sealed class MatchView : FrameRenderer
 		// whatever the count.
 		for (int i = 0; i < this.Messages.Count; i++)
 		{
-			this.Buffer.Graphics.DrawString(this.Messages[i], this.CaptionFont, this.HighlightBrush, (float)x.Left, (float)(x.Top + i * 70));
+			this.Buffer.Graphics.DrawString(this.Messages[i], this.CaptionFont, this.HighlightBrush, x.Left, x.Top + i * 70);
 		}
 	}
 
@@ -162,21 +162,21 @@ internal sealed class MatchView : FrameRenderer
 		string text = num.ToString() + StringTable.arc(125150807) + num2.ToString(StringTable.arc(125150831));
 		this.Buffer.Graphics.FillRectangle(this.BoxBrush, x);
 		this.Buffer.Graphics.DrawRectangle(this.BoxPen, x.Left, x.Top, x.Width, x.Height);
-		this.Buffer.Graphics.DrawString(text, this.ScoreFont, this.TextBrush, (float)x.Left, (float)x.Top);
+		this.Buffer.Graphics.DrawString(text, this.ScoreFont, this.TextBrush, x.Left, x.Top);
 	}
 
 	public void DrawGoal(Rectangle x)
 	{
 		// (num, num2) is the pitch centre. The halfway line, the 100 px centre circle and the two
 		// 50 x 120 boxes are laid out from it.
-		float num = (float)x.Left + (float)x.Width / 2f;
-		float num2 = (float)x.Top + (float)x.Height / 2f;
+		float num = x.Left + x.Width / 2f;
+		float num2 = x.Top + x.Height / 2f;
 		this.Buffer.Graphics.FillRectangle(this.PitchBrush, x);
 		this.Buffer.Graphics.DrawRectangle(this.LinePen, x.Left, x.Top, x.Width, x.Height);
-		this.Buffer.Graphics.DrawLine(this.LinePen, num, (float)x.Top, num, (float)x.Bottom);
+		this.Buffer.Graphics.DrawLine(this.LinePen, num, x.Top, num, x.Bottom);
 		this.Buffer.Graphics.DrawEllipse(this.LinePen, num - 50f, num2 - 50f, 100f, 100f);
-		this.Buffer.Graphics.DrawRectangle(this.LinePen, (float)x.Left, num2 - 60f, 50f, 120f);
-		this.Buffer.Graphics.DrawRectangle(this.LinePen, (float)(x.Right - 50), num2 - 60f, 50f, 120f);
+		this.Buffer.Graphics.DrawRectangle(this.LinePen, x.Left, num2 - 60f, 50f, 120f);
+		this.Buffer.Graphics.DrawRectangle(this.LinePen, x.Right - 50, num2 - 60f, 50f, 120f);
 	}
 
 	public void DrawPlayers(Rectangle x)
@@ -190,8 +190,8 @@ internal sealed class MatchView : FrameRenderer
 		{
 			return;
 		}
-		int left = (int)((float)x.Left + (float)x.Width / 2f);
-		int top = (int)((float)x.Top + (float)x.Height / 2f);
+		int left = (int)(x.Left + x.Width / 2f);
+		int top = (int)(x.Top + x.Height / 2f);
 		for (int i = 0; i < 2; i++)
 		{
 			for (int j = 0; j < this.Teams[i].players.Length; j++)
@@ -201,8 +201,8 @@ internal sealed class MatchView : FrameRenderer
 				{
 					// Field units map to pixels so that ±goalDepth reaches the left and right
 					// edges and ±sideWidth reaches the top and bottom, with 0 at the centre.
-					int num = left + (int)((float)x.Width / 2f / FieldConstants.goalDepth * (float)playerData.x);
-					int num2 = top + (int)((float)x.Height / 2f / FieldConstants.sideWidth * (float)playerData.z);
+					int num = left + (int)(x.Width / 2f / FieldConstants.goalDepth * playerData.x);
+					int num2 = top + (int)(x.Height / 2f / FieldConstants.sideWidth * playerData.z);
 					Rectangle rect = new Rectangle(num - this.playerSize / 2, num2 - this.playerSize / 2, this.playerSize, this.playerSize);
 					// Colour follows tacticIndex rather than the side: 0 is blue and any other
 					// value is red.
@@ -216,7 +216,7 @@ internal sealed class MatchView : FrameRenderer
 					}
 					// The label is nudged 5 px up and left from the centre so it sits inside the
 					// 50 px disc.
-					this.Buffer.Graphics.DrawString(playerData.position.ToString(), this.SmallFont, this.NumberBrush, (float)(num - 5), (float)(num2 - 5));
+					this.Buffer.Graphics.DrawString(playerData.position.ToString(), this.SmallFont, this.NumberBrush, num - 5, num2 - 5);
 				}
 			}
 		}
@@ -228,12 +228,12 @@ internal sealed class MatchView : FrameRenderer
 		{
 			return;
 		}
-		int left = (int)((float)x.Left + (float)x.Width / 2f);
-		int top = (int)((float)x.Top + (float)x.Height / 2f);
+		int left = (int)(x.Left + x.Width / 2f);
+		int top = (int)(x.Top + x.Height / 2f);
 		// Uses the same centre-origin scaling as DrawPlayers, so the ball and players stay
 		// aligned.
-		int num = left + (int)((float)x.Width / 2f / FieldConstants.goalDepth * (float)this.Ball.PosX);
-		int num2 = top + (int)((float)x.Height / 2f / FieldConstants.sideWidth * (float)this.Ball.PosZ);
+		int num = left + (int)(x.Width / 2f / FieldConstants.goalDepth * this.Ball.PosX);
+		int num2 = top + (int)(x.Height / 2f / FieldConstants.sideWidth * this.Ball.PosZ);
 		Rectangle rect = new Rectangle(num - this.ballSize / 2, num2 - this.ballSize / 2, this.ballSize, this.ballSize);
 		this.Buffer.Graphics.FillEllipse(this.BallBrush, rect);
 	}
@@ -254,17 +254,17 @@ internal sealed class MatchView : FrameRenderer
 		}
 		int top = x.Top;
 		this.Buffer.Graphics.FillRectangle(this.PanelBrush, x);
-		this.Buffer.Graphics.DrawString(y.data.name, this.SmallFont, this.TextBrush, (float)(x.Left + 10), (float)top);
+		this.Buffer.Graphics.DrawString(y.data.name, this.SmallFont, this.TextBrush, x.Left + 10, top);
 		top += 80;
 		// The second line shows either the SumValues total or the stored tokuten, depending on
 		// ShowScoreTotals.
 		if (this.ShowScoreTotals)
 		{
-			this.Buffer.Graphics.DrawString(y.SumValues().ToString(), this.SmallFont, this.TextBrush, (float)(x.Left + 10), (float)top);
+			this.Buffer.Graphics.DrawString(y.SumValues().ToString(), this.SmallFont, this.TextBrush, x.Left + 10, top);
 		}
 		else
 		{
-			this.Buffer.Graphics.DrawString(y.data.tokuten.ToString(), this.SmallFont, this.TextBrush, (float)(x.Left + 10), (float)top);
+			this.Buffer.Graphics.DrawString(y.data.tokuten.ToString(), this.SmallFont, this.TextBrush, x.Left + 10, top);
 		}
 		top += 80;
 		for (int i = 0; i < y.players.Length; i++)
@@ -274,13 +274,13 @@ internal sealed class MatchView : FrameRenderer
 			{
 				// The roster line matches by reference against Program.Audio.Target, and the
 				// matching player is drawn in the highlight brush.
-				if ((object)Program.Audio.Target == (object)y.players[i])
+				if (Program.Audio.Target == y.players[i])
 				{
-					this.Buffer.Graphics.DrawString(playerData.position.ToString() + StringTable.arc(125149434) + playerData.name, this.SmallFont, this.HighlightBrush, (float)(x.Left + 10), (float)top);
+					this.Buffer.Graphics.DrawString(playerData.position.ToString() + StringTable.arc(125149434) + playerData.name, this.SmallFont, this.HighlightBrush, x.Left + 10, top);
 				}
 				else
 				{
-					this.Buffer.Graphics.DrawString(playerData.position.ToString() + StringTable.arc(125149434) + playerData.name, this.SmallFont, this.TextBrush, (float)(x.Left + 10), (float)top);
+					this.Buffer.Graphics.DrawString(playerData.position.ToString() + StringTable.arc(125149434) + playerData.name, this.SmallFont, this.TextBrush, x.Left + 10, top);
 				}
 				// Only regular players take a row, so benched players leave no gaps.
 				top += 50;
@@ -294,8 +294,8 @@ internal sealed class MatchView : FrameRenderer
 		{
 			return;
 		}
-		int num = (int)((float)x.Left + (float)x.Width / 2f);
-		int num2 = (int)((float)x.Top + (float)x.Height / 2f);
+		int num = (int)(x.Left + x.Width / 2f);
+		int num2 = (int)(x.Top + x.Height / 2f);
 		// Cell size uses integer division, so the cursor grid can be slightly smaller than the
 		// pitch. For an 800 px pitch with goalDepth 20, each cell is 20 px.
 		int num3 = x.Width / (FieldConstants.goalDepth * 2);

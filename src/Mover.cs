@@ -38,13 +38,13 @@ internal sealed partial class Mover
   public void Clamp(int x)
   {
     // X is held to plus or minus goalDepth and Z to plus or minus sideWidth. Y is never limited.
-    if ((double) this.PosX < -FieldConstants.goalDepth)
+    if (this.PosX < -FieldConstants.goalDepth)
       this.PosX = -FieldConstants.goalDepth;
-    if ((double) this.PosX > (double) FieldConstants.goalDepth)
+    if (this.PosX > FieldConstants.goalDepth)
       this.PosX = FieldConstants.goalDepth;
-    if ((double) this.PosZ < -FieldConstants.sideWidth)
+    if (this.PosZ < -FieldConstants.sideWidth)
       this.PosZ = -FieldConstants.sideWidth;
-    if ((double) this.PosZ <= (double) FieldConstants.sideWidth)
+    if (this.PosZ <= FieldConstants.sideWidth)
       return;
     this.PosZ = FieldConstants.sideWidth;
   }
@@ -98,24 +98,24 @@ internal sealed partial class Mover
     // along, the distance is 5, the scale is 0.4, and the step is 1.2 and 1.6. If the goal equals
     // the position, this divides by zero, but neither axis moves because both equality checks
     // fail.
-    float num1 = (float) this.Frames / 30f / (float) Math.Sqrt(Math.Pow((double) this.GoalX - (double) this.PosX, 2.0) + Math.Pow((double) this.GoalZ - (double) this.PosZ, 2.0));
+    float num1 = this.Frames / 30f / (float) Math.Sqrt(Math.Pow((double) this.GoalX - (double) this.PosX, 2.0) + Math.Pow((double) this.GoalZ - (double) this.PosZ, 2.0));
     float num2 = num1 * Math.Abs(this.GoalX - this.PosX);
     float num3 = num1 * Math.Abs(this.GoalZ - this.PosZ);
-    if ((double) this.Step > 0.0)
+    if (this.Step > 0.0)
       ++this.Step;
-    if ((double) this.GoalX != (double) this.PosX)
+    if (this.GoalX != this.PosX)
     {
       // A nonzero X step smaller than 0.001 is raised to 0.001 so the mover still advances. Z has
       // no such floor.
-      if ((double) num2 > 0.0 && (double) num2 < 1.0 / 1000.0)
+      if (num2 > 0.0 && num2 < 1.0 / 1000.0)
         num2 = 1f / 1000f;
-      if ((double) this.GoalX < (double) this.PosX)
+      if (this.GoalX < this.PosX)
         num2 *= -1f;
       this.PosX += num2;
     }
-    if ((double) this.GoalZ != (double) this.PosZ)
+    if (this.GoalZ != this.PosZ)
     {
-      if ((double) this.GoalZ < (double) this.PosZ)
+      if (this.GoalZ < this.PosZ)
         num3 *= -1f;
       this.PosZ += num3;
     }
@@ -136,7 +136,7 @@ internal sealed partial class Mover
     if (this.State == Mover.MoveState.OutOfBounds)
       return false;
     // True on or past either side line. Always false once the state is OutOfBounds.
-    return (double) this.PosZ >= (double) FieldConstants.sideWidth || (double) this.PosZ <= -(double) FieldConstants.sideWidth;
+    return this.PosZ >= FieldConstants.sideWidth || this.PosZ <= -FieldConstants.sideWidth;
   }
 
   public bool CheckOutOfBounds()
@@ -145,7 +145,7 @@ internal sealed partial class Mover
       return false;
     // Out of bounds only when X reaches a goal line. Once the state is OutOfBounds, this returns
     // false, so it reports the crossing only once.
-    if ((double) this.PosX < (double) FieldConstants.goalDepth && (double) this.PosX > -(double) FieldConstants.goalDepth)
+    if (this.PosX < FieldConstants.goalDepth && this.PosX > -FieldConstants.goalDepth)
       return false;
     this.State = Mover.MoveState.OutOfBounds;
     return true;
@@ -181,16 +181,16 @@ internal sealed partial class Mover
 
   public bool IsPreviousInRange()
   {
-    return this.State == Mover.MoveState.Approach && this.PreviousTarget != null && (double) Math.Abs(this.PreviousTarget.Data.GoalX - this.PreviousTarget.Data.x) < 4.0;
+    return this.State == Mover.MoveState.Approach && this.PreviousTarget != null && Math.Abs(this.PreviousTarget.Data.GoalX - this.PreviousTarget.Data.x) < 4.0;
   }
 
   public bool HasReachedGoal()
   {
-    return this.Target != null && (double) Geometry.Distance(this.Target.Data.x, this.Target.Data.z, this.Target.Data.GoalX, 0.0f) < 2.0;
+    return this.Target != null && Geometry.Distance(this.Target.Data.x, this.Target.Data.z, this.Target.Data.GoalX, 0.0f) < 2.0;
   }
 
   public bool IsTargetAway()
   {
-    return this.Target == null || (double) Geometry.Distance(this.Target.Data.x, this.Target.Data.z, this.PosX, this.PosZ) > 1.0;
+    return this.Target == null || Geometry.Distance(this.Target.Data.x, this.Target.Data.z, this.PosX, this.PosZ) > 1.0;
   }
 }

@@ -315,7 +315,7 @@ internal sealed class Team
 					if (playerData.position == 2)
 					{
 						// Integer division first: sideWidth 10 gives 5.
-						this.players[i].Data.z = (float)(FieldConstants.sideWidth / 2);
+						this.players[i].Data.z = FieldConstants.sideWidth / 2;
 						this.players[i].Data.x = this.players[i].Data.MyGoalX / 5f * 4f;
 					}
 					if (playerData.position == 3)
@@ -530,13 +530,13 @@ internal sealed class Team
 			{
 				if (this.players[i].Data.MyGoalX > 0f)
 				{
-					this.players[i].Data.xm = (float)(moveX * -1);
-					this.players[i].Data.zm = (float)(moveZ * -1);
+					this.players[i].Data.xm = moveX * -1;
+					this.players[i].Data.zm = moveZ * -1;
 				}
 				else
 				{
-					this.players[i].Data.xm = (float)moveX;
-					this.players[i].Data.zm = (float)moveZ;
+					this.players[i].Data.xm = moveX;
+					this.players[i].Data.zm = moveZ;
 				}
 				return this.players[i];
 			}

@@ -231,7 +231,7 @@ namespace BariBariFutsal
             }
             // Step per axis per tick; speed 50 gives 0.5. Axes move independently, so diagonal
             // moves cover more ground than straight ones.
-            float num2 = (float)num / 100f;
+            float num2 = num / 100f;
             // Steps only when at least a full step remains, so the player never passes the target;
             // the remainder is handled by the snap below.
             if (this.TargetX != this.Data.x && Math.Abs(this.TargetX - this.Data.x) >= num2)
@@ -243,7 +243,7 @@ namespace BariBariFutsal
                 this.Data.x += num2;
             }
             // The step size is reset because the x branch may have flipped its sign.
-            num2 = (float)num / 100f;
+            num2 = num / 100f;
             if (this.TargetZ != this.Data.z && Math.Abs(this.TargetZ - this.Data.z) >= num2)
             {
                 if (this.TargetZ < this.Data.z)
@@ -254,7 +254,7 @@ namespace BariBariFutsal
             }
             // Both axes are now within one step, so jump exactly onto the target. This exact match
             // is what the equality tests in UpdateStuck and UpdateAttackTarget rely on.
-            num2 = (float)num / 100f;
+            num2 = num / 100f;
             if (Math.Abs(this.TargetX - this.Data.x) < num2 && Math.Abs(this.TargetZ - this.Data.z) < num2)
             {
                 this.Data.x = this.TargetX;
@@ -372,7 +372,7 @@ namespace BariBariFutsal
                 {
                     if (self.Data.position <= 0 || self.DistanceToOpponentGoal() <= candidate.DistanceToOpponentGoal())
                     {
-                        if (this.Distance(candidate.Data.GoalX, 0f, candidate.Data.x, candidate.Data.z) <= (float)candidate.Data.shoot + (float)Geometry.Random(candidate.Data.rand))
+                        if (this.Distance(candidate.Data.GoalX, 0f, candidate.Data.x, candidate.Data.z) <= candidate.Data.shoot + (float)Geometry.Random(candidate.Data.rand))
                         {
                             num = candidate.DistanceToBall();
                             if (num2 > num)
@@ -778,7 +778,7 @@ namespace BariBariFutsal
             {
                 // Shoot range shrinks with the random divisor. shoot 20 with a divisor of 2 plus a
                 // roll of 2 gives 5 plus a roll.
-                if (flag || this.Distance(this.Data.GoalX, 0f, this.Data.x, this.Data.z) < (float)this.Data.shoot / (float)(2 + Geometry.Random(this.Data.rand)) + (float)Geometry.Random(this.Data.rand))
+                if (flag || this.Distance(this.Data.GoalX, 0f, this.Data.x, this.Data.z) < this.Data.shoot / (float)(2 + Geometry.Random(this.Data.rand)) + Geometry.Random(this.Data.rand))
                 {
                     this.ShootAt(this.Data.GoalX, 0f, 0f);
                     return;
@@ -1011,7 +1011,7 @@ namespace BariBariFutsal
         /// </summary>
         public bool CanShoot()
         {
-            if (this.Distance(this.Data.GoalX, 0f, this.Data.x, this.Data.z) < (float)this.Data.shoot / 2f + (float)Geometry.Random(this.Data.rand))
+            if (this.Distance(this.Data.GoalX, 0f, this.Data.x, this.Data.z) < this.Data.shoot / 2f + Geometry.Random(this.Data.rand))
             {
                 return true;
             }
@@ -1213,7 +1213,7 @@ namespace BariBariFutsal
             for (num = 0; num < this.Opponents.players.Length; num++)
             {
                 FutsalPlayerAi candidate = this.Opponents.players[num];
-                if (candidate != this && candidate.Data.reguler && self.DistanceTo(candidate) <= (float)candidate.Data.pass)
+                if (candidate != this && candidate.Data.reguler && self.DistanceTo(candidate) <= candidate.Data.pass)
                 {
                     list.Add(candidate);
                 }
@@ -1249,19 +1249,19 @@ namespace BariBariFutsal
             {
                 return false;
             }
-            if (x == 0 && (float)this.Data.keep + (float)Geometry.Random(this.Data.rand) > (float)y.Data.teqnic - (float)Geometry.Random(y.Data.rand))
+            if (x == 0 && this.Data.keep + (float)Geometry.Random(this.Data.rand) > y.Data.teqnic - (float)Geometry.Random(y.Data.rand))
             {
                 return true;
             }
-            if (x == 1 && (float)this.Data.pass + (float)Geometry.Random(this.Data.rand) > (float)y.Data.teqnic + (float)Geometry.Random(y.Data.rand) + (float)(Program.Audio.Step / 3))
+            if (x == 1 && this.Data.pass + (float)Geometry.Random(this.Data.rand) > y.Data.teqnic + (float)Geometry.Random(y.Data.rand) + Program.Audio.Step / 3)
             {
                 return true;
             }
-            if (x == 2 && (float)this.Data.tkkle + (float)Geometry.Random(this.Data.rand) > (float)y.Data.teqnic - (float)Geometry.Random(y.Data.rand))
+            if (x == 2 && this.Data.tkkle + (float)Geometry.Random(this.Data.rand) > y.Data.teqnic - (float)Geometry.Random(y.Data.rand))
             {
                 return true;
             }
-            return x == 3 && (float)this.Data.teqnic + (float)Geometry.Random(this.Data.rand) + (float)Program.Audio.Step - (float)(Geometry.Random(this.Data.teqnic * 2) + 1) > (float)y.Data.shoot + (float)Geometry.Random(y.Data.rand);
+            return x == 3 && this.Data.teqnic + (float)Geometry.Random(this.Data.rand) + Program.Audio.Step - (Geometry.Random(this.Data.teqnic * 2) + 1) > y.Data.shoot + (float)Geometry.Random(y.Data.rand);
         }
         /// <summary>
         /// The keeper recovers ten times faster: the default 70 becomes 7.
