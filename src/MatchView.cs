@@ -157,9 +157,9 @@ internal sealed class MatchView : FrameRenderer
 	{
 		// ElapsedSeconds counts tenths of a second. For example, 754 gives 754 / 600 = 1 minute
 		// and 754 / 10 % 60 = 15 seconds.
-		int num = this.ElapsedSeconds / 600;
-		int num2 = this.ElapsedSeconds / 10 % 60;
-		string text = num.ToString() + StringTable.arc(125150807) + num2.ToString(StringTable.arc(125150831));
+		int minutes = this.ElapsedSeconds / 600;
+		int seconds = this.ElapsedSeconds / 10 % 60;
+		string text = minutes.ToString() + StringTable.arc(125150807) + seconds.ToString(StringTable.arc(125150831));
 		this.Buffer.Graphics.FillRectangle(this.BoxBrush, x);
 		this.Buffer.Graphics.DrawRectangle(this.BoxPen, x.Left, x.Top, x.Width, x.Height);
 		this.Buffer.Graphics.DrawString(text, this.ScoreFont, this.TextBrush, x.Left, x.Top);
@@ -167,16 +167,16 @@ internal sealed class MatchView : FrameRenderer
 
 	public void DrawGoal(Rectangle x)
 	{
-		// (num, num2) is the pitch centre. The halfway line, the 100 px centre circle and the two
+		// (centerX, centerY) is the pitch centre. The halfway line, the 100 px centre circle and the two
 		// 50 x 120 boxes are laid out from it.
-		float num = x.Left + x.Width / 2f;
-		float num2 = x.Top + x.Height / 2f;
+		float centerX = x.Left + x.Width / 2f;
+		float centerY = x.Top + x.Height / 2f;
 		this.Buffer.Graphics.FillRectangle(this.PitchBrush, x);
 		this.Buffer.Graphics.DrawRectangle(this.LinePen, x.Left, x.Top, x.Width, x.Height);
-		this.Buffer.Graphics.DrawLine(this.LinePen, num, x.Top, num, x.Bottom);
-		this.Buffer.Graphics.DrawEllipse(this.LinePen, num - 50f, num2 - 50f, 100f, 100f);
-		this.Buffer.Graphics.DrawRectangle(this.LinePen, x.Left, num2 - 60f, 50f, 120f);
-		this.Buffer.Graphics.DrawRectangle(this.LinePen, x.Right - 50, num2 - 60f, 50f, 120f);
+		this.Buffer.Graphics.DrawLine(this.LinePen, centerX, x.Top, centerX, x.Bottom);
+		this.Buffer.Graphics.DrawEllipse(this.LinePen, centerX - 50f, centerY - 50f, 100f, 100f);
+		this.Buffer.Graphics.DrawRectangle(this.LinePen, x.Left, centerY - 60f, 50f, 120f);
+		this.Buffer.Graphics.DrawRectangle(this.LinePen, x.Right - 50, centerY - 60f, 50f, 120f);
 	}
 
 	public void DrawPlayers(Rectangle x)
@@ -201,9 +201,9 @@ internal sealed class MatchView : FrameRenderer
 				{
 					// Field units map to pixels so that ±goalDepth reaches the left and right
 					// edges and ±sideWidth reaches the top and bottom, with 0 at the centre.
-					int num = left + (int)(x.Width / 2f / FieldConstants.goalDepth * playerData.x);
-					int num2 = top + (int)(x.Height / 2f / FieldConstants.sideWidth * playerData.z);
-					Rectangle rect = new Rectangle(num - this.playerSize / 2, num2 - this.playerSize / 2, this.playerSize, this.playerSize);
+					int playerX = left + (int)(x.Width / 2f / FieldConstants.goalDepth * playerData.x);
+					int playerY = top + (int)(x.Height / 2f / FieldConstants.sideWidth * playerData.z);
+					Rectangle rect = new Rectangle(playerX - this.playerSize / 2, playerY - this.playerSize / 2, this.playerSize, this.playerSize);
 					// Colour follows tacticIndex rather than the side: 0 is blue and any other
 					// value is red.
 					if (this.Teams[i].tacticIndex == 0)
@@ -216,7 +216,7 @@ internal sealed class MatchView : FrameRenderer
 					}
 					// The label is nudged 5 px up and left from the centre so it sits inside the
 					// 50 px disc.
-					this.Buffer.Graphics.DrawString(playerData.position.ToString(), this.SmallFont, this.NumberBrush, num - 5, num2 - 5);
+					this.Buffer.Graphics.DrawString(playerData.position.ToString(), this.SmallFont, this.NumberBrush, playerX - 5, playerY - 5);
 				}
 			}
 		}
@@ -232,9 +232,9 @@ internal sealed class MatchView : FrameRenderer
 		int top = (int)(x.Top + x.Height / 2f);
 		// Uses the same centre-origin scaling as DrawPlayers, so the ball and players stay
 		// aligned.
-		int num = left + (int)(x.Width / 2f / FieldConstants.goalDepth * this.Ball.PosX);
-		int num2 = top + (int)(x.Height / 2f / FieldConstants.sideWidth * this.Ball.PosZ);
-		Rectangle rect = new Rectangle(num - this.ballSize / 2, num2 - this.ballSize / 2, this.ballSize, this.ballSize);
+		int ballX = left + (int)(x.Width / 2f / FieldConstants.goalDepth * this.Ball.PosX);
+		int ballY = top + (int)(x.Height / 2f / FieldConstants.sideWidth * this.Ball.PosZ);
+		Rectangle rect = new Rectangle(ballX - this.ballSize / 2, ballY - this.ballSize / 2, this.ballSize, this.ballSize);
 		this.Buffer.Graphics.FillEllipse(this.BallBrush, rect);
 	}
 
@@ -294,17 +294,17 @@ internal sealed class MatchView : FrameRenderer
 		{
 			return;
 		}
-		int num = (int)(x.Left + x.Width / 2f);
-		int num2 = (int)(x.Top + x.Height / 2f);
+		int centerX = (int)(x.Left + x.Width / 2f);
+		int centerY = (int)(x.Top + x.Height / 2f);
 		// Cell size uses integer division, so the cursor grid can be slightly smaller than the
 		// pitch. For an 800 px pitch with goalDepth 20, each cell is 20 px.
-		int num3 = x.Width / (FieldConstants.goalDepth * 2);
-		int num4 = x.Height / (FieldConstants.sideWidth * 2);
+		int cellWidth = x.Width / (FieldConstants.goalDepth * 2);
+		int cellHeight = x.Height / (FieldConstants.sideWidth * 2);
 		// The cursor cell's top-left corner is offset from the centre, so cell 0 starts at the
 		// centre and grows right and down.
-		int num5 = num + this.cursorX * num3;
-		int num6 = num2 + this.cursorY * num4;
-		this.Buffer.Graphics.DrawRectangle(this.CursorPen, num5, num6, num3, num4);
+		int cellLeft = centerX + this.cursorX * cellWidth;
+		int cellTop = centerY + this.cursorY * cellHeight;
+		this.Buffer.Graphics.DrawRectangle(this.CursorPen, cellLeft, cellTop, cellWidth, cellHeight);
 	}
 
 	public void UpdateSelection()

@@ -98,26 +98,26 @@ internal sealed partial class Mover
     // along, the distance is 5, the scale is 0.4, and the step is 1.2 and 1.6. If the goal equals
     // the position, this divides by zero, but neither axis moves because both equality checks
     // fail.
-    float num1 = this.Frames / 30f / (float) Math.Sqrt(Math.Pow((double) this.GoalX - (double) this.PosX, 2.0) + Math.Pow((double) this.GoalZ - (double) this.PosZ, 2.0));
-    float num2 = num1 * Math.Abs(this.GoalX - this.PosX);
-    float num3 = num1 * Math.Abs(this.GoalZ - this.PosZ);
+    float stepScale = this.Frames / 30f / (float) Math.Sqrt(Math.Pow((double) this.GoalX - (double) this.PosX, 2.0) + Math.Pow((double) this.GoalZ - (double) this.PosZ, 2.0));
+    float stepX = stepScale * Math.Abs(this.GoalX - this.PosX);
+    float stepZ = stepScale * Math.Abs(this.GoalZ - this.PosZ);
     if (this.Step > 0.0)
       ++this.Step;
     if (this.GoalX != this.PosX)
     {
       // A nonzero X step smaller than 0.001 is raised to 0.001 so the mover still advances. Z has
       // no such floor.
-      if (num2 > 0.0 && num2 < 1.0 / 1000.0)
-        num2 = 1f / 1000f;
+      if (stepX > 0.0 && stepX < 1.0 / 1000.0)
+        stepX = 1f / 1000f;
       if (this.GoalX < this.PosX)
-        num2 *= -1f;
-      this.PosX += num2;
+        stepX *= -1f;
+      this.PosX += stepX;
     }
     if (this.GoalZ != this.PosZ)
     {
       if (this.GoalZ < this.PosZ)
-        num3 *= -1f;
-      this.PosZ += num3;
+        stepZ *= -1f;
+      this.PosZ += stepZ;
     }
     // The step can overshoot the goal, so the result is clamped to the field.
     this.Clamp(0);

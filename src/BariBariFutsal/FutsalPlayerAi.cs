@@ -94,14 +94,14 @@ namespace BariBariFutsal
         }
         /// <summary>
         /// Counts non-keeper regular players, other than this one, who are nearer to GoalX than
-        /// this player. num counts opponents and num2 counts teammates. Returns 1 for nobody ahead,
-        /// 2 or 3 for one or more opponents only, 4 or 5 for one or more teammates only, and 0 for
-        /// a mix.
+        /// this player. opponentsCloser counts opponents and teammatesCloser counts teammates.
+        /// Returns 1 for nobody ahead, 2 or 3 for one or more opponents only, 4 or 5 for one or
+        /// more teammates only, and 0 for a mix.
         /// </summary>
         public int GetMarkingState()
         {
-            int num = 0;
-            int num2 = 0;
+            int opponentsCloser = 0;
+            int teammatesCloser = 0;
             float distance = this.Distance(this.Data.GoalX, 0f, this.Data.x, this.Data.z);
             for (int i = 0; i < 2; i++)
             {
@@ -117,32 +117,32 @@ namespace BariBariFutsal
                     {
                         if (i == 0)
                         {
-                            num++;
+                            opponentsCloser++;
                         }
                         if (i == 1)
                         {
-                            num2++;
+                            teammatesCloser++;
                         }
                     }
                 }
             }
-            if (num == 0 && num2 == 0)
+            if (opponentsCloser == 0 && teammatesCloser == 0)
             {
                 return 1;
             }
-            if (num == 1 && num2 == 0)
+            if (opponentsCloser == 1 && teammatesCloser == 0)
             {
                 return 2;
             }
-            if (num > 1 && num2 == 0)
+            if (opponentsCloser > 1 && teammatesCloser == 0)
             {
                 return 3;
             }
-            if (num == 0 && num2 == 1)
+            if (opponentsCloser == 0 && teammatesCloser == 1)
             {
                 return 4;
             }
-            if (num == 0 && num2 > 1)
+            if (opponentsCloser == 0 && teammatesCloser > 1)
             {
                 return 5;
             }
@@ -153,18 +153,18 @@ namespace BariBariFutsal
         /// </summary>
         public FutsalPlayerAi FindNearestTeammate()
         {
-            float num = 10000f;
-            float num2 = 10000f;
+            float bestDistance = 10000f;
+            float distance = 10000f;
             FutsalPlayerAi result = null;
             for (int i = 0; i < this.Teammates.players.Length; i++)
             {
                 FutsalPlayerAi player = this.Teammates.players[i];
                 if (player.Data.reguler && player.Data.position != 0 && player != this)
                 {
-                    num2 = this.Distance(player.Data.x, player.Data.z, this.Data.GoalX, 0f);
-                    if (num2 < num && num2 < 2f)
+                    distance = this.Distance(player.Data.x, player.Data.z, this.Data.GoalX, 0f);
+                    if (distance < bestDistance && distance < 2f)
                     {
-                        num = num2;
+                        bestDistance = distance;
                         result = player;
                     }
                 }
@@ -177,18 +177,18 @@ namespace BariBariFutsal
         /// </summary>
         public FutsalPlayerAi FindOpenTeammate(float x)
         {
-            float num = 10000f;
-            float num2 = 10000f;
+            float bestDistance = 10000f;
+            float distance = 10000f;
             FutsalPlayerAi result = null;
             for (int i = 0; i < this.Teammates.players.Length; i++)
             {
                 FutsalPlayerAi player = this.Teammates.players[i];
                 if (player.Data.reguler && player.Data.position != 0 && player != this && player.ActionCooldown <= 0)
                 {
-                    num2 = this.Distance(this.Data.x, this.Data.z, player.Data.x, player.Data.z);
-                    if (num2 < num && num2 < x)
+                    distance = this.Distance(this.Data.x, this.Data.z, player.Data.x, player.Data.z);
+                    if (distance < bestDistance && distance < x)
                     {
-                        num = num2;
+                        bestDistance = distance;
                         result = player;
                     }
                 }
@@ -223,39 +223,39 @@ namespace BariBariFutsal
             {
                 return;
             }
-            int num = this.Data.speed;
+            int speed = this.Data.speed;
             // The Audio target moves at 90% speed. Integer math: speed 55 gives 49.
             if (Program.Audio.Target == this)
             {
-                num = num * 9 / 10;
+                speed = speed * 9 / 10;
             }
             // Step per axis per tick; speed 50 gives 0.5. Axes move independently, so diagonal
             // moves cover more ground than straight ones.
-            float num2 = num / 100f;
+            float step = speed / 100f;
             // Steps only when at least a full step remains, so the player never passes the target;
             // the remainder is handled by the snap below.
-            if (this.TargetX != this.Data.x && Math.Abs(this.TargetX - this.Data.x) >= num2)
+            if (this.TargetX != this.Data.x && Math.Abs(this.TargetX - this.Data.x) >= step)
             {
                 if (this.TargetX < this.Data.x)
                 {
-                    num2 *= -1f;
+                    step *= -1f;
                 }
-                this.Data.x += num2;
+                this.Data.x += step;
             }
             // The step size is reset because the x branch may have flipped its sign.
-            num2 = num / 100f;
-            if (this.TargetZ != this.Data.z && Math.Abs(this.TargetZ - this.Data.z) >= num2)
+            step = speed / 100f;
+            if (this.TargetZ != this.Data.z && Math.Abs(this.TargetZ - this.Data.z) >= step)
             {
                 if (this.TargetZ < this.Data.z)
                 {
-                    num2 *= -1f;
+                    step *= -1f;
                 }
-                this.Data.z += num2;
+                this.Data.z += step;
             }
             // Both axes are now within one step, so jump exactly onto the target. This exact match
             // is what the equality tests in UpdateStuck and UpdateAttackTarget rely on.
-            num2 = num / 100f;
-            if (Math.Abs(this.TargetX - this.Data.x) < num2 && Math.Abs(this.TargetZ - this.Data.z) < num2)
+            step = speed / 100f;
+            if (Math.Abs(this.TargetX - this.Data.x) < step && Math.Abs(this.TargetZ - this.Data.z) < step)
             {
                 this.Data.x = this.TargetX;
                 this.Data.z = this.TargetZ;
@@ -324,29 +324,28 @@ namespace BariBariFutsal
         /// <summary>
         /// Despite the field name, scans Opponents. It skips non-regular players and position 0,
         /// and, unless this player is the keeper, players farther from their GoalX than this
-        /// player. num2 tracks the previous candidate's distance, not the best one, so the result
+        /// player. previousDistance tracks the previous candidate's distance, not the best one, so the result
         /// is the last candidate nearer the ball than the one before it and more than 5 away.
         /// </summary>
         public FutsalPlayerAi FindForwardTarget()
         {
-            float num = 10000f;
+            float distance = 10000f;
             FutsalPlayerAi candidate = null;
-            float num2 = 10000f;
+            float previousDistance = 10000f;
             FutsalPlayerAi result = null;
-            FutsalPlayerAi self = this;
             for (int i = 0; i < this.Opponents.players.Length; i++)
             {
                 candidate = this.Opponents.players[i];
-                if (candidate != self && candidate.Data.position != 0 && candidate.Data.reguler)
+                if (candidate != this && candidate.Data.position != 0 && candidate.Data.reguler)
                 {
-                    if (self.Data.position <= 0 || self.DistanceToOpponentGoal() <= candidate.DistanceToOpponentGoal())
+                    if (this.Data.position <= 0 || this.DistanceToOpponentGoal() <= candidate.DistanceToOpponentGoal())
                     {
-                        num = candidate.DistanceToBall();
-                        if (num2 > num && num > 5f)
+                        distance = candidate.DistanceToBall();
+                        if (previousDistance > distance && distance > 5f)
                         {
                             result = candidate;
                         }
-                        num2 = num;
+                        previousDistance = distance;
                     }
                 }
             }
@@ -360,26 +359,25 @@ namespace BariBariFutsal
         /// </summary>
         public FutsalPlayerAi FindShotPartner()
         {
-            float num = 10000f;
-            float num2 = 10000f;
+            float distance = 10000f;
+            float previousDistance = 10000f;
             FutsalPlayerAi candidate = null;
             FutsalPlayerAi result = null;
-            FutsalPlayerAi self = this;
             for (int i = 0; i < this.Opponents.players.Length; i++)
             {
                 candidate = this.Opponents.players[i];
                 if (candidate.Data.reguler)
                 {
-                    if (self.Data.position <= 0 || self.DistanceToOpponentGoal() <= candidate.DistanceToOpponentGoal())
+                    if (this.Data.position <= 0 || this.DistanceToOpponentGoal() <= candidate.DistanceToOpponentGoal())
                     {
                         if (this.Distance(candidate.Data.GoalX, 0f, candidate.Data.x, candidate.Data.z) <= candidate.Data.shoot + (float)Geometry.Random(candidate.Data.rand))
                         {
-                            num = candidate.DistanceToBall();
-                            if (num2 > num)
+                            distance = candidate.DistanceToBall();
+                            if (previousDistance > distance)
                             {
                                 result = candidate;
                             }
-                            num2 = num;
+                            previousDistance = distance;
                         }
                     }
                 }
@@ -392,21 +390,20 @@ namespace BariBariFutsal
         /// </summary>
         public FutsalPlayerAi FindNearestOpponent()
         {
-            float num = 10000f;
-            float num2 = 10000f;
+            float distance = 10000f;
+            float bestDistance = 10000f;
             FutsalPlayerAi candidate = null;
             FutsalPlayerAi result = null;
-            FutsalPlayerAi self = this;
             for (int i = 0; i < this.Opponents.players.Length; i++)
             {
                 candidate = this.Opponents.players[i];
-                if (candidate != self && candidate.Data.position != 0 && candidate.Data.reguler)
+                if (candidate != this && candidate.Data.position != 0 && candidate.Data.reguler)
                 {
-                    num = candidate.DistanceToBall();
-                    if (num2 > num)
+                    distance = candidate.DistanceToBall();
+                    if (bestDistance > distance)
                     {
                         result = candidate;
-                        num2 = num;
+                        bestDistance = distance;
                     }
                 }
             }
@@ -440,22 +437,21 @@ namespace BariBariFutsal
         /// </summary>
         public void ChaseOrPass()
         {
-            float num = 10000f;
-            float num2 = 10000f;
+            float distance = 10000f;
+            float previousDistance = 10000f;
             FutsalPlayerAi candidate = null;
             FutsalPlayerAi target = null;
-            FutsalPlayerAi self = this;
             for (int i = 0; i < this.Opponents.players.Length; i++)
             {
                 candidate = this.Opponents.players[i];
-                if (candidate != self && candidate.Data.position != 0 && candidate.Data.reguler)
+                if (candidate != this && candidate.Data.position != 0 && candidate.Data.reguler)
                 {
-                    num = candidate.DistanceToOpponentGoal();
-                    if (num2 > num && num < 7f)
+                    distance = candidate.DistanceToOpponentGoal();
+                    if (previousDistance > distance && distance < 7f)
                     {
                         target = candidate;
                     }
-                    num2 = num;
+                    previousDistance = distance;
                 }
             }
             if (target == null)
@@ -481,18 +477,18 @@ namespace BariBariFutsal
         }
         /// <summary>
         /// Takes the ball (Audio.Target = this) and moves it to this player. Then it either passes
-        /// (num 0) or shoots at GoalX (num 1). A central ball always forces the pass branch.
+        /// (choice 0) or shoots at GoalX (choice 1). A central ball always forces the pass branch.
         /// </summary>
         public void Decide()
         {
             Program.Audio.Target = this;
             Program.Audio.SetPosition(this.Data.x, this.Data.y, this.Data.z);
-            int num = Geometry.Random(2);
+            int choice = Geometry.Random(2);
             if (this.IsBallCentral())
             {
-                num = 0;
+                choice = 0;
             }
-            if (num == 0)
+            if (choice == 0)
             {
                 FutsalPlayerAi target = this.FindForwardTarget();
                 if (target == null)
@@ -517,7 +513,7 @@ namespace BariBariFutsal
                     }
                 }
             }
-            else if (num == 1)
+            else if (choice == 1)
             {
                 this.ShootAt(this.Data.GoalX, 0f, 0f);
             }
@@ -749,12 +745,12 @@ namespace BariBariFutsal
             {
                 return;
             }
-            // flag marks that the player has reached its target, which unlocks the shot or pass
+            // atTarget marks that the player has reached its target, which unlocks the shot or pass
             // below.
-            bool flag = false;
+            bool atTarget = false;
             if (this.TargetX == this.Data.x && this.TargetZ == this.Data.z)
             {
-                flag = true;
+                atTarget = true;
             }
             // A pending pass, set by a keeper's successful claim, is used up on this tick whether
             // or not a pass happens.
@@ -778,7 +774,7 @@ namespace BariBariFutsal
             {
                 // Shoot range shrinks with the random divisor. shoot 20 with a divisor of 2 plus a
                 // roll of 2 gives 5 plus a roll.
-                if (flag || this.Distance(this.Data.GoalX, 0f, this.Data.x, this.Data.z) < this.Data.shoot / (float)(2 + Geometry.Random(this.Data.rand)) + Geometry.Random(this.Data.rand))
+                if (atTarget || this.Distance(this.Data.GoalX, 0f, this.Data.x, this.Data.z) < this.Data.shoot / (float)(2 + Geometry.Random(this.Data.rand)) + Geometry.Random(this.Data.rand))
                 {
                     this.ShootAt(this.Data.GoalX, 0f, 0f);
                     return;
@@ -786,7 +782,7 @@ namespace BariBariFutsal
             }
             else
             {
-                if (flag)
+                if (atTarget)
                 {
                     this.PassTo(shotPartner);
                     return;
@@ -1118,17 +1114,17 @@ namespace BariBariFutsal
             }
             if (this.Data.position == 0)
             {
-                bool flag = false;
+                bool claimed = false;
                 FutsalPlayerAi previous = Program.Audio.GetPreviousOrCurrent();
                 if (previous == null)
                 {
-                    flag = true;
+                    claimed = true;
                 }
                 else
                 {
-                    flag = this.RollDuel(3, previous);
+                    claimed = this.RollDuel(3, previous);
                 }
-                if (flag)
+                if (claimed)
                 {
                     // The keeper gets a short window in which PassToPoint is blocked, and
                     // PendingPass makes the next UpdateAttackTarget pass forward.
@@ -1156,18 +1152,18 @@ namespace BariBariFutsal
                 }
                 // CompareTeam result: 0 takes the ball outright, 2 refuses, 1 leads to a duel. The
                 // meaning of these values is defined in CompareTeam.
-                int num = Program.Audio.CompareTeam(this.Data.team);
-                if (num == 0)
+                int outcome = Program.Audio.CompareTeam(this.Data.team);
+                if (outcome == 0)
                 {
                     this.TackleWindow = 20;
                     Program.Audio.Assign(this);
                     return true;
                 }
-                if (num == 2)
+                if (outcome == 2)
                 {
                     return false;
                 }
-                if (num == 1)
+                if (outcome == 1)
                 {
                     FutsalPlayerAi holder = Program.Audio.Target;
                     bool flag2 = false;
@@ -1207,13 +1203,11 @@ namespace BariBariFutsal
         /// </summary>
         public FutsalPlayerAi[] GetPassOptions()
         {
-            int num = 0;
             List<FutsalPlayerAi> list = new List<FutsalPlayerAi>();
-            FutsalPlayerAi self = this;
-            for (num = 0; num < this.Opponents.players.Length; num++)
+            for (int i = 0; i < this.Opponents.players.Length; i++)
             {
-                FutsalPlayerAi candidate = this.Opponents.players[num];
-                if (candidate != this && candidate.Data.reguler && self.DistanceTo(candidate) <= candidate.Data.pass)
+                FutsalPlayerAi candidate = this.Opponents.players[i];
+                if (candidate != this && candidate.Data.reguler && this.DistanceTo(candidate) <= candidate.Data.pass)
                 {
                     list.Add(candidate);
                 }
@@ -1223,9 +1217,9 @@ namespace BariBariFutsal
                 return null;
             }
             FutsalPlayerAi[] array = new FutsalPlayerAi[list.Count];
-            for (num = 0; num < list.Count; num++)
+            for (int i = 0; i < list.Count; i++)
             {
-                array[num] = list[num];
+                array[i] = list[i];
             }
             return array;
         }
