@@ -319,17 +319,17 @@ internal sealed class SaveDataStore
 	/// </summary>
 	public int ParseValue(string x)
 	{
-		int num = x.IndexOf(StringTable.arc(125152154));
-		if (num < 1)
+		int index = x.IndexOf(StringTable.arc(125152154));
+		if (index < 1)
 		{
 			return 0;
 		}
-		x = x.Substring(num + 1);
-		if ((num = x.IndexOf(StringTable.arc(125150315))) < 1)
+		x = x.Substring(index + 1);
+		if ((index = x.IndexOf(StringTable.arc(125150315))) < 1)
 		{
 			return 0;
 		}
-		x = x.Substring(0, num);
+		x = x.Substring(0, index);
 		return Geometry.ParseInt(x);
 	}
 
@@ -339,8 +339,8 @@ internal sealed class SaveDataStore
 	}
 
 	/// <summary>
-	/// Section markers advance num (0, 1, 2 → first, second, third table). Row markers advance
-	/// num2. Reading stops at the second row marker of the third section. The argument is not used.
+	/// Section markers advance section (0, 1, 2 → first, second, third table). Row markers advance
+	/// row. Reading stops at the second row marker of the third section. The argument is not used.
 	/// </summary>
 	public GameData LoadGame(int x)
 	{
@@ -353,8 +353,8 @@ internal sealed class SaveDataStore
 			gameData.LeagData = new LeagData[32];
 			gameData.LeagData2 = new LeagData[8];
 			gameData.LeagData3 = new LeagData[2];
-			int num = 0;
-			int num2 = 0;
+			int section = 0;
+			int row = 0;
 			while (streamReader.Peek() >= 0)
 			{
 				string text = streamReader.ReadLine();
@@ -362,10 +362,10 @@ internal sealed class SaveDataStore
 				{
 					if (text.StartsWith(StringTable.arc(125152190)))
 					{
-						num2++;
+						row++;
 						// Field names are matched anywhere after position 0, with two spellings
 						// accepted per field. A line can therefore set several fields.
-						if (num == 2 && num2 == 2)
+						if (section == 2 && row == 2)
 						{
 							break;
 						}
@@ -374,24 +374,24 @@ internal sealed class SaveDataStore
 					{
 						if (text.StartsWith(StringTable.arc(125152201)))
 						{
-							num++;
-							num2 = 0;
+							section++;
+							row = 0;
 							continue;
 						}
 						if (text.StartsWith(StringTable.arc(125152198)))
 						{
 							LeagData leagData = null;
-							if (num == 0)
+							if (section == 0)
 							{
-								leagData = gameData.LeagData[num2];
+								leagData = gameData.LeagData[row];
 							}
-							if (num == 1)
+							if (section == 1)
 							{
-								leagData = gameData.LeagData2[num2];
+								leagData = gameData.LeagData2[row];
 							}
-							if (num == 2)
+							if (section == 2)
 							{
-								leagData = gameData.LeagData3[num2];
+								leagData = gameData.LeagData3[row];
 							}
 							// Rows are filled in place, so repeated row lines merge into the same
 							// entry.
@@ -483,17 +483,17 @@ internal sealed class SaveDataStore
 							{
 								leagData.sitten3 = this.ParseValue(text);
 							}
-							if (num == 0)
+							if (section == 0)
 							{
-								gameData.LeagData[num2] = leagData;
+								gameData.LeagData[row] = leagData;
 							}
-							if (num == 1)
+							if (section == 1)
 							{
-								gameData.LeagData2[num2] = leagData;
+								gameData.LeagData2[row] = leagData;
 							}
-							if (num == 2)
+							if (section == 2)
 							{
-								gameData.LeagData3[num2] = leagData;
+								gameData.LeagData3[row] = leagData;
 							}
 						}
 						if (text.StartsWith(StringTable.arc(125151719)))
@@ -542,19 +542,19 @@ internal sealed class SaveDataStore
 
 	private string ParseText(string x)
 	{
-		int num = x.IndexOf(StringTable.arc(125152154));
+		int start = x.IndexOf(StringTable.arc(125152154));
 		// As in ParseValue, a line without both markers gives nothing.
-		if (num < 1)
+		if (start < 1)
 		{
 			return string.Empty;
 		}
-		x = x.Substring(num + 1);
-		int num2 = x.IndexOf(StringTable.arc(125150315));
-		if (num2 < 0)
+		x = x.Substring(start + 1);
+		int end = x.IndexOf(StringTable.arc(125150315));
+		if (end < 0)
 		{
 			return string.Empty;
 		}
-		x = x.Substring(0, num2);
+		x = x.Substring(0, end);
 		return x;
 	}
 
@@ -647,7 +647,7 @@ internal sealed class SaveDataStore
 	public int FindOpponent(LeagData[] x, int y, int z)
 	{
 		int katiten = 0;
-		int num = 0;
+		int bestPoints = 0;
 		int result = -1;
 		for (int i = 0; i < x.Length; i++)
 		{
@@ -662,9 +662,9 @@ internal sealed class SaveDataStore
 		for (int i = 0; i < x.Length; i++)
 		{
 			LeagData leagData2 = x[i];
-			if (leagData2.teamno != z && leagData2.Group == y && num < leagData2.katiten && leagData2.katiten >= katiten - 2)
+			if (leagData2.teamno != z && leagData2.Group == y && bestPoints < leagData2.katiten && leagData2.katiten >= katiten - 2)
 			{
-				num = leagData2.katiten;
+				bestPoints = leagData2.katiten;
 				result = leagData2.teamno;
 			}
 		}
@@ -695,13 +695,13 @@ internal sealed class SaveDataStore
 		this.Standings.Enemy = new int[31];
 		this.Standings.tokuten = new int[31];
 		this.Standings.tokuten_enemy = new int[31];
-		int num = 0;
+		int slot = 0;
 		for (int i = 0; i < 32; i++)
 		{
 			if (32 - i != x)
 			{
-				this.Standings.Enemy[num] = 32 - i;
-				num++;
+				this.Standings.Enemy[slot] = 32 - i;
+				slot++;
 			}
 		}
 		return this.Standings;
@@ -710,8 +710,8 @@ internal sealed class SaveDataStore
 	public KatinukiData LoadStandings(int x)
 	{
 		KatinukiData katinukiData = null;
-		int i = 0;
-		int num = 0;
+		int section = 0;
+		int row = 0;
 		StreamReader streamReader = null;
 		try
 		{
@@ -720,7 +720,7 @@ internal sealed class SaveDataStore
 			katinukiData.Enemy = new int[31];
 			katinukiData.tokuten = new int[31];
 			katinukiData.tokuten_enemy = new int[31];
-			int num3 = 0;
+			int headerLine = 0;
 			while (streamReader.Peek() >= 0)
 			{
 				string text = streamReader.ReadLine();
@@ -730,43 +730,43 @@ internal sealed class SaveDataStore
 					// goals) and restarts the row index.
 					if (text.StartsWith(StringTable.arc(125152201)))
 					{
-						i++;
-						num = 0;
+						section++;
+						row = 0;
 					}
 					else
 					{
 						if (text.StartsWith(StringTable.arc(125151603)))
 						{
-							if (i == 0)
+							if (section == 0)
 							{
-								katinukiData.Enemy[num] = this.ParseValue(text);
+								katinukiData.Enemy[row] = this.ParseValue(text);
 							}
-							if (i == 1)
+							if (section == 1)
 							{
-								katinukiData.tokuten[num] = this.ParseValue(text);
+								katinukiData.tokuten[row] = this.ParseValue(text);
 							}
-							if (i == 2)
+							if (section == 2)
 							{
-								katinukiData.tokuten_enemy[num] = this.ParseValue(text);
+								katinukiData.tokuten_enemy[row] = this.ParseValue(text);
 							}
-							num++;
+							row++;
 						}
 						if (text.StartsWith(StringTable.arc(125151719)))
 						{
 							// Only the first two header lines are used: teamNo first, then
 							// GameCnt.
-							if (num3 < 2)
+							if (headerLine < 2)
 							{
-								if (num3 == 0)
+								if (headerLine == 0)
 								{
 									katinukiData.teamNo = this.ParseValue(text);
 								}
-								if (num3 == 1)
+								if (headerLine == 1)
 								{
 									katinukiData.GameCnt = this.ParseValue(text);
 								}
 							}
-							num3++;
+							headerLine++;
 						}
 					}
 				}
