@@ -14,25 +14,25 @@ namespace BariBariFutsal
         private List<ScheduleRecord> describeEntries = new List<ScheduleRecord>();
         private string keyPrefix = string.Empty;
 
-        public bool SetKeyPrefix(string x)
+        public bool SetKeyPrefix(string prefix)
         {
-            this.ParseFile(x + "line.txt", ref this.lineEntries);
-            this.ParseFile(x + "player.txt", ref this.playerEntries);
-            this.ParseFile(x + "team.txt", ref this.teamEntries);
-            this.ParseFile(x + "describe.txt", ref this.describeEntries);
-            this.keyPrefix = x;
+            this.ParseFile(prefix + "line.txt", ref this.lineEntries);
+            this.ParseFile(prefix + "player.txt", ref this.playerEntries);
+            this.ParseFile(prefix + "team.txt", ref this.teamEntries);
+            this.ParseFile(prefix + "describe.txt", ref this.describeEntries);
+            this.keyPrefix = prefix;
             return true;
         }
 
         /// <summary>
-        /// Loads a second set of entry files named after x, as TextKeyBuilder.LoadSuffixedKeys does.
+        /// Loads a second set of entry files named after suffix, as TextKeyBuilder.LoadSuffixedKeys does.
         /// </summary>
-        public bool LoadSuffixedKeys(string x)
+        public bool LoadSuffixedKeys(string suffix)
         {
-            this.ParseFile(this.keyPrefix + "line_" + x + ".txt", ref this.lineEntries);
-            this.ParseFile(this.keyPrefix + "player_" + x + ".txt", ref this.playerEntries);
-            this.ParseFile(this.keyPrefix + "team_" + x + ".txt", ref this.teamEntries);
-            this.ParseFile(this.keyPrefix + "describe_" + x + ".txt", ref this.describeEntries);
+            this.ParseFile(this.keyPrefix + "line_" + suffix + ".txt", ref this.lineEntries);
+            this.ParseFile(this.keyPrefix + "player_" + suffix + ".txt", ref this.playerEntries);
+            this.ParseFile(this.keyPrefix + "team_" + suffix + ".txt", ref this.teamEntries);
+            this.ParseFile(this.keyPrefix + "describe_" + suffix + ".txt", ref this.describeEntries);
             return true;
         }
 
@@ -54,10 +54,10 @@ namespace BariBariFutsal
             return this.BuildLabel("team", code, arg1, arg2);
         }
 
-        public string DescribeTeam(int teamNo, int x, int y, ref string text)
+        public string DescribeTeam(int teamNo, int arg1, int arg2, ref string text)
         {
-            text = this.FindNameExact(this.describeEntries, teamNo, x, y, -1);
-            return this.BuildLabel("describe", teamNo, x, y);
+            text = this.FindNameExact(this.describeEntries, teamNo, arg1, arg2, -1);
+            return this.BuildLabel("describe", teamNo, arg1, arg2);
         }
 
         /// <summary>
