@@ -22,9 +22,9 @@ internal sealed class CommentaryView
     private Control control;
     private readonly Font font = new Font(FontFamily.GenericSansSerif, 24f);
 
-    public void InitDisp(Control x)
+    public void InitDisp(Control control)
     {
-        this.control = x;
+        this.control = control;
     }
 
     /// <summary>

@@ -47,15 +47,15 @@ internal class FrameRenderer
     private string subtitle = string.Empty;
     private string scoreText = string.Empty;
 
-    public virtual void Initialize(UserControl x)
+    public virtual void Initialize(UserControl control)
     {
-        this.Surface = x;
+        this.Surface = control;
         if (this.Buffer != null)
         {
             this.Buffer.Dispose();
         }
-        Rectangle area = new Rectangle(0, 0, Math.Max(1, x.Width), Math.Max(1, x.Height));
-        this.Buffer = BufferedGraphicsManager.Current.Allocate(x.CreateGraphics(), area);
+        Rectangle area = new Rectangle(0, 0, Math.Max(1, control.Width), Math.Max(1, control.Height));
+        this.Buffer = BufferedGraphicsManager.Current.Allocate(control.CreateGraphics(), area);
     }
 
     public virtual void ResetMatchState()

@@ -75,21 +75,21 @@ internal sealed class MatchView : FrameRenderer
 		this.AddModeName(StringTable.arc(125150786));
 	}
 
-	public override void Initialize(UserControl x)
+	public override void Initialize(UserControl control)
 	{
 		// Base setup must run first so the surface fields used below are ready. ResetMatchState
 		// runs last because it reads messageArea.
-		base.Initialize(x);
-		this.clockArea = new Rectangle(x.Width / 6, 0, x.Width / 3 * 2, 50);
-		this.pitchArea = new Rectangle(x.Width / 6, 50, x.Width / 3 * 2, x.Bottom / 3 * 2 - 50);
-		this.MenuArea = new Rectangle(0, 50, x.Width / 2, x.Bottom / 3 * 2 - 50);
-		this.messageArea = new Rectangle(x.Width / 2, 50, x.Width / 2, x.Bottom / 3 - 50);
+		base.Initialize(control);
+		this.clockArea = new Rectangle(control.Width / 6, 0, control.Width / 3 * 2, 50);
+		this.pitchArea = new Rectangle(control.Width / 6, 50, control.Width / 3 * 2, control.Bottom / 3 * 2 - 50);
+		this.MenuArea = new Rectangle(0, 50, control.Width / 2, control.Bottom / 3 * 2 - 50);
+		this.messageArea = new Rectangle(control.Width / 2, 50, control.Width / 2, control.Bottom / 3 - 50);
 		this.teamAreas = new Rectangle[2];
 		// Panels are one sixth of the width at the left and right edges. Clock and pitch take the
 		// middle two thirds. For an 1200 px wide control, the panels start at x = 10 and x = 1010,
 		// and the pitch starts at x = 200 and is 800 px wide.
-		this.teamAreas[0] = new Rectangle(10, 10, x.Width / 6 - 20, x.Bottom / 3 * 2);
-		this.teamAreas[1] = new Rectangle(x.Width / 6 * 5 + 10, 10, x.Width / 6 - 20, x.Bottom / 3 * 2);
+		this.teamAreas[0] = new Rectangle(10, 10, control.Width / 6 - 20, control.Bottom / 3 * 2);
+		this.teamAreas[1] = new Rectangle(control.Width / 6 * 5 + 10, 10, control.Width / 6 - 20, control.Bottom / 3 * 2);
 		this.ResetMatchState();
 	}
 
@@ -133,7 +133,7 @@ internal sealed class MatchView : FrameRenderer
 		return true;
 	}
 
-	public void DrawMessages(Rectangle x)
+	public void DrawMessages(Rectangle area)
 	{
 		if (this.Messages == null)
 		{
@@ -143,43 +143,43 @@ internal sealed class MatchView : FrameRenderer
 		{
 			return;
 		}
-		this.Buffer.Graphics.FillRectangle(this.BoxBrush, x);
-		this.Buffer.Graphics.DrawRectangle(this.BoxPen, x.Left, x.Top, x.Width, x.Height);
+		this.Buffer.Graphics.FillRectangle(this.BoxBrush, area);
+		this.Buffer.Graphics.DrawRectangle(this.BoxPen, area.Left, area.Top, area.Width, area.Height);
 		// Each message is placed 70 px below the previous one. The box is drawn at a fixed size
 		// whatever the count.
 		for (int i = 0; i < this.Messages.Count; i++)
 		{
-			this.Buffer.Graphics.DrawString(this.Messages[i], this.CaptionFont, this.HighlightBrush, x.Left, x.Top + i * 70);
+			this.Buffer.Graphics.DrawString(this.Messages[i], this.CaptionFont, this.HighlightBrush, area.Left, area.Top + i * 70);
 		}
 	}
 
-	public void DrawClock(Rectangle x)
+	public void DrawClock(Rectangle area)
 	{
 		// ElapsedSeconds counts tenths of a second. For example, 754 gives 754 / 600 = 1 minute
 		// and 754 / 10 % 60 = 15 seconds.
 		int minutes = this.ElapsedSeconds / 600;
 		int seconds = this.ElapsedSeconds / 10 % 60;
 		string text = minutes.ToString() + StringTable.arc(125150807) + seconds.ToString(StringTable.arc(125150831));
-		this.Buffer.Graphics.FillRectangle(this.BoxBrush, x);
-		this.Buffer.Graphics.DrawRectangle(this.BoxPen, x.Left, x.Top, x.Width, x.Height);
-		this.Buffer.Graphics.DrawString(text, this.ScoreFont, this.TextBrush, x.Left, x.Top);
+		this.Buffer.Graphics.FillRectangle(this.BoxBrush, area);
+		this.Buffer.Graphics.DrawRectangle(this.BoxPen, area.Left, area.Top, area.Width, area.Height);
+		this.Buffer.Graphics.DrawString(text, this.ScoreFont, this.TextBrush, area.Left, area.Top);
 	}
 
-	public void DrawGoal(Rectangle x)
+	public void DrawGoal(Rectangle area)
 	{
 		// (centerX, centerY) is the pitch centre. The halfway line, the 100 px centre circle and the two
 		// 50 x 120 boxes are laid out from it.
-		float centerX = x.Left + x.Width / 2f;
-		float centerY = x.Top + x.Height / 2f;
-		this.Buffer.Graphics.FillRectangle(this.PitchBrush, x);
-		this.Buffer.Graphics.DrawRectangle(this.LinePen, x.Left, x.Top, x.Width, x.Height);
-		this.Buffer.Graphics.DrawLine(this.LinePen, centerX, x.Top, centerX, x.Bottom);
+		float centerX = area.Left + area.Width / 2f;
+		float centerY = area.Top + area.Height / 2f;
+		this.Buffer.Graphics.FillRectangle(this.PitchBrush, area);
+		this.Buffer.Graphics.DrawRectangle(this.LinePen, area.Left, area.Top, area.Width, area.Height);
+		this.Buffer.Graphics.DrawLine(this.LinePen, centerX, area.Top, centerX, area.Bottom);
 		this.Buffer.Graphics.DrawEllipse(this.LinePen, centerX - 50f, centerY - 50f, 100f, 100f);
-		this.Buffer.Graphics.DrawRectangle(this.LinePen, x.Left, centerY - 60f, 50f, 120f);
-		this.Buffer.Graphics.DrawRectangle(this.LinePen, x.Right - 50, centerY - 60f, 50f, 120f);
+		this.Buffer.Graphics.DrawRectangle(this.LinePen, area.Left, centerY - 60f, 50f, 120f);
+		this.Buffer.Graphics.DrawRectangle(this.LinePen, area.Right - 50, centerY - 60f, 50f, 120f);
 	}
 
-	public void DrawPlayers(Rectangle x)
+	public void DrawPlayers(Rectangle area)
 	{
 		if (this.Teams == null)
 		{
@@ -190,8 +190,8 @@ internal sealed class MatchView : FrameRenderer
 		{
 			return;
 		}
-		int left = (int)(x.Left + x.Width / 2f);
-		int top = (int)(x.Top + x.Height / 2f);
+		int left = (int)(area.Left + area.Width / 2f);
+		int top = (int)(area.Top + area.Height / 2f);
 		for (int i = 0; i < 2; i++)
 		{
 			for (int j = 0; j < this.Teams[i].players.Length; j++)
@@ -201,8 +201,8 @@ internal sealed class MatchView : FrameRenderer
 				{
 					// Field units map to pixels so that ±goalDepth reaches the left and right
 					// edges and ±sideWidth reaches the top and bottom, with 0 at the centre.
-					int playerX = left + (int)(x.Width / 2f / FieldConstants.goalDepth * playerData.x);
-					int playerY = top + (int)(x.Height / 2f / FieldConstants.sideWidth * playerData.z);
+					int playerX = left + (int)(area.Width / 2f / FieldConstants.goalDepth * playerData.x);
+					int playerY = top + (int)(area.Height / 2f / FieldConstants.sideWidth * playerData.z);
 					Rectangle rect = new Rectangle(playerX - this.playerSize / 2, playerY - this.playerSize / 2, this.playerSize, this.playerSize);
 					// Colour follows tacticIndex rather than the side: 0 is blue and any other
 					// value is red.
@@ -222,65 +222,65 @@ internal sealed class MatchView : FrameRenderer
 		}
 	}
 
-	public void DrawBall(Rectangle x)
+	public void DrawBall(Rectangle area)
 	{
 		if (this.Ball == null)
 		{
 			return;
 		}
-		int left = (int)(x.Left + x.Width / 2f);
-		int top = (int)(x.Top + x.Height / 2f);
+		int left = (int)(area.Left + area.Width / 2f);
+		int top = (int)(area.Top + area.Height / 2f);
 		// Uses the same centre-origin scaling as DrawPlayers, so the ball and players stay
 		// aligned.
-		int ballX = left + (int)(x.Width / 2f / FieldConstants.goalDepth * this.Ball.PosX);
-		int ballY = top + (int)(x.Height / 2f / FieldConstants.sideWidth * this.Ball.PosZ);
+		int ballX = left + (int)(area.Width / 2f / FieldConstants.goalDepth * this.Ball.PosX);
+		int ballY = top + (int)(area.Height / 2f / FieldConstants.sideWidth * this.Ball.PosZ);
 		Rectangle rect = new Rectangle(ballX - this.ballSize / 2, ballY - this.ballSize / 2, this.ballSize, this.ballSize);
 		this.Buffer.Graphics.FillEllipse(this.BallBrush, rect);
 	}
 
-	public void DrawTeamPanel(Rectangle x, Team y)
+	public void DrawTeamPanel(Rectangle area, Team team)
 	{
-		if (y == null)
+		if (team == null)
 		{
 			return;
 		}
-		if (y.players == null)
+		if (team.players == null)
 		{
 			return;
 		}
-		if (y.data == null)
+		if (team.data == null)
 		{
 			return;
 		}
-		int top = x.Top;
-		this.Buffer.Graphics.FillRectangle(this.PanelBrush, x);
-		this.Buffer.Graphics.DrawString(y.data.name, this.SmallFont, this.TextBrush, x.Left + 10, top);
+		int top = area.Top;
+		this.Buffer.Graphics.FillRectangle(this.PanelBrush, area);
+		this.Buffer.Graphics.DrawString(team.data.name, this.SmallFont, this.TextBrush, area.Left + 10, top);
 		top += 80;
 		// The second line shows either the SumValues total or the stored tokuten, depending on
 		// ShowScoreTotals.
 		if (this.ShowScoreTotals)
 		{
-			this.Buffer.Graphics.DrawString(y.SumValues().ToString(), this.SmallFont, this.TextBrush, x.Left + 10, top);
+			this.Buffer.Graphics.DrawString(team.SumValues().ToString(), this.SmallFont, this.TextBrush, area.Left + 10, top);
 		}
 		else
 		{
-			this.Buffer.Graphics.DrawString(y.data.tokuten.ToString(), this.SmallFont, this.TextBrush, x.Left + 10, top);
+			this.Buffer.Graphics.DrawString(team.data.tokuten.ToString(), this.SmallFont, this.TextBrush, area.Left + 10, top);
 		}
 		top += 80;
-		for (int i = 0; i < y.players.Length; i++)
+		for (int i = 0; i < team.players.Length; i++)
 		{
-			PlayerData playerData = y.players[i].Data;
+			PlayerData playerData = team.players[i].Data;
 			if (playerData.reguler)
 			{
 				// The roster line matches by reference against Program.Audio.Target, and the
 				// matching player is drawn in the highlight brush.
-				if (Program.Audio.Target == y.players[i])
+				if (Program.Audio.Target == team.players[i])
 				{
-					this.Buffer.Graphics.DrawString(playerData.position.ToString() + StringTable.arc(125149434) + playerData.name, this.SmallFont, this.HighlightBrush, x.Left + 10, top);
+					this.Buffer.Graphics.DrawString(playerData.position.ToString() + StringTable.arc(125149434) + playerData.name, this.SmallFont, this.HighlightBrush, area.Left + 10, top);
 				}
 				else
 				{
-					this.Buffer.Graphics.DrawString(playerData.position.ToString() + StringTable.arc(125149434) + playerData.name, this.SmallFont, this.TextBrush, x.Left + 10, top);
+					this.Buffer.Graphics.DrawString(playerData.position.ToString() + StringTable.arc(125149434) + playerData.name, this.SmallFont, this.TextBrush, area.Left + 10, top);
 				}
 				// Only regular players take a row, so benched players leave no gaps.
 				top += 50;
@@ -288,18 +288,18 @@ internal sealed class MatchView : FrameRenderer
 		}
 	}
 
-	public void DrawCursor(Rectangle x)
+	public void DrawCursor(Rectangle area)
 	{
 		if (!this.cursorVisible)
 		{
 			return;
 		}
-		int centerX = (int)(x.Left + x.Width / 2f);
-		int centerY = (int)(x.Top + x.Height / 2f);
+		int centerX = (int)(area.Left + area.Width / 2f);
+		int centerY = (int)(area.Top + area.Height / 2f);
 		// Cell size uses integer division, so the cursor grid can be slightly smaller than the
 		// pitch. For an 800 px pitch with goalDepth 20, each cell is 20 px.
-		int cellWidth = x.Width / (FieldConstants.goalDepth * 2);
-		int cellHeight = x.Height / (FieldConstants.sideWidth * 2);
+		int cellWidth = area.Width / (FieldConstants.goalDepth * 2);
+		int cellHeight = area.Height / (FieldConstants.sideWidth * 2);
 		// The cursor cell's top-left corner is offset from the centre, so cell 0 starts at the
 		// centre and grows right and down.
 		int cellLeft = centerX + this.cursorX * cellWidth;
@@ -335,9 +335,9 @@ internal sealed class MatchView : FrameRenderer
 	/// Any positive argument steps one cell right, and zero or negative steps one cell left. The
 	/// result is clamped to ±goalDepth and returned.
 	/// </summary>
-	public int MoveCursorX(int x)
+	public int MoveCursorX(int direction)
 	{
-		if (x > 0)
+		if (direction > 0)
 		{
 			this.cursorX++;
 		}
@@ -359,9 +359,9 @@ internal sealed class MatchView : FrameRenderer
 	/// <summary>
 	/// Same stepping as MoveCursorX, but vertical and clamped to ±sideWidth.
 	/// </summary>
-	public int MoveCursorY(int x)
+	public int MoveCursorY(int direction)
 	{
-		if (x > 0)
+		if (direction > 0)
 		{
 			this.cursorY++;
 		}
@@ -380,9 +380,9 @@ internal sealed class MatchView : FrameRenderer
 		return this.cursorY;
 	}
 
-	public void AddMessage(string x)
+	public void AddMessage(string message)
 	{
-		this.Messages.Add(x);
+		this.Messages.Add(message);
 	}
 
 	public void ClearMessages()

@@ -144,15 +144,15 @@ internal sealed class SaveDataStore
 		return this.Teams;
 	}
 
-	public void SaveTeams(TeamData[] x)
+	public void SaveTeams(TeamData[] teams)
 	{
 		XmlSerializer xmlSerializer = new XmlSerializer(typeof(TeamData[]));
 		FileStream fileStream = new FileStream(this.DataFolder + StringTable.arc(125150135), FileMode.Create);
-		xmlSerializer.Serialize(fileStream, x);
+		xmlSerializer.Serialize(fileStream, teams);
 		fileStream.Close();
 	}
 
-	public FutsalPlayerAi[] LoadPlayers(int x)
+	public FutsalPlayerAi[] LoadPlayers(int teamNo)
 	{
 		// A team file is read as exactly five players. Team is overwritten with the requested
 		// number, whatever the file says.
@@ -161,7 +161,7 @@ internal sealed class SaveDataStore
 		{
 			this.DataFolder,
 			StringTable.arc(125150307),
-			x,
+			teamNo,
 			StringTable.arc(125150333)
 		}));
 		for (int i = 0; i < this.Players.Length; i++)
@@ -267,7 +267,7 @@ internal sealed class SaveDataStore
 			}
 			this.Players[i] = new FutsalPlayerAi();
 			this.Players[i].Data = playerData;
-			this.Players[i].Data.team = x;
+			this.Players[i].Data.team = teamNo;
 			// The name comes from the player's no, not from the file.
 			this.Players[i].Data.name = Program.CommentaryLibrary.DescribeCategoryFiveFallback(this.Players[i].Data.no);
 		}
@@ -275,17 +275,17 @@ internal sealed class SaveDataStore
 		return this.Players;
 	}
 
-	public void SavePlayers(int x, PlayerData[] y)
+	public void SavePlayers(int teamNo, PlayerData[] players)
 	{
 		XmlSerializer xmlSerializer = new XmlSerializer(typeof(PlayerData[]));
 		FileStream fileStream = new FileStream(string.Concat(new object[]
 		{
 			this.DataFolder,
 			StringTable.arc(125150307),
-			x,
+			teamNo,
 			StringTable.arc(125150333)
 		}), FileMode.Create);
-		xmlSerializer.Serialize(fileStream, y);
+		xmlSerializer.Serialize(fileStream, players);
 		fileStream.Close();
 	}
 
@@ -317,32 +317,32 @@ internal sealed class SaveDataStore
 	/// marker is missing or at position 0, or when the delimiter does not come after at least one
 	/// character.
 	/// </summary>
-	public int ParseValue(string x)
+	public int ParseValue(string line)
 	{
-		int index = x.IndexOf(StringTable.arc(125152154));
+		int index = line.IndexOf(StringTable.arc(125152154));
 		if (index < 1)
 		{
 			return 0;
 		}
-		x = x.Substring(index + 1);
-		if ((index = x.IndexOf(StringTable.arc(125150315))) < 1)
+		line = line.Substring(index + 1);
+		if ((index = line.IndexOf(StringTable.arc(125150315))) < 1)
 		{
 			return 0;
 		}
-		x = x.Substring(0, index);
-		return Geometry.ParseInt(x);
+		line = line.Substring(0, index);
+		return Geometry.ParseInt(line);
 	}
 
-	public bool ParseFlag(string x)
+	public bool ParseFlag(string line)
 	{
-		return x.ToLower().Contains(StringTable.arc(125152146));
+		return line.ToLower().Contains(StringTable.arc(125152146));
 	}
 
 	/// <summary>
 	/// Section markers advance section (0, 1, 2 → first, second, third table). Row markers advance
 	/// row. Reading stops at the second row marker of the third section. The argument is not used.
 	/// </summary>
-	public GameData LoadGame(int x)
+	public GameData LoadGame(int slot)
 	{
 		GameData gameData = null;
 		StreamReader streamReader = null;
@@ -540,27 +540,27 @@ internal sealed class SaveDataStore
 		return gameData;
 	}
 
-	private string ParseText(string x)
+	private string ParseText(string line)
 	{
-		int start = x.IndexOf(StringTable.arc(125152154));
+		int start = line.IndexOf(StringTable.arc(125152154));
 		// As in ParseValue, a line without both markers gives nothing.
 		if (start < 1)
 		{
 			return string.Empty;
 		}
-		x = x.Substring(start + 1);
-		int end = x.IndexOf(StringTable.arc(125150315));
+		line = line.Substring(start + 1);
+		int end = line.IndexOf(StringTable.arc(125150315));
 		if (end < 0)
 		{
 			return string.Empty;
 		}
-		x = x.Substring(0, end);
-		return x;
+		line = line.Substring(0, end);
+		return line;
 	}
 
-	public void SetGame(GameData x)
+	public void SetGame(GameData game)
 	{
-		this.Game = x;
+		this.Game = game;
 	}
 
 	public void SaveGame()
@@ -568,11 +568,11 @@ internal sealed class SaveDataStore
 		this.SaveGameFile(0, this.Game);
 	}
 
-	public void SaveGameFile(int x, GameData y)
+	public void SaveGameFile(int slot, GameData game)
 	{
 		XmlSerializer xmlSerializer = new XmlSerializer(typeof(GameData));
-		FileStream fileStream = new FileStream(this.DataFolder + StringTable.arc(125151560) + x.ToString() + StringTable.arc(125150333), FileMode.Create);
-		xmlSerializer.Serialize(fileStream, y);
+		FileStream fileStream = new FileStream(this.DataFolder + StringTable.arc(125151560) + slot.ToString() + StringTable.arc(125150333), FileMode.Create);
+		xmlSerializer.Serialize(fileStream, game);
 		fileStream.Close();
 	}
 
@@ -586,16 +586,16 @@ internal sealed class SaveDataStore
 	/// first. A null stage falls back to the first. With -1 the stage comes from GameCnt: 0 to 2
 	/// first, 3 to 5 second, 6 and up third.
 	/// </summary>
-	public LeagData[] GetLeague(int x)
+	public LeagData[] GetLeague(int stage)
 	{
 		LeagData[] result = null;
-		if (x > -1)
+		if (stage > -1)
 		{
-			if (x == 3 && Program.Session.Game.LeagData3 != null)
+			if (stage == 3 && Program.Session.Game.LeagData3 != null)
 			{
 				result = Program.Session.Game.LeagData3;
 			}
-			else if (x == 2 && Program.Session.Game.LeagData2 != null)
+			else if (stage == 2 && Program.Session.Game.LeagData2 != null)
 			{
 				result = Program.Session.Game.LeagData2;
 			}
@@ -622,47 +622,47 @@ internal sealed class SaveDataStore
 	/// <summary>
 	/// Writes into the stage table that GameCnt names, the one GetCurrentLeague reads.
 	/// </summary>
-	public void SetLeague(LeagData[] x)
+	public void SetLeague(LeagData[] table)
 	{
 		if (Program.Session.Game.GameCnt >= 6)
 		{
-			Program.Session.Game.LeagData3 = x;
+			Program.Session.Game.LeagData3 = table;
 		}
 		else if (Program.Session.Game.GameCnt >= 3)
 		{
-			Program.Session.Game.LeagData2 = x;
+			Program.Session.Game.LeagData2 = table;
 		}
 		else
 		{
-			Program.Session.Game.LeagData = x;
+			Program.Session.Game.LeagData = table;
 		}
 	}
 
 	/// <summary>
-	/// Takes y from team z's own row, if z is found, and ignores the passed y. It picks the
-	/// same-group team with the highest points that is at least own points minus 2. Ties keep the
-	/// earliest row, and teams with 0 points never qualify. Example: own 5 and others 2, 3, 7 gives
-	/// 7, since 2 is below 3. Returns -1 when none qualify.
+	/// Takes group from team teamNo's own row, if teamNo is found, and ignores the passed group.
+	/// It picks the same-group team with the highest points that is at least own points minus 2.
+	/// Ties keep the earliest row, and teams with 0 points never qualify. Example: own 5 and
+	/// others 2, 3, 7 gives 7, since 2 is below 3. Returns -1 when none qualify.
 	/// </summary>
-	public int FindOpponent(LeagData[] x, int y, int z)
+	public int FindOpponent(LeagData[] table, int group, int teamNo)
 	{
 		int katiten = 0;
 		int bestPoints = 0;
 		int result = -1;
-		for (int i = 0; i < x.Length; i++)
+		for (int i = 0; i < table.Length; i++)
 		{
-			LeagData leagData = x[i];
-			if (leagData.teamno == z)
+			LeagData leagData = table[i];
+			if (leagData.teamno == teamNo)
 			{
 				katiten = leagData.katiten;
-				y = leagData.Group;
+				group = leagData.Group;
 				break;
 			}
 		}
-		for (int i = 0; i < x.Length; i++)
+		for (int i = 0; i < table.Length; i++)
 		{
-			LeagData leagData2 = x[i];
-			if (leagData2.teamno != z && leagData2.Group == y && bestPoints < leagData2.katiten && leagData2.katiten >= katiten - 2)
+			LeagData leagData2 = table[i];
+			if (leagData2.teamno != teamNo && leagData2.Group == group && bestPoints < leagData2.katiten && leagData2.katiten >= katiten - 2)
 			{
 				bestPoints = leagData2.katiten;
 				result = leagData2.teamno;
@@ -686,19 +686,19 @@ internal sealed class SaveDataStore
 		return System.IO.Directory.GetFiles(this.DataFolder, StringTable.arc(125151556)).Length;
 	}
 
-	public KatinukiData CreateStandings(int x)
+	public KatinukiData CreateStandings(int teamNo)
 	{
 		this.Standings = new KatinukiData();
-		this.Standings.teamNo = x;
-		// Holds 31 opponent slots: every team number from 32 down to 1 except x. For x = 30, the
-		// list is 32, 31, 29, … 1.
+		this.Standings.teamNo = teamNo;
+		// Holds 31 opponent slots: every team number from 32 down to 1 except teamNo. For
+		// teamNo = 30, the list is 32, 31, 29, … 1.
 		this.Standings.Enemy = new int[31];
 		this.Standings.tokuten = new int[31];
 		this.Standings.tokuten_enemy = new int[31];
 		int slot = 0;
 		for (int i = 0; i < 32; i++)
 		{
-			if (32 - i != x)
+			if (32 - i != teamNo)
 			{
 				this.Standings.Enemy[slot] = 32 - i;
 				slot++;
@@ -707,7 +707,7 @@ internal sealed class SaveDataStore
 		return this.Standings;
 	}
 
-	public KatinukiData LoadStandings(int x)
+	public KatinukiData LoadStandings(int slot)
 	{
 		KatinukiData katinukiData = null;
 		int section = 0;
@@ -789,9 +789,9 @@ internal sealed class SaveDataStore
 		return katinukiData;
 	}
 
-	public void SetStandings(KatinukiData x)
+	public void SetStandings(KatinukiData standings)
 	{
-		this.Standings = x;
+		this.Standings = standings;
 	}
 
 	public void SaveStandings()
@@ -799,11 +799,11 @@ internal sealed class SaveDataStore
 		this.SaveStandingsFile(0, this.Standings);
 	}
 
-	public void SaveStandingsFile(int x, KatinukiData y)
+	public void SaveStandingsFile(int slot, KatinukiData standings)
 	{
 		XmlSerializer xmlSerializer = new XmlSerializer(typeof(KatinukiData));
-		FileStream fileStream = new FileStream(this.DataFolder + StringTable.arc(125151375) + x.ToString() + StringTable.arc(125150333), FileMode.Create);
-		xmlSerializer.Serialize(fileStream, y);
+		FileStream fileStream = new FileStream(this.DataFolder + StringTable.arc(125151375) + slot.ToString() + StringTable.arc(125150333), FileMode.Create);
+		xmlSerializer.Serialize(fileStream, standings);
 		fileStream.Close();
 	}
 
@@ -813,16 +813,16 @@ internal sealed class SaveDataStore
 		return this.Standings.Enemy[this.Standings.GameCnt];
 	}
 
-	public bool SaveFileExists(int x)
+	public bool SaveFileExists(int slot)
 	{
-		return System.IO.File.Exists(this.DataFolder + StringTable.arc(125151391) + x.ToString() + StringTable.arc(125150527));
+		return System.IO.File.Exists(this.DataFolder + StringTable.arc(125151391) + slot.ToString() + StringTable.arc(125150527));
 	}
 
-	public bool DeleteSaveFile(int x)
+	public bool DeleteSaveFile(int slot)
 	{
 		try
 		{
-			System.IO.File.Delete(this.DataFolder + StringTable.arc(125151391) + x.ToString() + StringTable.arc(125150527));
+			System.IO.File.Delete(this.DataFolder + StringTable.arc(125151391) + slot.ToString() + StringTable.arc(125150527));
 			return true;
 		}
 		catch
@@ -832,17 +832,17 @@ internal sealed class SaveDataStore
 		return false;
 	}
 
-	public string ReadTextFile(int x)
+	public string ReadTextFile(int slot)
 	{
 		// A missing file yields an empty string, and so does a read error.
-		if (!this.SaveFileExists(x))
+		if (!this.SaveFileExists(slot))
 		{
 			return string.Empty;
 		}
 		string result = string.Empty;
 		try
 		{
-			StreamReader streamReader = new StreamReader(this.DataFolder + StringTable.arc(125151391) + x.ToString() + StringTable.arc(125150527), Encoding.UTF8);
+			StreamReader streamReader = new StreamReader(this.DataFolder + StringTable.arc(125151391) + slot.ToString() + StringTable.arc(125150527), Encoding.UTF8);
 			result = streamReader.ReadToEnd();
 			streamReader.Close();
 		}
@@ -852,23 +852,23 @@ internal sealed class SaveDataStore
 		return result;
 	}
 
-	public void WriteTextFile(int x, string y)
+	public void WriteTextFile(int slot, string text)
 	{
-		StreamWriter streamWriter = new StreamWriter(this.DataFolder + StringTable.arc(125151391) + x.ToString() + StringTable.arc(125150527), false, Encoding.UTF8);
-		streamWriter.WriteLine(y);
+		StreamWriter streamWriter = new StreamWriter(this.DataFolder + StringTable.arc(125151391) + slot.ToString() + StringTable.arc(125150527), false, Encoding.UTF8);
+		streamWriter.WriteLine(text);
 		streamWriter.Close();
 	}
 
 	/// <summary>
-	/// With y = 0, each line exactly equal to one of two marker strings is swapped for its
-	/// counterpart. Any other y swaps them back. Every other line is rewritten unchanged in the
+	/// With direction = 0, each line exactly equal to one of two marker strings is swapped for its
+	/// counterpart. Any other direction swaps them back. Every other line is rewritten unchanged in the
 	/// same encoding.
 	/// </summary>
-	public void ToggleLineMarkers(string x, int y)
+	public void ToggleLineMarkers(string path, int direction)
 	{
 		ArrayList lines = new ArrayList();
 		string text;
-		using (StreamReader streamReader = new StreamReader(x, Encoding.GetEncoding(StringTable.arc(125151394))))
+		using (StreamReader streamReader = new StreamReader(path, Encoding.GetEncoding(StringTable.arc(125151394))))
 		{
 			while ((text = streamReader.ReadLine()) != null)
 			{
@@ -879,7 +879,7 @@ internal sealed class SaveDataStore
 		for (int i = 0; i < lines.Count; i++)
 		{
 			array[i] = (string)lines[i];
-			if (y == 0)
+			if (direction == 0)
 			{
 				if (array[i] == StringTable.arc(125151422))
 				{
@@ -902,7 +902,7 @@ internal sealed class SaveDataStore
 				}
 			}
 		}
-		StreamWriter streamWriter = new StreamWriter(x, false, Encoding.GetEncoding(StringTable.arc(125151394)));
+		StreamWriter streamWriter = new StreamWriter(path, false, Encoding.GetEncoding(StringTable.arc(125151394)));
 		for (int i = 0; i < lines.Count; i++)
 		{
 			streamWriter.WriteLine(array[i]);

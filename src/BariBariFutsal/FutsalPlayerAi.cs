@@ -173,9 +173,9 @@ namespace BariBariFutsal
         }
         /// <summary>
         /// Nearest other non-keeper regular player whose ActionCooldown has run out, strictly
-        /// closer than x. Returns null if none.
+        /// closer than range. Returns null if none.
         /// </summary>
-        public FutsalPlayerAi FindOpenTeammate(float x)
+        public FutsalPlayerAi FindOpenTeammate(float range)
         {
             float bestDistance = 10000f;
             float distance = 10000f;
@@ -186,7 +186,7 @@ namespace BariBariFutsal
                 if (player.Data.reguler && player.Data.position != 0 && player != this && player.ActionCooldown <= 0)
                 {
                     distance = this.Distance(this.Data.x, this.Data.z, player.Data.x, player.Data.z);
-                    if (distance < bestDistance && distance < x)
+                    if (distance < bestDistance && distance < range)
                     {
                         bestDistance = distance;
                         result = player;
@@ -424,11 +424,11 @@ namespace BariBariFutsal
                 this.PassTo(target);
             }
         }
-        public void PassTo(FutsalPlayerAi x)
+        public void PassTo(FutsalPlayerAi target)
         {
-            if (x != null)
+            if (target != null)
             {
-                this.PassToPoint(x.Data.x, x.Data.y, x.Data.z);
+                this.PassToPoint(target.Data.x, target.Data.y, target.Data.z);
             }
         }
         /// <summary>
@@ -1033,9 +1033,9 @@ namespace BariBariFutsal
             Program.Audio.Chase(null);
             Program.Audio.State = Mover.MoveState.Shooting;
         }
-        public float DistanceTo(FutsalPlayerAi x)
+        public float DistanceTo(FutsalPlayerAi other)
         {
-            return this.Distance(this.Data.x, this.Data.z, x.Data.x, x.Data.z);
+            return this.Distance(this.Data.x, this.Data.z, other.Data.x, other.Data.z);
         }
         public float DistanceToBall()
         {
@@ -1229,9 +1229,9 @@ namespace BariBariFutsal
         /// tkkle with teqnic, 3 teqnic plus Step minus a roll with shoot. A null opponent always
         /// wins.
         /// </summary>
-        public bool RollDuel(int x, FutsalPlayerAi y)
+        public bool RollDuel(int mode, FutsalPlayerAi opponent)
         {
-            if (y == null)
+            if (opponent == null)
             {
                 return true;
             }
@@ -1243,19 +1243,19 @@ namespace BariBariFutsal
             {
                 return false;
             }
-            if (x == 0 && this.Data.keep + (float)Geometry.Random(this.Data.rand) > y.Data.teqnic - (float)Geometry.Random(y.Data.rand))
+            if (mode == 0 && this.Data.keep + (float)Geometry.Random(this.Data.rand) > opponent.Data.teqnic - (float)Geometry.Random(opponent.Data.rand))
             {
                 return true;
             }
-            if (x == 1 && this.Data.pass + (float)Geometry.Random(this.Data.rand) > y.Data.teqnic + (float)Geometry.Random(y.Data.rand) + Program.Audio.Step / 3)
+            if (mode == 1 && this.Data.pass + (float)Geometry.Random(this.Data.rand) > opponent.Data.teqnic + (float)Geometry.Random(opponent.Data.rand) + Program.Audio.Step / 3)
             {
                 return true;
             }
-            if (x == 2 && this.Data.tkkle + (float)Geometry.Random(this.Data.rand) > y.Data.teqnic - (float)Geometry.Random(y.Data.rand))
+            if (mode == 2 && this.Data.tkkle + (float)Geometry.Random(this.Data.rand) > opponent.Data.teqnic - (float)Geometry.Random(opponent.Data.rand))
             {
                 return true;
             }
-            return x == 3 && this.Data.teqnic + (float)Geometry.Random(this.Data.rand) + Program.Audio.Step - (Geometry.Random(this.Data.teqnic * 2) + 1) > y.Data.shoot + (float)Geometry.Random(y.Data.rand);
+            return mode == 3 && this.Data.teqnic + (float)Geometry.Random(this.Data.rand) + Program.Audio.Step - (Geometry.Random(this.Data.teqnic * 2) + 1) > opponent.Data.shoot + (float)Geometry.Random(opponent.Data.rand);
         }
         /// <summary>
         /// The keeper recovers ten times faster: the default 70 becomes 7.
@@ -1289,9 +1289,9 @@ namespace BariBariFutsal
             }
             return hissatu - 5;
         }
-        public void SetRank(int x)
+        public void SetRank(int rank)
         {
-            this.SlotRank = x;
+            this.SlotRank = rank;
         }
         /// <summary>
         /// Only command 2 acts: it passes to the position-4 player and reports true. Any other
