@@ -1560,15 +1560,15 @@ public sealed partial class MainForm : MainWindow
         }
         if (mode == 0)
         {
-            string[] array = text.Split(new char[]
+            string[] teamFields = text.Split(new char[]
 				{
 					'\r'
 				})[0].Split(new char[]
 				{
 					','
 				});
-            this.teamNos[0] = Geometry.ParseInt(array[0]);
-            this.teamNos[1] = Geometry.ParseInt(array[1]);
+            this.teamNos[0] = Geometry.ParseInt(teamFields[0]);
+            this.teamNos[1] = Geometry.ParseInt(teamFields[1]);
         }
         else
         {

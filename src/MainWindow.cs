@@ -284,7 +284,7 @@ public class MainWindow : Form
 
     // *******************************************************************
 
-    public bool RunMatchSetup(int value1, int value2, int value3, int value4, int value5, int value6, int value7, int value8, int value9, string text1, string text2, String text3, String text4, String text5)
+    public bool RunMatchSetup(int value1, int value2, int value3, int value4, int value5, int value6, int value7, int value8, int value9, string text1, string text2, string text3, string text4, string text5)
     {
         string playerName = String.Empty;
 

@@ -31,16 +31,16 @@ public sealed class SlotTracker
     public bool Record(int slot, int value)
     {
         this.slots[slot] = value;
-        int num = 1;
-        while (num < this.count)
+        int index = 1;
+        while (index < this.count)
         {
-            if (this.slots[0] != this.slots[num])
+            if (this.slots[0] != this.slots[index])
             {
                 break;
             }
-            num++;
+            index++;
         }
-        if (num >= this.count)
+        if (index >= this.count)
         {
             this.Clear();
             return true;
@@ -53,16 +53,16 @@ public sealed class SlotTracker
         this.slots[slot] = value;
         // Tags are not cleared by Clear, so they keep their last values.
         this.slotTags[slot] = tag;
-        int num = 1;
-        while (num < this.count)
+        int index = 1;
+        while (index < this.count)
         {
-            if (this.slots[0] != this.slots[num])
+            if (this.slots[0] != this.slots[index])
             {
                 break;
             }
-            num++;
+            index++;
         }
-        if (num >= this.count)
+        if (index >= this.count)
         {
             this.Clear();
             return true;
