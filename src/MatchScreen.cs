@@ -673,14 +673,14 @@ public sealed partial class MatchScreen : MatchControl
         int kickingSide = 0;
         view.SetScoreText(string.Empty);
         lastBgmSide = -1;
-        Team route = Program.Audio.GetRoute();
+        Team route = Program.Ball.GetRoute();
         if (route != null)
         {
             if (route.data.no == teams[kickingSide].data.no)
             {
                 kickingSide = 1;
             }
-            Program.Audio.SetRoute(null);
+            Program.Ball.SetRoute(null);
         }
         if (restartType == 0)
         {
@@ -689,12 +689,12 @@ public sealed partial class MatchScreen : MatchControl
                 HoldPlay();
                 SwapSides();
                 FutsalPlayerAi pivot = teams[otherSide].FindByPosition(4);
-                Program.Audio.Assign(pivot);
+                Program.Ball.Assign(pivot);
                 for (int i = 0; i < 2; i++)
                 {
                     teams[i].SetFieldPositions(i);
                 }
-                Program.Audio.SetPosition(pivot.Data.x, pivot.Data.y, pivot.Data.z);
+                Program.Ball.SetPosition(pivot.Data.x, pivot.Data.y, pivot.Data.z);
                 phase = MatchPhase.SecondHalf;
                 isKickoff = true;
                 ResetTimer();
@@ -703,7 +703,7 @@ public sealed partial class MatchScreen : MatchControl
                     int[] args = new int[4];
                     args[0] = ownSide;
                     args[1] = otherSide;
-                    args[2] = Program.Audio.GetTargetNo();
+                    args[2] = Program.Ball.GetTargetNo();
                     args[3] = (int)attackPlan;
                     if (matchEventHandler != null)
                     {
@@ -730,13 +730,13 @@ public sealed partial class MatchScreen : MatchControl
         {
             if (detail == 1)
             {
-                Program.Audio.Assign(teams[ownSide].FindByPosition(4));
+                Program.Ball.Assign(teams[ownSide].FindByPosition(4));
                 phase = MatchPhase.FirstHalf;
             }
             else
             {
                 Play(CueKind.BGM, 2, 100);
-                Program.Audio.Assign(teams[otherSide].FindByPosition(4));
+                Program.Ball.Assign(teams[otherSide].FindByPosition(4));
                 phase = MatchPhase.SecondHalf;
             }
             for (int i = 0; i < 2; i++)
@@ -763,9 +763,9 @@ public sealed partial class MatchScreen : MatchControl
         if (restartType == 2)
         {
             FutsalPlayerAi taker = teams[kickingSide].FindNearestRegular();
-            Program.Audio.Clamp(1);
-            taker.SetPosition(Program.Audio.PosX, Program.Audio.PosY, Program.Audio.PosZ);
-            Program.Audio.Assign(taker);
+            Program.Ball.Clamp(1);
+            taker.SetPosition(Program.Ball.PosX, Program.Ball.PosY, Program.Ball.PosZ);
+            Program.Ball.Assign(taker);
             teams[0].ClampPositions(0);
             teams[1].ClampPositions(0);
             taker.PendingPass = true;
@@ -774,10 +774,10 @@ public sealed partial class MatchScreen : MatchControl
         if (restartType == 3)
         {
             FutsalPlayerAi keeper = teams[kickingSide].FindByPosition(0);
-            Program.Audio.Clamp(1);
+            Program.Ball.Clamp(1);
             keeper.SetPosition(keeper.Data.x0, keeper.Data.y0, keeper.Data.z0);
-            Program.Audio.SetPosition(keeper.Data.x0, keeper.Data.y0, keeper.Data.z0);
-            Program.Audio.Assign(keeper);
+            Program.Ball.SetPosition(keeper.Data.x0, keeper.Data.y0, keeper.Data.z0);
+            Program.Ball.Assign(keeper);
             teams[0].ClampPositions(1);
             teams[1].ClampPositions(1);
             keeper.PendingPass = true;
@@ -785,8 +785,8 @@ public sealed partial class MatchScreen : MatchControl
         }
         if (restartType == 4)
         {
-            Team restartTeam = Program.Audio.GetPreviousOrCurrent().Teammates;
-            Program.Audio.Assign(restartTeam.FindByPosition(4));
+            Team restartTeam = Program.Ball.GetPreviousOrCurrent().Teammates;
+            Program.Ball.Assign(restartTeam.FindByPosition(4));
             for (int i = 0; i < 2; i++)
             {
                 teams[i].SetFieldPositions(i);
@@ -797,10 +797,10 @@ public sealed partial class MatchScreen : MatchControl
         if (restartType == 5 || restartType == 6)
         {
             FutsalPlayerAi taker = teams[kickingSide].FindByPosition(2);
-            Program.Audio.Clamp(1);
+            Program.Ball.Clamp(1);
             taker.SetPosition(taker.Data.x0, taker.Data.y0, taker.Data.z0);
-            Program.Audio.SetPosition(taker.Data.x0, taker.Data.y0, taker.Data.z0);
-            Program.Audio.Assign(taker);
+            Program.Ball.SetPosition(taker.Data.x0, taker.Data.y0, taker.Data.z0);
+            Program.Ball.Assign(taker);
             PlayLogged(CueKind.システム, 2, 1, 0, 0, 2000);
         }
     }
@@ -1126,8 +1126,8 @@ public sealed partial class MatchScreen : MatchControl
                 {
                     FutsalPlayerAi fouler = FindPlayer(arg2);
                     FutsalPlayerAi taker = FindPlayer(arg3);
-                    Program.Audio.SetPosition(taker.Data.x, taker.Data.y, taker.Data.z);
-                    Program.Audio.Clamp(1);
+                    Program.Ball.SetPosition(taker.Data.x, taker.Data.y, taker.Data.z);
+                    Program.Ball.Clamp(1);
                     fouler.SetPosition(fouler.Data.x0, fouler.Data.y0, fouler.Data.z0);
                     savedPhase = phase;
                     phase = MatchPhase.SetPiece;
@@ -1214,17 +1214,17 @@ public sealed partial class MatchScreen : MatchControl
                 if (code == 22)
                 {
                     FutsalPlayerAi keeper = teams[arg1].FindByPosition(0);
-                    Program.Audio.Assign(keeper);
-                    Program.Audio.PosX = keeper.Data.x;
-                    Program.Audio.PosZ = keeper.Data.z;
+                    Program.Ball.Assign(keeper);
+                    Program.Ball.PosX = keeper.Data.x;
+                    Program.Ball.PosZ = keeper.Data.z;
                     teams[arg1].FindByPosition(0).PendingPass = true;
                 }
                 if (code == 23)
                 {
                     FutsalPlayerAi keeper = teams[arg1].FindByPosition(0);
-                    Program.Audio.PosX = keeper.Data.x / 5f * 4f;
-                    Program.Audio.Frames = 0;
-                    Program.Audio.Assign(null);
+                    Program.Ball.PosX = keeper.Data.x / 5f * 4f;
+                    Program.Ball.Frames = 0;
+                    Program.Ball.Assign(null);
                 }
                 if (code == 24)
                 {
@@ -1262,11 +1262,11 @@ public sealed partial class MatchScreen : MatchControl
 
     public int GetControllingSide()
     {
-        if (Program.Audio.Target == null)
+        if (Program.Ball.Target == null)
         {
             return 0;
         }
-        if (Program.Audio.Target.Data.team == teams[ownSide].data.no)
+        if (Program.Ball.Target.Data.team == teams[ownSide].data.no)
         {
             return 1;
         }
@@ -1275,35 +1275,35 @@ public sealed partial class MatchScreen : MatchControl
 
     public int GetBallZone()
     {
-        if (Program.Audio.PosX < 5f && Program.Audio.PosX > -5f)
+        if (Program.Ball.PosX < 5f && Program.Ball.PosX > -5f)
         {
             return 5;
         }
         if (teams[ownSide].players[0].Data.MyGoalX < 0f)
         {
-            if (Program.Audio.PosX < -15f)
+            if (Program.Ball.PosX < -15f)
             {
                 return 3;
             }
-            if (Program.Audio.PosX > 15f)
+            if (Program.Ball.PosX > 15f)
             {
                 return 4;
             }
-            if (Program.Audio.PosX < 0f)
+            if (Program.Ball.PosX < 0f)
             {
                 return 1;
             }
             return 2;
         }
-        if (Program.Audio.PosX < -15f)
+        if (Program.Ball.PosX < -15f)
         {
             return 4;
         }
-        if (Program.Audio.PosX > 15f)
+        if (Program.Ball.PosX > 15f)
         {
             return 3;
         }
-        if (Program.Audio.PosX < 0f)
+        if (Program.Ball.PosX < 0f)
         {
             return 2;
         }
@@ -1383,12 +1383,12 @@ public sealed partial class MatchScreen : MatchControl
             }
             if (IsHostOnline())
             {
-                if (lastActiveNo != activeNo || lastPassNo != passNo || lastTargetNo != Program.Audio.GetTargetNo())
+                if (lastActiveNo != activeNo || lastPassNo != passNo || lastTargetNo != Program.Ball.GetTargetNo())
                 {
                     int[] args = new int[4];
                     args[0] = activeNo;
                     args[1] = passNo;
-                    args[2] = Program.Audio.GetTargetNo();
+                    args[2] = Program.Ball.GetTargetNo();
                     args[3] = (int)attackPlan;
                     if (matchEventHandler != null)
                     {
@@ -1397,7 +1397,7 @@ public sealed partial class MatchScreen : MatchControl
                 }
                 lastActiveNo = activeNo;
                 lastPassNo = passNo;
-                lastTargetNo = Program.Audio.GetTargetNo();
+                lastTargetNo = Program.Ball.GetTargetNo();
             }
             if (passChoice > -1)
             {
@@ -1420,7 +1420,7 @@ public sealed partial class MatchScreen : MatchControl
                 if (teams[side].AnyPlayerReady())
                 {
                     StopCues();
-                    if (Program.Audio.GetTargetPosition() == 0)
+                    if (Program.Ball.GetTargetPosition() == 0)
                     {
                         Play(CueKind.アニメ, 4, 100);
                         Play(CueKind.効果音, 3, 100);
@@ -1429,7 +1429,7 @@ public sealed partial class MatchScreen : MatchControl
                     else
                     {
                         Play(CueKind.アニメ, 6, 100);
-                        Play(CueKind.実況, 4, 1, 3, Program.Audio.GetTargetNo(), 100);
+                        Play(CueKind.実況, 4, 1, 3, Program.Ball.GetTargetNo(), 100);
                     }
                     lastCommentTick = Environment.TickCount;
                     ScheduleSystem(4000, 3);
@@ -1452,8 +1452,8 @@ public sealed partial class MatchScreen : MatchControl
             }
             UpdateMusic(0);
             RaiseEvent(0, 70);
-            Program.Audio.Advance();
-            if (Program.Audio.CheckOutOfBounds())
+            Program.Ball.Advance();
+            if (Program.Ball.CheckOutOfBounds())
             {
                 Play(CueKind.BGM, 0, 100);
                 StopCues();
@@ -1490,57 +1490,57 @@ public sealed partial class MatchScreen : MatchControl
                 lastCommentTick = Environment.TickCount;
                 return;
             }
-            if (Program.Audio.IsOutsideZ())
+            if (Program.Ball.IsOutsideZ())
             {
                 Play(CueKind.BGM, 0, 100);
                 Play(CueKind.システム, 1, 2, 1, 2000);
                 ScheduleSystem(2000, 1, 3);
                 return;
             }
-            if (Program.Audio.State == Mover.MoveState.Shooting && Program.Audio.Step == 2)
+            if (Program.Ball.State == Mover.MoveState.Shooting && Program.Ball.Step == 2)
             {
                 Play(CueKind.アニメ, 5, 100);
                 int quality = 1;
-                if (Program.Audio.GetDistance() < 3)
+                if (Program.Ball.GetDistance() < 3)
                 {
                     quality = 3;
                 }
-                if (Program.Audio.GetDistance() > 12)
+                if (Program.Ball.GetDistance() > 12)
                 {
                     quality = 2;
                 }
-                Play(CueKind.実況, 13, quality, 1, Program.Audio.GetPreviousNo(), 100);
+                Play(CueKind.実況, 13, quality, 1, Program.Ball.GetPreviousNo(), 100);
                 Play(CueKind.効果音, 12, 0);
                 ScheduleSystem(2000, 3);
                 return;
             }
-            if (Program.Audio.State == Mover.MoveState.Passing && Program.Audio.Step == 2)
+            if (Program.Ball.State == Mover.MoveState.Passing && Program.Ball.Step == 2)
             {
                 Play(CueKind.アニメ, 2, 100);
                 int passerPosition = -1;
-                if (Program.Audio.PreviousTarget != null)
+                if (Program.Ball.PreviousTarget != null)
                 {
-                    passerPosition = Program.Audio.PreviousTarget.Data.position;
+                    passerPosition = Program.Ball.PreviousTarget.Data.position;
                 }
                 if (passerPosition == 0)
                 {
                     Play(CueKind.実況, 6, 2, 1, 100);
                 }
-                else if (Program.Audio.IsPreviousInRange())
+                else if (Program.Ball.IsPreviousInRange())
                 {
-                    Play(CueKind.実況, 8, 1, 1, Program.Audio.GetPreviousNo(), 100);
+                    Play(CueKind.実況, 8, 1, 1, Program.Ball.GetPreviousNo(), 100);
                 }
-                else if (Math.Abs(Program.Audio.PreviousTarget.Data.x - Program.Audio.PreviousTarget.Data.MyGoalX) > Math.Abs(Program.Audio.GoalX - Program.Audio.PreviousTarget.Data.MyGoalX))
+                else if (Math.Abs(Program.Ball.PreviousTarget.Data.x - Program.Ball.PreviousTarget.Data.MyGoalX) > Math.Abs(Program.Ball.GoalX - Program.Ball.PreviousTarget.Data.MyGoalX))
                 {
-                    Play(CueKind.実況, 8, 1, 3, Program.Audio.GetPreviousNo(), 100);
+                    Play(CueKind.実況, 8, 1, 3, Program.Ball.GetPreviousNo(), 100);
                 }
-                else if (Program.Audio.GetDistance() > 12)
+                else if (Program.Ball.GetDistance() > 12)
                 {
-                    Play(CueKind.実況, 8, 1, 2, Program.Audio.GetPreviousNo(), 100);
+                    Play(CueKind.実況, 8, 1, 2, Program.Ball.GetPreviousNo(), 100);
                 }
                 else
                 {
-                    Play(CueKind.実況, 5, 12, 1, Program.Audio.GetPreviousNo(), 100);
+                    Play(CueKind.実況, 5, 12, 1, Program.Ball.GetPreviousNo(), 100);
                 }
                 Play(CueKind.効果音, 12, 0);
                 lastCommentTick = Environment.TickCount;
@@ -1565,9 +1565,9 @@ public sealed partial class MatchScreen : MatchControl
             }
             else if (lastCommentTick > 0 && Environment.TickCount > lastCommentTick + 5000)
             {
-                if (Program.Audio.IsTargetAway())
+                if (Program.Ball.IsTargetAway())
                 {
-                    if (Program.Audio.Step > 10)
+                    if (Program.Ball.Step > 10)
                     {
                         Play(CueKind.実況, 12, 1, 1, 100);
                         lastCommentTick = Environment.TickCount;
@@ -1628,7 +1628,7 @@ public sealed partial class MatchScreen : MatchControl
             return;
         }
         bool pending = true;
-        FutsalPlayerAi holder = Program.Audio.Target;
+        FutsalPlayerAi holder = Program.Ball.Target;
         int roll = Geometry.Random(10);
         int marking = holder.GetMarkingState();
         FutsalPlayerAi nearOpen = holder.FindOpenTeammate(3f);
@@ -1797,7 +1797,7 @@ public sealed partial class MatchScreen : MatchControl
             roll = Geometry.Random(10);
             if (elapsedPlayTicks < 1800 || roll < 7)
             {
-                FutsalPlayerAi owner = Program.Audio.Target;
+                FutsalPlayerAi owner = Program.Ball.Target;
                 if (owner != null)
                 {
                     int topic = Geometry.Random(10);
@@ -1998,7 +1998,7 @@ public sealed partial class MatchScreen : MatchControl
             return;
         }
         view.Teams = teams;
-        view.Ball = Program.Audio;
+        view.Ball = Program.Ball;
         view.ElapsedSeconds = RemainingTicks;
         view.DrawFrame();
     }
@@ -2130,7 +2130,7 @@ public sealed partial class MatchScreen : MatchControl
         }
         if (situation == 10)
         {
-            if (Program.Audio.Target == null)
+            if (Program.Ball.Target == null)
             {
                 return 0;
             }
@@ -2148,7 +2148,7 @@ public sealed partial class MatchScreen : MatchControl
                 FutsalPlayerAi shooter = teams[ownSide].passTarget;
                 if (shooter == null)
                 {
-                    shooter = Program.Audio.Target;
+                    shooter = Program.Ball.Target;
                 }
                 int bonus = shooter.GetHissatsuBonus();
                 if (shooter.CanShoot())
@@ -2196,11 +2196,11 @@ public sealed partial class MatchScreen : MatchControl
         {
             string[] texts = new string[3];
             parts = new string[1];
-            view.AddMessage(Program.Audio.Target.Data.name);
+            view.AddMessage(Program.Ball.Target.Data.name);
             view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryZero(11));
             view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryZero(12));
             view.SetMode(0);
-            parts[0] = Program.CommentaryLibrary.DescribeCategoryFiveText(Program.Audio.Target.Data.no, ref texts[0]);
+            parts[0] = Program.CommentaryLibrary.DescribeCategoryFiveText(Program.Ball.Target.Data.no, ref texts[0]);
             text += texts[0];
             attackPlan = AttackPlan.Kickoff;
             awaitingRemote = true;
@@ -2209,9 +2209,9 @@ public sealed partial class MatchScreen : MatchControl
         {
             string[] texts = new string[3];
             parts = new string[1];
-            if (Program.Audio.Target != null)
+            if (Program.Ball.Target != null)
             {
-                view.AddMessage(Program.Audio.Target.Data.name);
+                view.AddMessage(Program.Ball.Target.Data.name);
             }
             view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryZero(12));
             if (menu == 30)
@@ -2219,9 +2219,9 @@ public sealed partial class MatchScreen : MatchControl
                 view.AddMenuItem(Program.CommentaryLibrary.DescribeCategoryZero(14));
             }
             view.SetMode(0);
-            if (Program.Audio.Target != null)
+            if (Program.Ball.Target != null)
             {
-                parts[0] = Program.CommentaryLibrary.DescribeCategoryFiveText(Program.Audio.Target.Data.no, ref texts[0]);
+                parts[0] = Program.CommentaryLibrary.DescribeCategoryFiveText(Program.Ball.Target.Data.no, ref texts[0]);
                 text += texts[0];
             }
         }
@@ -2649,7 +2649,7 @@ public sealed partial class MatchScreen : MatchControl
                                 PlaySound(StringTable.Get(125149352));
                                 return;
                             }
-                            order = Program.Audio.GetTargetPosition();
+                            order = Program.Ball.GetTargetPosition();
                         }
                         if (order == 6)
                         {
@@ -2760,7 +2760,7 @@ public sealed partial class MatchScreen : MatchControl
                     }
                     if (Geometry.IsPositionKey(key) || Geometry.MatchesKey(key, StringTable.Get(125149229)))
                     {
-                        FutsalPlayerAi holder = Program.Audio.Target;
+                        FutsalPlayerAi holder = Program.Ball.Target;
                         int xCount = 0;
                         int xWord = 10;
                         int zCount = 0;
@@ -2794,7 +2794,7 @@ public sealed partial class MatchScreen : MatchControl
             {
                 if (phase == MatchPhase.FirstHalf || phase == MatchPhase.SecondHalf)
                 {
-                    if (!IsOnline && !isMenuOpen && Program.Audio.State != Mover.MoveState.Passing && Program.Audio.State != Mover.MoveState.Shooting)
+                    if (!IsOnline && !isMenuOpen && Program.Ball.State != Mover.MoveState.Passing && Program.Ball.State != Mover.MoveState.Shooting)
                     {
                         isBusy = true;
                         if (MessageBox.Show(AppState.Messages.GetText(12, 1), string.Empty, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
@@ -2837,7 +2837,7 @@ public sealed partial class MatchScreen : MatchControl
             }
             if (Geometry.IsPositionKey(key) || Geometry.MatchesKey(key, StringTable.Get(125149229)))
             {
-                FutsalPlayerAi holder = Program.Audio.Target;
+                FutsalPlayerAi holder = Program.Ball.Target;
                 int xCount = 0;
                 int xWord = 10;
                 int zCount = 0;
@@ -3215,18 +3215,18 @@ public sealed partial class MatchScreen : MatchControl
                 {
                     if (linkedPlayer == null)
                     {
-                        Program.Audio.Target.PassToNearest();
+                        Program.Ball.Target.PassToNearest();
                     }
                     else
                     {
-                        Program.Audio.Target.PassTo(linkedPlayer);
+                        Program.Ball.Target.PassTo(linkedPlayer);
                     }
                     Play(CueKind.実況, 3, 2, 1, activeNo, delay);
                 }
                 if (command == 14)
                 {
                     Play(CueKind.実況, 13, 1, 1, activeNo, delay);
-                    Program.Audio.Target.Shoot();
+                    Program.Ball.Target.Shoot();
                 }
                 delay += 2000;
                 if (phase == MatchPhase.SetPiece)
@@ -3276,14 +3276,14 @@ public sealed partial class MatchScreen : MatchControl
                         if (!mismatch && (!teams[ownSide].TryShot(reply) || command == 51))
                         {
                             CooldownPlayer(teams[ownSide].passTarget);
-                            Program.Audio.Assign(teams[ownSide].activePlayer);
+                            Program.Ball.Assign(teams[ownSide].activePlayer);
                             Play(CueKind.システム, 11, delay);
                             Play(CueKind.実況, 5, command, 2, passNo, delay);
                         }
                         else
                         {
                             CooldownPlayer(teams[ownSide].activePlayer);
-                            Program.Audio.Assign(teams[ownSide].passTarget);
+                            Program.Ball.Assign(teams[ownSide].passTarget);
                             Play(CueKind.システム, 11, delay);
                             Play(CueKind.実況, 5, command, 3, passNo, delay);
                             delay += 4000;
@@ -3331,23 +3331,23 @@ public sealed partial class MatchScreen : MatchControl
                         if (!mismatch && (!teams[ownSide].TryPass(reply, linkedPlayer) || command == 52))
                         {
                             CooldownPlayer(teams[ownSide].passTarget);
-                            Program.Audio.Assign(null);
+                            Program.Ball.Assign(null);
                             Play(CueKind.実況, 5, command, 2, activeNo, delay);
                             Play(CueKind.システム, 11, delay);
                         }
                         else
                         {
                             CooldownPlayer(teams[ownSide].activePlayer);
-                            Program.Audio.Assign(teams[ownSide].passTarget);
+                            Program.Ball.Assign(teams[ownSide].passTarget);
                             Play(CueKind.実況, 5, command, 3, passNo, delay);
                             Play(CueKind.システム, 11, delay);
                             delay += 4000;
                             Play(CueKind.実況チーム, opponentTeamNo, 1, 1, delay);
                         }
                     }
-                    else if (Program.Audio.GetCurrentOrPrevious() != null)
+                    else if (Program.Ball.GetCurrentOrPrevious() != null)
                     {
-                        Program.Audio.GetCurrentOrPrevious().PassTo(linkedPlayer);
+                        Program.Ball.GetCurrentOrPrevious().PassTo(linkedPlayer);
                     }
                     delay += 4000;
                 }
@@ -3369,9 +3369,9 @@ public sealed partial class MatchScreen : MatchControl
                     {
                         delay += 4000;
                     }
-                    if (Program.Audio.Target != null)
+                    if (Program.Ball.Target != null)
                     {
-                        Program.Audio.Target.Shoot();
+                        Program.Ball.Target.Shoot();
                     }
                 }
                 if (command == 30)
@@ -3397,9 +3397,9 @@ public sealed partial class MatchScreen : MatchControl
                     CooldownPlayer(teams[ownSide].passTarget);
                     Play(CueKind.システム, 11, delay);
                 }
-                if (command == 27 && Program.Audio.Target != null)
+                if (command == 27 && Program.Ball.Target != null)
                 {
-                    Play(CueKind.実況, 5, command, 1, Program.Audio.Target.Data.no, delay);
+                    Play(CueKind.実況, 5, command, 1, Program.Ball.Target.Data.no, delay);
                     delay += 4000;
                     if (useOpponent)
                     {
@@ -3410,9 +3410,9 @@ public sealed partial class MatchScreen : MatchControl
                         teams[ownSide].SetAllMode(10);
                     }
                 }
-                if (command == 28 && Program.Audio.Target != null)
+                if (command == 28 && Program.Ball.Target != null)
                 {
-                    Play(CueKind.実況, 5, command, 1, Program.Audio.Target.Data.no, delay);
+                    Play(CueKind.実況, 5, command, 1, Program.Ball.Target.Data.no, delay);
                     delay += 4000;
                     if (useOpponent)
                     {
@@ -3447,7 +3447,7 @@ public sealed partial class MatchScreen : MatchControl
                     if (!mismatch && teams[ownSide].TryShot(reply))
                     {
                         CooldownPlayer(teams[ownSide].passTarget);
-                        Program.Audio.Assign(teams[ownSide].activePlayer);
+                        Program.Ball.Assign(teams[ownSide].activePlayer);
                         Play(CueKind.システム, 11, delay);
                         Play(CueKind.実況, 5, command, 2, activeNo, delay);
                         delay += 4000;
@@ -3456,7 +3456,7 @@ public sealed partial class MatchScreen : MatchControl
                     else
                     {
                         CooldownPlayer(teams[ownSide].activePlayer);
-                        Program.Audio.Assign(teams[ownSide].passTarget);
+                        Program.Ball.Assign(teams[ownSide].passTarget);
                         Play(CueKind.システム, 11, delay);
                         Play(CueKind.実況, 5, command, 3, activeNo, delay);
                     }
@@ -3476,7 +3476,7 @@ public sealed partial class MatchScreen : MatchControl
                     if (!mismatch && teams[ownSide].TryPass(reply, null))
                     {
                         CooldownPlayer(teams[ownSide].passTarget);
-                        Program.Audio.Assign(teams[ownSide].activePlayer);
+                        Program.Ball.Assign(teams[ownSide].activePlayer);
                         Play(CueKind.システム, 11, delay);
                         Play(CueKind.実況, 5, command, 2, activeNo, delay);
                         delay += 4000;
@@ -3485,7 +3485,7 @@ public sealed partial class MatchScreen : MatchControl
                     else
                     {
                         CooldownPlayer(teams[ownSide].passTarget);
-                        Program.Audio.Assign(null);
+                        Program.Ball.Assign(null);
                         Play(CueKind.システム, 11, delay);
                         Play(CueKind.実況, 5, command, 3, activeNo, delay);
                     }
@@ -3506,7 +3506,7 @@ public sealed partial class MatchScreen : MatchControl
                     delay += 4000;
                     Play(CueKind.システム, 11, delay);
                     CooldownPlayer(teams[ownSide].passTarget);
-                    Program.Audio.Assign(teams[ownSide].activePlayer);
+                    Program.Ball.Assign(teams[ownSide].activePlayer);
                 }
                 if (command == 23)
                 {
@@ -3583,7 +3583,7 @@ public sealed partial class MatchScreen : MatchControl
         time += 3000;
         if (Roll(10) > 6)
         {
-            Program.Audio.Assign(FindPlayer(opponentNo));
+            Program.Ball.Assign(FindPlayer(opponentNo));
             time = PlayFoul(time, side, actorNo, opponentNo);
         }
         else
@@ -3597,7 +3597,7 @@ public sealed partial class MatchScreen : MatchControl
                 Play(CueKind.実況, 5, moveId, 2, actorNo, time);
                 time += 4000;
                 Play(CueKind.実況チーム, teams[side].data.no, 1, 1, time);
-                Program.Audio.Assign(FindPlayer(actorNo));
+                Program.Ball.Assign(FindPlayer(actorNo));
             }
             time += 3000;
             Play(CueKind.システム, 11, time);
@@ -3640,7 +3640,7 @@ public sealed partial class MatchScreen : MatchControl
         Play(CueKind.システム, 5, side, foulerNo, kickerNo, time);
         PlayLogged(CueKind.システム, 11, 1, 0, 0, time);
         Play(CueKind.システム, 3, time);
-        Program.Audio.Assign(FindPlayer(kickerNo));
+        Program.Ball.Assign(FindPlayer(kickerNo));
         return time;
     }
 
@@ -3718,7 +3718,7 @@ public sealed partial class MatchScreen : MatchControl
             return;
         }
         lastCrowdTick = Environment.TickCount;
-        float ballX = Program.Audio.PosX;
+        float ballX = Program.Ball.PosX;
         if (ownSide == 1)
         {
             ballX = -ballX;
@@ -3796,9 +3796,9 @@ public sealed partial class MatchScreen : MatchControl
             {
                 return;
             }
-            Program.Audio.PosX = data[index];
+            Program.Ball.PosX = data[index];
             index++;
-            Program.Audio.PosZ = data[index];
+            Program.Ball.PosZ = data[index];
             index++;
             for (int side = 0; side < 2; side++)
             {
@@ -3902,7 +3902,7 @@ public sealed partial class MatchScreen : MatchControl
             }
             if (data[2] > -1)
             {
-                Program.Audio.Assign(FindPlayer(data[2]));
+                Program.Ball.Assign(FindPlayer(data[2]));
             }
             if (data[3] == 4)
             {
@@ -3990,7 +3990,7 @@ public sealed partial class MatchScreen : MatchControl
                 {
                     return;
                 }
-                order = Program.Audio.GetTargetPosition();
+                order = Program.Ball.GetTargetPosition();
             }
             if (order == 6)
             {
@@ -4062,9 +4062,9 @@ public sealed partial class MatchScreen : MatchControl
         int index = 0;
         code = 10;
         data = new int[32];
-        data[index] = (int)Program.Audio.PosX;
+        data[index] = (int)Program.Ball.PosX;
         index++;
-        data[index] = (int)Program.Audio.PosZ;
+        data[index] = (int)Program.Ball.PosZ;
         index++;
         for (int side = 0; side < 2; side++)
         {
@@ -4278,7 +4278,7 @@ public sealed partial class MatchScreen : MatchControl
             int line = 1;
             if (phase == MatchPhase.FirstHalf || phase == MatchPhase.SecondHalf)
             {
-                if (Program.Audio.PreviousTarget != null && Program.Audio.PreviousTarget.Data.team == teams[otherTeam].GetTeamNo())
+                if (Program.Ball.PreviousTarget != null && Program.Ball.PreviousTarget.Data.team == teams[otherTeam].GetTeamNo())
                 {
                     ownGoal = true;
                     Play(CueKind.実況, 20, 7, 1, time);
@@ -4511,7 +4511,7 @@ public sealed partial class MatchScreen : MatchControl
         line = line + phaseValue.ToString() + StringTable.Get(125150994);
         line = line + ElapsedTicks.ToString() + StringTable.Get(125150994);
         result = result + line + StringTable.Get(125151018);
-        line = Program.Audio.PosX.ToString() + StringTable.Get(125150994) + Program.Audio.PosZ.ToString() + StringTable.Get(125150994) + Program.Audio.GetTargetNo().ToString() + StringTable.Get(125150994) + Program.Audio.GetPreviousNo().ToString();
+        line = Program.Ball.PosX.ToString() + StringTable.Get(125150994) + Program.Ball.PosZ.ToString() + StringTable.Get(125150994) + Program.Ball.GetTargetNo().ToString() + StringTable.Get(125150994) + Program.Ball.GetPreviousNo().ToString();
         result = result + line + StringTable.Get(125151018);
         line = GetScore(0).ToString() + StringTable.Get(125150994) + GetScore(1).ToString();
         result = result + line + StringTable.Get(125151018);
@@ -4595,10 +4595,10 @@ public sealed partial class MatchScreen : MatchControl
             teams[side].SetDefensiveZones(side);
         }
         fields = lines[lineIndex].Split(new char[] { ',' });
-        Program.Audio.PosX = Geometry.ParseFloat(fields[0]);
-        Program.Audio.PosZ = Geometry.ParseFloat(fields[1]);
-        Program.Audio.Assign(FindPlayer(Geometry.ParseInt(fields[2])));
-        Program.Audio.SavePrevious(FindPlayer(Geometry.ParseInt(fields[3])));
+        Program.Ball.PosX = Geometry.ParseFloat(fields[0]);
+        Program.Ball.PosZ = Geometry.ParseFloat(fields[1]);
+        Program.Ball.Assign(FindPlayer(Geometry.ParseInt(fields[2])));
+        Program.Ball.SavePrevious(FindPlayer(Geometry.ParseInt(fields[3])));
         lineIndex++;
         fields = lines[lineIndex].Split(new char[] { ',' });
         teams[0].data.tokuten = Geometry.ParseInt(fields[0]);
@@ -4662,7 +4662,7 @@ public sealed partial class MatchScreen : MatchControl
             int ballZCount = 0;
             int ballZWord = 10;
             GetBallCoordinates(ref ballXWord, ref ballXCount, ref ballZWord, ref ballZCount);
-            FutsalPlayerAi holder = Program.Audio.GetCurrentOrPrevious();
+            FutsalPlayerAi holder = Program.Ball.GetCurrentOrPrevious();
             if (holder == null)
             {
                 view.AddMenuItem(Program.CommentaryLibrary.DescribeRange(30, 20), Program.CommentaryLibrary.DescribeRange(ballXWord, ballXCount), Program.CommentaryLibrary.DescribeRange(ballZWord, ballZCount));
@@ -4682,11 +4682,11 @@ public sealed partial class MatchScreen : MatchControl
             {
                 for (int position = 4; position > -1; position--)
                 {
-                    if (mode == 2 && Program.Audio.GetTargetPosition() == position)
+                    if (mode == 2 && Program.Ball.GetTargetPosition() == position)
                     {
                         continue;
                     }
-                    if (mode == 4 && Program.Audio.GetTargetPosition() == 0)
+                    if (mode == 4 && Program.Ball.GetTargetPosition() == 0)
                     {
                         continue;
                     }
@@ -4757,8 +4757,8 @@ public sealed partial class MatchScreen : MatchControl
 
     private bool GetBallCoordinates(ref int xWord, ref int xCount, ref int zWord, ref int zCount)
     {
-        int x = (int)Program.Audio.PosX;
-        int z = (int)Program.Audio.PosZ;
+        int x = (int)Program.Ball.PosX;
+        int z = (int)Program.Ball.PosZ;
         return ToCoordinateWords(x, z, ref xWord, ref xCount, ref zWord, ref zCount);
     }
 

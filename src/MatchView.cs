@@ -272,9 +272,9 @@ internal sealed class MatchView : FrameRenderer
 			PlayerData playerData = team.players[i].Data;
 			if (playerData.reguler)
 			{
-				// The roster line matches by reference against Program.Audio.Target, and the
+				// The roster line matches by reference against Program.Ball.Target, and the
 				// matching player is drawn in the highlight brush.
-				if (Program.Audio.Target == team.players[i])
+				if (Program.Ball.Target == team.players[i])
 				{
 					this.Buffer.Graphics.DrawString(playerData.position.ToString() + StringTable.arc(125149434) + playerData.name, this.SmallFont, this.HighlightBrush, area.Left + 10, top);
 				}
@@ -309,11 +309,11 @@ internal sealed class MatchView : FrameRenderer
 
 	public void UpdateSelection()
 	{
-		if (Program.Audio == null)
+		if (Program.Ball == null)
 		{
 			return;
 		}
-		if (Program.Audio.Target == null)
+		if (Program.Ball.Target == null)
 		{
 			return;
 		}

@@ -6,7 +6,7 @@ using BariBariFutsal;
 
 static class Program
 {
-  public static Mover Audio;
+  public static Mover Ball;
   public static TextKeyBuilder CommentaryLibrary;
   public static TeamCommentaryLibrary TeamCommentary;
   public static SaveDataStore Session;
@@ -17,9 +17,9 @@ static class Program
     Application.EnableVisualStyles();
     Application.SetCompatibleTextRenderingDefault(false);
 
-    Launcher tmpcno = new Launcher();
+    Launcher launcher = new Launcher();
     // Startup stops here if the launcher refuses to start.
-    if (tmpcno.TryStart(2) == false) return;
+    if (launcher.TryStart(2) == false) return;
 
     TeamCommentary = new TeamCommentaryLibrary();
     TeamCommentary.SetKeyPrefix(AppState.TeamVoice.KeyPrefix);
@@ -27,7 +27,7 @@ static class Program
     CommentaryLibrary = new TextKeyBuilder();
     CommentaryLibrary.SetKeyPrefix(AppState.Navigation.KeyPrefix);
 
-    Audio = new Mover();
+    Ball = new Mover();
 
     Session = new SaveDataStore();
 
@@ -40,7 +40,7 @@ static class Program
     }
     Session.LoadTeams();
 
-    tmpcno.RefreshSlots();
+    launcher.RefreshSlots();
 
     if (AppState.StartOption == 1)
     {

@@ -28,9 +28,9 @@ internal sealed class Team
 	{
 		for (int i = 0; i < this.players.Length; i++)
 		{
-			// Returns a regular only when it is the very instance held in Program.Audio.Target; if Target
+			// Returns a regular only when it is the very instance held in Program.Ball.Target; if Target
 			// belongs to the other team this returns null.
-			if (this.players[i].Data.reguler && this.players[i] == Program.Audio.Target)
+			if (this.players[i].Data.reguler && this.players[i] == Program.Ball.Target)
 			{
 				return this.players[i];
 			}
@@ -157,9 +157,9 @@ internal sealed class Team
 					playerData.x = 5f;
 					// When CompareTeam reports mode 2 for this team, this player starts on the centre spot
 					// and is passed to Assign.
-					if (Program.Audio.CompareTeam(this.data.no) == 2)
+					if (Program.Ball.CompareTeam(this.data.no) == 2)
 					{
-						Program.Audio.Assign(this.players[i]);
+						Program.Ball.Assign(this.players[i]);
 						playerData.z = 0f;
 						playerData.x = 0f;
 					}
@@ -168,7 +168,7 @@ internal sealed class Team
 				{
 					playerData.z = -7f;
 					playerData.x = 5f;
-					if (Program.Audio.CompareTeam(this.data.no) == 2)
+					if (Program.Ball.CompareTeam(this.data.no) == 2)
 					{
 						playerData.z = 4f;
 						playerData.x = 0f;
@@ -285,8 +285,8 @@ internal sealed class Team
 						this.players[i].Data.z = FieldConstants.sideWidth;
 						this.players[i].Data.x = this.players[i].Data.GoalX;
 						this.players[i].PendingPass = true;
-						Program.Audio.Assign(this.players[i]);
-						Program.Audio.SetPosition(this.players[i].Data.x, 0f, this.players[i].Data.z);
+						Program.Ball.Assign(this.players[i]);
+						Program.Ball.SetPosition(this.players[i].Data.x, 0f, this.players[i].Data.z);
 					}
 					if (playerData.position == 2)
 					{
@@ -366,16 +366,16 @@ internal sealed class Team
 	{
 		BariBariFutsal.PlayerData opponentKeeper = this.opponent.FindByPosition(0).Data;
 		BariBariFutsal.PlayerData keeper = this.FindByPosition(0).Data;
-		BariBariFutsal.PlayerData ballHolder = Program.Audio.GetPreviousOrCurrent().Data;
-		int power = Program.Audio.GetRemainingShots();
+		BariBariFutsal.PlayerData ballHolder = Program.Ball.GetPreviousOrCurrent().Data;
+		int power = Program.Ball.GetRemainingShots();
 		// An exact float comparison, so the ball must be placed exactly on GoalX for the shot to
 		// be resolved.
-		if (Program.Audio.PosX != keeper.GoalX)
+		if (Program.Ball.PosX != keeper.GoalX)
 		{
 			return 0;
 		}
 		// A crossing more than 3 from the centre on z counts as wide.
-		if (System.Math.Abs(Program.Audio.PosZ) > 3f)
+		if (System.Math.Abs(Program.Ball.PosZ) > 3f)
 		{
 			if (ballHolder.team == this.data.no)
 			{
@@ -395,17 +395,17 @@ internal sealed class Team
 			this.chances = 0;
 			if ((this.opponent.FindByPosition(0).ActionCooldown > 0 && Geometry.Random(10) > 5) || forced)
 			{
-				Program.Audio.SetRoute(this);
+				Program.Ball.SetRoute(this);
 				return 10;
 			}
 			// The keeper's technique plus twice a random roll up to rand must be beaten by shot
 			// power plus a random roll up to shoot.
 			if (opponentKeeper.teqnic + Geometry.Random(opponentKeeper.rand) * 2 < power + Geometry.Random(ballHolder.shoot) || forced)
 			{
-				Program.Audio.SetRoute(this);
+				Program.Ball.SetRoute(this);
 				return 10;
 			}
-			Program.Audio.Assign(this.opponent.FindByPosition(0));
+			Program.Ball.Assign(this.opponent.FindByPosition(0));
 			return 11;
 		}
 	}
@@ -443,7 +443,7 @@ internal sealed class Team
 			{
 				this.players[i].Teammates = this.opponent;
 				this.players[i].Opponents = this;
-				int mode = Program.Audio.CompareTeam(this.data.no);
+				int mode = Program.Ball.CompareTeam(this.data.no);
 				this.players[i].UpdateStuck();
 				if (!this.players[i].SetTargetFromCommand())
 				{
@@ -594,7 +594,7 @@ internal sealed class Team
 		for (int i = 0; i < this.players.Length; i++)
 		{
 			// Skips keepers and the Target player. Axis 0 clamps z to ±7 and axis 1 clamps x to ±17.
-			if (this.players[i].Data.reguler && this.players[i].Data.position != 0 && this.players[i] != Program.Audio.Target)
+			if (this.players[i].Data.reguler && this.players[i].Data.position != 0 && this.players[i] != Program.Ball.Target)
 			{
 				if (axis == 0)
 				{
@@ -633,17 +633,17 @@ internal sealed class Team
 			return -1;
 		}
 		int result = -1;
-		if (Program.Audio.Target == null)
+		if (Program.Ball.Target == null)
 		{
 			return result;
 		}
-		if (Program.Audio.Target.Data.position == 0)
+		if (Program.Ball.Target.Data.position == 0)
 		{
 			return result;
 		}
-		if (Program.Audio.Target.Data.team == this.data.no)
+		if (Program.Ball.Target.Data.team == this.data.no)
 		{
-			this.activePlayer = Program.Audio.Target;
+			this.activePlayer = Program.Ball.Target;
 			result = 3;
 			if (this.activePlayer.IsBallAtCenterLine())
 			{
@@ -668,7 +668,7 @@ internal sealed class Team
 		}
 		else
 		{
-			this.passTarget = Program.Audio.Target;
+			this.passTarget = Program.Ball.Target;
 			this.activePlayer = this.FindPlayerByNo(1);
 			if (this.activePlayer == null)
 			{
@@ -781,7 +781,7 @@ internal sealed class Team
 		}
 		this.ReleasePlayer(this.activePlayer);
 		// Winning the dribble puts passTarget in Target after the carrier is put on cooldown.
-		Program.Audio.Target = this.passTarget;
+		Program.Ball.Target = this.passTarget;
 		return true;
 	}
 	public bool TryClear(int action)
@@ -795,7 +795,7 @@ internal sealed class Team
 			this.ReleasePlayer(this.activePlayer);
 			return true;
 		}
-		Program.Audio.Assign(this.activePlayer);
+		Program.Ball.Assign(this.activePlayer);
 		return false;
 	}
 	public void ReleasePlayer(FutsalPlayerAi player)

@@ -4,7 +4,7 @@ namespace BariBariFutsal
 {
     /// <summary>
     /// Per-player computer control. It decides where the player moves, and when it passes, shoots
-    /// or challenges for the ball, through the shared Program.Audio object. That object's position
+    /// or challenges for the ball, through the shared Program.Ball object. That object's position
     /// (PosX/PosZ) is treated as the ball, and its Target as the holder.
     /// </summary>
     internal sealed class FutsalPlayerAi
@@ -224,8 +224,8 @@ namespace BariBariFutsal
                 return;
             }
             int speed = this.Data.speed;
-            // The Audio target moves at 90% speed. Integer math: speed 55 gives 49.
-            if (Program.Audio.Target == this)
+            // The ball's holder moves at 90% speed. Integer math: speed 55 gives 49.
+            if (Program.Ball.Target == this)
             {
                 speed = speed * 9 / 10;
             }
@@ -476,13 +476,13 @@ namespace BariBariFutsal
             return (float)Math.Sqrt((double)((x - z) * (x - z) + (y - w) * (y - w)));
         }
         /// <summary>
-        /// Takes the ball (Audio.Target = this) and moves it to this player. Then it either passes
+        /// Takes the ball (Ball.Target = this) and moves it to this player. Then it either passes
         /// (choice 0) or shoots at GoalX (choice 1). A central ball always forces the pass branch.
         /// </summary>
         public void Decide()
         {
-            Program.Audio.Target = this;
-            Program.Audio.SetPosition(this.Data.x, this.Data.y, this.Data.z);
+            Program.Ball.Target = this;
+            Program.Ball.SetPosition(this.Data.x, this.Data.y, this.Data.z);
             int choice = Geometry.Random(2);
             if (this.IsBallCentral())
             {
@@ -505,8 +505,8 @@ namespace BariBariFutsal
                     {
                         return;
                     }
-                    // Audio was already dereferenced above, so this check is always true here.
-                    if (Program.Audio != null)
+                    // Ball was already dereferenced above, so this check is always true here.
+                    if (Program.Ball != null)
                     {
                         this.PassTo(target);
                         return;
@@ -541,9 +541,9 @@ namespace BariBariFutsal
         /// </summary>
         public bool SetTargetFromCommand()
         {
-            if (Program.Audio.Target == this)
+            if (Program.Ball.Target == this)
             {
-                Program.Audio.SetPosition(this.Data.x, this.Data.y, this.Data.z);
+                Program.Ball.SetPosition(this.Data.x, this.Data.y, this.Data.z);
             }
             if (this.Command == 10)
             {
@@ -576,7 +576,7 @@ namespace BariBariFutsal
         /// </summary>
         public void UpdateAttackTarget()
         {
-            if (Program.Audio.Target != this)
+            if (Program.Ball.Target != this)
             {
                 if (this.IsBallCentral())
                 {
@@ -611,7 +611,7 @@ namespace BariBariFutsal
                     }
                     if (this.Data.position == 3)
                     {
-                        if (Program.Audio.HasReachedGoal())
+                        if (Program.Ball.HasReachedGoal())
                         {
                             this.TargetX = this.Data.xk;
                             this.TargetZ = this.Data.zk;
@@ -628,7 +628,7 @@ namespace BariBariFutsal
                     }
                     if (this.Data.position == 4)
                     {
-                        if (Program.Audio.HasReachedGoal())
+                        if (Program.Ball.HasReachedGoal())
                         {
                             this.TargetX = this.Data.xk;
                             this.TargetZ = this.Data.zk;
@@ -647,7 +647,7 @@ namespace BariBariFutsal
                 return;
             }
             // The ball is carried with the holder each update.
-            Program.Audio.SetPosition(this.Data.x, this.Data.y, this.Data.z);
+            Program.Ball.SetPosition(this.Data.x, this.Data.y, this.Data.z);
             if (this.Data.position == 0)
             {
                 FutsalPlayerAi x = this.FindForwardTarget();
@@ -660,7 +660,7 @@ namespace BariBariFutsal
                 if (!this.TryTrickShot() && x != null)
                 {
                     PlayerData targetData = x.Data;
-                    if (Program.Audio != null)
+                    if (Program.Ball != null)
                     {
                         this.PassToPoint(targetData.x, targetData.y, targetData.z);
                     }
@@ -805,8 +805,8 @@ namespace BariBariFutsal
             FutsalPlayerAi nearest = this.Opponents.FindNearestRegular();
             if (nearest == this)
             {
-                this.TargetX = Program.Audio.PosX;
-                this.TargetZ = Program.Audio.PosZ;
+                this.TargetX = Program.Ball.PosX;
+                this.TargetZ = Program.Ball.PosZ;
                 return;
             }
             if (this.Data.position == 0)
@@ -825,13 +825,13 @@ namespace BariBariFutsal
                     }
                     if (this.Data.position == 2)
                     {
-                        this.TargetX = Program.Audio.PosX;
-                        this.TargetZ = Program.Audio.PosZ;
+                        this.TargetX = Program.Ball.PosX;
+                        this.TargetZ = Program.Ball.PosZ;
                     }
                     if (this.Data.position == 3)
                     {
-                        this.TargetX = Program.Audio.PosX;
-                        this.TargetZ = Program.Audio.PosZ;
+                        this.TargetX = Program.Ball.PosX;
+                        this.TargetZ = Program.Ball.PosZ;
                     }
                     if (this.Data.position == 4)
                     {
@@ -855,7 +855,7 @@ namespace BariBariFutsal
                         if (this.Data.position == 1)
                         {
                             FutsalPlayerAi teammate = this.FindNearestTeammate();
-                            if (teammate != null && teammate != Program.Audio.Target)
+                            if (teammate != null && teammate != Program.Ball.Target)
                             {
                                 this.TargetX = teammate.Data.x;
                                 this.TargetZ = teammate.Data.z;
@@ -878,17 +878,17 @@ namespace BariBariFutsal
                 }
                 if (this.Data.position == 3)
                 {
-                    // Reads Audio.Target without a null check, so this assumes someone holds the
+                    // Reads Ball.Target without a null check, so this assumes someone holds the
                     // ball.
-                    if (Program.Audio.Target.Data.position == 0)
+                    if (Program.Ball.Target.Data.position == 0)
                     {
                         this.TargetX = this.Data.x0;
                         this.TargetZ = this.Data.z0;
                     }
                     else
                     {
-                        this.TargetX = Program.Audio.PosX;
-                        this.TargetZ = Program.Audio.PosZ;
+                        this.TargetX = Program.Ball.PosX;
+                        this.TargetZ = Program.Ball.PosZ;
                     }
                 }
                 if (this.Data.position == 4)
@@ -909,12 +909,12 @@ namespace BariBariFutsal
             }
             if (this.Command == 5)
             {
-                this.TargetX = Program.Audio.PosX;
-                this.TargetZ = Program.Audio.PosZ;
+                this.TargetX = Program.Ball.PosX;
+                this.TargetZ = Program.Ball.PosZ;
                 if (this.Data.position != 0)
                 {
-                    this.TargetX = Program.Audio.PosX;
-                    this.TargetZ = Program.Audio.PosZ;
+                    this.TargetX = Program.Ball.PosX;
+                    this.TargetZ = Program.Ball.PosZ;
                 }
             }
             if (this.Command == 6 && this.Data.position != 0)
@@ -939,15 +939,15 @@ namespace BariBariFutsal
                 {
                     if (this.DistanceToBall() < 2.0)
                     {
-                        this.TargetX = Program.Audio.PosX;
-                        this.TargetZ = Program.Audio.PosZ;
+                        this.TargetX = Program.Ball.PosX;
+                        this.TargetZ = Program.Ball.PosZ;
                         return;
                     }
                 }
                 else
                 {
-                    this.TargetX = Program.Audio.PosX;
-                    this.TargetZ = Program.Audio.PosZ;
+                    this.TargetX = Program.Ball.PosX;
+                    this.TargetZ = Program.Ball.PosZ;
                     return;
                 }
             }
@@ -955,8 +955,8 @@ namespace BariBariFutsal
             {
                 if (this.DistanceToBall() < 2.0)
                 {
-                    this.TargetX = Program.Audio.PosX;
-                    this.TargetZ = Program.Audio.PosZ;
+                    this.TargetX = Program.Ball.PosX;
+                    this.TargetZ = Program.Ball.PosZ;
                 }
                 else
                 {
@@ -989,7 +989,7 @@ namespace BariBariFutsal
             {
                 return;
             }
-            if (Program.Audio == null)
+            if (Program.Ball == null)
             {
                 return;
             }
@@ -998,9 +998,9 @@ namespace BariBariFutsal
             // This short cooldown pairs with TryClaimBall's Step < 20 test, so the passer cannot
             // reclaim at once.
             this.ActionCooldown = 5;
-            Program.Audio.SetGoal(txpos, y, tzpos, this.Data.pass * 2);
-            Program.Audio.Approach(null);
-            Program.Audio.State = Mover.MoveState.Passing;
+            Program.Ball.SetGoal(txpos, y, tzpos, this.Data.pass * 2);
+            Program.Ball.Approach(null);
+            Program.Ball.State = Mover.MoveState.Passing;
         }
         /// <summary>
         /// Half the shoot stat plus a random bonus; for shoot 20 that is 10 plus a roll.
@@ -1023,15 +1023,15 @@ namespace BariBariFutsal
         /// </summary>
         public void ShootAt(float x, float y, float z)
         {
-            if (Program.Audio == null)
+            if (Program.Ball == null)
             {
                 return;
             }
             float txpos = x;
             float tzpos = z;
-            Program.Audio.SetGoal(txpos, y, tzpos, this.Data.shoot * 2);
-            Program.Audio.Chase(null);
-            Program.Audio.State = Mover.MoveState.Shooting;
+            Program.Ball.SetGoal(txpos, y, tzpos, this.Data.shoot * 2);
+            Program.Ball.Chase(null);
+            Program.Ball.State = Mover.MoveState.Shooting;
         }
         public float DistanceTo(FutsalPlayerAi other)
         {
@@ -1039,7 +1039,7 @@ namespace BariBariFutsal
         }
         public float DistanceToBall()
         {
-            return this.Distance(this.Data.x, this.Data.z, Program.Audio.PosX, Program.Audio.PosZ);
+            return this.Distance(this.Data.x, this.Data.z, Program.Ball.PosX, Program.Ball.PosZ);
         }
         public float DistanceToOwnGoal()
         {
@@ -1055,7 +1055,7 @@ namespace BariBariFutsal
         /// </summary>
         public bool IsBallCentral()
         {
-            if (Math.Abs(this.Data.GoalX - Program.Audio.PosX) < FieldConstants.goalDepth)
+            if (Math.Abs(this.Data.GoalX - Program.Ball.PosX) < FieldConstants.goalDepth)
             {
                 return false;
             }
@@ -1063,7 +1063,7 @@ namespace BariBariFutsal
         }
         public bool IsBallAtCenterLine()
         {
-            if (Math.Abs(this.Data.GoalX - Program.Audio.PosX) <= 1.0)
+            if (Math.Abs(this.Data.GoalX - Program.Ball.PosX) <= 1.0)
             {
                 return true;
             }
@@ -1081,41 +1081,41 @@ namespace BariBariFutsal
             {
                 return false;
             }
-            if (Program.Audio.Step < 20 && this.ActionCooldown > 0)
+            if (Program.Ball.Step < 20 && this.ActionCooldown > 0)
             {
                 return false;
             }
             this.ActionCooldown = 0;
             // The player who just passed or shot cannot retake the ball during its first 10 steps.
-            if (Program.Audio.PreviousTarget == this)
+            if (Program.Ball.PreviousTarget == this)
             {
-                if (Program.Audio.Step < 10 && Program.Audio.State == Mover.MoveState.Shooting)
+                if (Program.Ball.Step < 10 && Program.Ball.State == Mover.MoveState.Shooting)
                 {
                     return false;
                 }
-                if (Program.Audio.Step < 10 && Program.Audio.State == Mover.MoveState.Passing)
+                if (Program.Ball.Step < 10 && Program.Ball.State == Mover.MoveState.Passing)
                 {
                     return false;
                 }
             }
-            if (Program.Audio.Target == this)
+            if (Program.Ball.Target == this)
             {
                 return false;
             }
             // A holder who recently won or survived a challenge is immune until its
             // ChallengeCooldown runs out.
-            if (Program.Audio.Target != null && Program.Audio.Target.ChallengeCooldown > 0)
+            if (Program.Ball.Target != null && Program.Ball.Target.ChallengeCooldown > 0)
             {
                 return false;
             }
-            if (Program.Audio.State == Mover.MoveState.OutOfBounds)
+            if (Program.Ball.State == Mover.MoveState.OutOfBounds)
             {
                 return false;
             }
             if (this.Data.position == 0)
             {
                 bool claimed = false;
-                FutsalPlayerAi previous = Program.Audio.GetPreviousOrCurrent();
+                FutsalPlayerAi previous = Program.Ball.GetPreviousOrCurrent();
                 if (previous == null)
                 {
                     claimed = true;
@@ -1130,7 +1130,7 @@ namespace BariBariFutsal
                     // PendingPass makes the next UpdateAttackTarget pass forward.
                     this.TackleWindow = 10;
                     this.PendingPass = true;
-                    Program.Audio.Retreat(this);
+                    Program.Ball.Retreat(this);
                     return true;
                 }
                 this.StartCooldown();
@@ -1139,24 +1139,24 @@ namespace BariBariFutsal
             else
             {
                 // A keeper's ball of the other team cannot be taken at step 0.
-                if (Program.Audio.Target != null && Program.Audio.Target.Data.position == 0 && Program.Audio.Target.Data.team != this.Data.team && Program.Audio.Step == 0)
+                if (Program.Ball.Target != null && Program.Ball.Target.Data.position == 0 && Program.Ball.Target.Data.team != this.Data.team && Program.Ball.Step == 0)
                 {
                     return false;
                 }
-                if (Program.Audio.State == Mover.MoveState.Passing || Program.Audio.State == Mover.MoveState.Shooting)
+                if (Program.Ball.State == Mover.MoveState.Passing || Program.Ball.State == Mover.MoveState.Shooting)
                 {
-                    if (Program.Audio.Step <= 10)
+                    if (Program.Ball.Step <= 10)
                     {
                         return false;
                     }
                 }
                 // CompareTeam result: 0 takes the ball outright, 2 refuses, 1 leads to a duel. The
                 // meaning of these values is defined in CompareTeam.
-                int outcome = Program.Audio.CompareTeam(this.Data.team);
+                int outcome = Program.Ball.CompareTeam(this.Data.team);
                 if (outcome == 0)
                 {
                     this.TackleWindow = 20;
-                    Program.Audio.Assign(this);
+                    Program.Ball.Assign(this);
                     return true;
                 }
                 if (outcome == 2)
@@ -1165,7 +1165,7 @@ namespace BariBariFutsal
                 }
                 if (outcome == 1)
                 {
-                    FutsalPlayerAi holder = Program.Audio.Target;
+                    FutsalPlayerAi holder = Program.Ball.Target;
                     bool flag2 = false;
                     // A keeper who just claimed the ball is protected while its TackleWindow is
                     // above 0.
@@ -1185,14 +1185,14 @@ namespace BariBariFutsal
                     if (flag2)
                     {
                         this.ChallengeCooldown = this.ChallengeCooldownMax;
-                        Program.Audio.Target.StartCooldown();
-                        Program.Audio.Assign(this);
+                        Program.Ball.Target.StartCooldown();
+                        Program.Ball.Assign(this);
                         return true;
                     }
                     // The loser recovers and the holder gets challenge immunity, which stops an
                     // immediate repeat challenge.
                     this.StartCooldown();
-                    Program.Audio.Target.ChallengeCooldown = this.ChallengeCooldownMax;
+                    Program.Ball.Target.ChallengeCooldown = this.ChallengeCooldownMax;
                 }
                 return false;
             }
@@ -1247,7 +1247,7 @@ namespace BariBariFutsal
             {
                 return true;
             }
-            if (mode == 1 && this.Data.pass + (float)Geometry.Random(this.Data.rand) > opponent.Data.teqnic + (float)Geometry.Random(opponent.Data.rand) + Program.Audio.Step / 3)
+            if (mode == 1 && this.Data.pass + (float)Geometry.Random(this.Data.rand) > opponent.Data.teqnic + (float)Geometry.Random(opponent.Data.rand) + Program.Ball.Step / 3)
             {
                 return true;
             }
@@ -1255,7 +1255,7 @@ namespace BariBariFutsal
             {
                 return true;
             }
-            return mode == 3 && this.Data.teqnic + (float)Geometry.Random(this.Data.rand) + Program.Audio.Step - (Geometry.Random(this.Data.teqnic * 2) + 1) > opponent.Data.shoot + (float)Geometry.Random(opponent.Data.rand);
+            return mode == 3 && this.Data.teqnic + (float)Geometry.Random(this.Data.rand) + Program.Ball.Step - (Geometry.Random(this.Data.teqnic * 2) + 1) > opponent.Data.shoot + (float)Geometry.Random(opponent.Data.rand);
         }
         /// <summary>
         /// The keeper recovers ten times faster: the default 70 becomes 7.
@@ -1301,11 +1301,11 @@ namespace BariBariFutsal
         public bool TryTrickShot()
         {
             bool result = false;
-            if (Program.Audio == null)
+            if (Program.Ball == null)
             {
                 return result;
             }
-            if (Program.Audio.Target == null)
+            if (Program.Ball.Target == null)
             {
                 return result;
             }

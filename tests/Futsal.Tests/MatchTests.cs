@@ -96,7 +96,7 @@ public class MatchTests
 
     private static bool InFlight()
     {
-        return Program.Audio.State == Mover.MoveState.Passing || Program.Audio.State == Mover.MoveState.Shooting;
+        return Program.Ball.State == Mover.MoveState.Passing || Program.Ball.State == Mover.MoveState.Shooting;
     }
 
     [Fact]
@@ -120,7 +120,7 @@ public class MatchTests
                 {
                     lowestFirstHalfClock = Math.Min(lowestFirstHalfClock, screen.RemainingTicks);
                 }
-                ballMoved |= Program.Audio.PosX != 0f;
+                ballMoved |= Program.Ball.PosX != 0f;
             }
             Assert.Equal(MatchPhase.Finished, Phase(screen));
             Assert.True(phases.IndexOf(MatchPhase.FirstHalf) < phases.IndexOf(MatchPhase.SecondHalf));
@@ -147,17 +147,17 @@ public class MatchTests
             float goalLine = teams[0].FindByPosition(0).Data.GoalX;
 
             // Wide of the posts: a goal kick or corner, no goal.
-            Program.Audio.Assign(shooter);
-            Program.Audio.Approach(null);
-            Program.Audio.SetGoal(goalLine * 2, 0f, 8f, 60);
-            Program.Audio.SetPosition(goalLine, 0f, 8f);
+            Program.Ball.Assign(shooter);
+            Program.Ball.Approach(null);
+            Program.Ball.SetGoal(goalLine * 2, 0f, 8f, 60);
+            Program.Ball.SetPosition(goalLine, 0f, 8f);
             Assert.Equal(2, teams[0].ResolveAction());
             Assert.Equal(0, teams[0].data.tokuten);
 
             // On the line between the posts, with the keeper beaten for sure (chances 10 forces
             // the shot in): FindReadyTeam, which UpdateFrame calls once the ball is out, scores it.
             teams[0].chances = 10;
-            Program.Audio.SetPosition(goalLine, 0f, 1f);
+            Program.Ball.SetPosition(goalLine, 0f, 1f);
             int side = -1;
             Assert.Equal(10, screen.FindReadyTeam(ref side));
             Assert.Equal(0, side);
@@ -209,8 +209,8 @@ public class MatchTests
             float goal = own.Data.GoalX;
             float[] fromGoal = { 1.5f, 0.5f, 1f, 9f };
             float[] fromBall = { 1f, 5f, 3f, 9f };
-            Program.Audio.PosX = 0f;
-            Program.Audio.PosZ = 0f;
+            Program.Ball.PosX = 0f;
+            Program.Ball.PosZ = 0f;
             for (int i = 1; i < 5; i++)
             {
                 // Teammates is the other side and Opponents this side (Team.LinkPlayers).
@@ -255,7 +255,7 @@ public class MatchTests
             Kickoff(screen);
             MatchView view = View(screen);
             view.Teams = Teams(screen);
-            view.Ball = Program.Audio;
+            view.Ball = Program.Ball;
             Assert.True(view.DrawFrame());
             using (Bitmap frame = new Bitmap(screen.Width, screen.Height))
             {

@@ -23,7 +23,7 @@ internal static class TestWorld
         Program.TeamCommentary.SetKeyPrefix(AppState.TeamVoice.KeyPrefix);
         Program.CommentaryLibrary = new TextKeyBuilder();
         Program.CommentaryLibrary.SetKeyPrefix(AppState.Navigation.KeyPrefix);
-        Program.Audio = new Mover();
+        Program.Ball = new Mover();
         Program.Session = new SaveDataStore();
         Program.Session.DataFolder = AppState.DataPath;
         Program.Session.Teams = new FixtureBuilder().CreateTeams();
