@@ -37,7 +37,7 @@ internal static class AppState
     public static int StartOption;
     public static bool StartFlag;
 
-    public static RegistrySettings ScrollState;
+    public static RegistrySettings Settings;
     public static SceneState Scene;
     public static LogFile Logger;
     public static VoiceFolder Voices;

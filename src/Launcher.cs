@@ -23,10 +23,10 @@ public sealed class Launcher
 		AppState.ProgramFolder = Application.StartupPath;
 		// Game data sits one folder above the startup folder.
 		AppState.BaseFolder = Application.StartupPath + "\\..";
-		AppState.ScrollState = new RegistrySettings();
-		AppState.ScrollState.BaseKeyName = AppState.ProfileName;
-		AppState.ScrollState.OpenKeys();
-		AppState.ScrollState.LoadSettings();
+		AppState.Settings = new RegistrySettings();
+		AppState.Settings.BaseKeyName = AppState.ProfileName;
+		AppState.Settings.OpenKeys();
+		AppState.Settings.LoadSettings();
 		// Shift without Ctrl only opens the profile chooser and saves the choice; the game does
 		// not start.
 		if ((Control.ModifierKeys & Keys.Shift) == Keys.Shift && (Control.ModifierKeys & Keys.Control) != Keys.Control)
@@ -36,8 +36,8 @@ public sealed class Launcher
 			dialog.ShowDialog();
 			if (dialog.DialogResult == DialogResult.OK)
 			{
-				AppState.ScrollState.SelectedProfile = dialog.SelectedItem;
-				AppState.ScrollState.SaveSettings();
+				AppState.Settings.SelectedProfile = dialog.SelectedItem;
+				AppState.Settings.SaveSettings();
 			}
 			dialog.Dispose();
 			return false;
@@ -48,11 +48,11 @@ public sealed class Launcher
 		bool needsDefault = false;
 		// An empty profile falls back to the first listed data folder; if none exist, it stays
 		// empty.
-		if (AppState.ScrollState.SelectedProfile == string.Empty)
+		if (AppState.Settings.SelectedProfile == string.Empty)
 		{
 			needsDefault = true;
 		}
-		else if (AppState.IsProfileMissing(AppState.ScrollState.SelectedProfile))
+		else if (AppState.IsProfileMissing(AppState.Settings.SelectedProfile))
 		{
 			needsDefault = true;
 		}
@@ -61,12 +61,12 @@ public sealed class Launcher
 			List<string> folders = AppState.GetProfileFolders();
 			if (folders.Count > 0)
 			{
-				AppState.ScrollState.SelectedProfile = folders[0];
+				AppState.Settings.SelectedProfile = folders[0];
 			}
 		}
 		// Image and voice folders, text strings and the patch folder all hang off this data
 		// folder, so the profile must be settled first.
-		AppState.ProfileFolder = AppState.BaseFolder + "\\data\\" + AppState.ScrollState.SelectedProfile;
+		AppState.ProfileFolder = AppState.BaseFolder + "\\data\\" + AppState.Settings.SelectedProfile;
 		AppState.PatchFolder = AppState.ProfileFolder + "\\patch";
 		AppState.Navigation = new SoundChannel();
 		AppState.Images = new SoundChannel();
@@ -106,11 +106,11 @@ public sealed class Launcher
 		}
 		// The question is asked only while PlayCount is still 0, before it is overwritten with the
 		// mode.
-		if (AppState.ScrollState.PlayCount == 0 && System.Windows.Forms.MessageBox.Show(AppState.Messages.GetText(9, 1), string.Empty, System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question, System.Windows.Forms.MessageBoxDefaultButton.Button2) == System.Windows.Forms.DialogResult.Yes)
+		if (AppState.Settings.PlayCount == 0 && System.Windows.Forms.MessageBox.Show(AppState.Messages.GetText(9, 1), string.Empty, System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question, System.Windows.Forms.MessageBoxDefaultButton.Button2) == System.Windows.Forms.DialogResult.Yes)
 		{
-			AppState.ScrollState.AutoRestore = true;
+			AppState.Settings.AutoRestore = true;
 		}
-		AppState.ScrollState.PlayCount = AppState.StartMode;
+		AppState.Settings.PlayCount = AppState.StartMode;
 		AppState.TempFolder = CreateTempFolder();
 		AppState.BgmConfigFolder = CreateBgmConfigFolder();
 		AppState.DataPath = AppState.BgmConfigFolder + "\\";
@@ -193,7 +193,7 @@ public sealed class Launcher
 		if (source.HasSeveralLayouts() && AppState.Ask(GetTextOrDefault(51, 1, "ファイル分けしない")))
 		{
 			source.SetSlotSource(AppState.SlotTogether);
-			AppState.ScrollState.SlotSources[slot] = AppState.SlotTogether;
+			AppState.Settings.SlotSources[slot] = AppState.SlotTogether;
 			return true;
 		}
 		if (AppState.Ask(GetTextOrDefault(51, 2, "ファイルが複数あるので設定ファイルから選択する")))
@@ -217,15 +217,15 @@ public sealed class Launcher
 				SlotLayouts.Layout entry = entries[dialog.SelectedIndex];
 				source.SetLayout(entry);
 				source.SetSlotSource(AppState.SlotLayout);
-				AppState.ScrollState.SlotSources[slot] = AppState.SlotLayout;
-				AppState.ScrollState.SlotLabels[slot] = dialog.SelectedItem;
+				AppState.Settings.SlotSources[slot] = AppState.SlotLayout;
+				AppState.Settings.SlotLabels[slot] = dialog.SelectedItem;
 				return true;
 			}
 		}
 		if (AppState.Ask(GetTextOrDefault(51, 3, "ファイル分けする ※注意")))
 		{
 			source.SetSlotSource(AppState.SlotSplit);
-			AppState.ScrollState.SlotSources[slot] = AppState.SlotSplit;
+			AppState.Settings.SlotSources[slot] = AppState.SlotSplit;
 			return true;
 		}
 		return false;
@@ -241,7 +241,7 @@ public sealed class Launcher
 		{
 			source = AppState.Images;
 		}
-		if (source != null && !source.HasSeveralLayouts() && AppState.ScrollState.SlotSources[slot] == 0)
+		if (source != null && !source.HasSeveralLayouts() && AppState.Settings.SlotSources[slot] == 0)
 		{
 			ProcessSlot(slot);
 		}
@@ -251,7 +251,7 @@ public sealed class Launcher
 	{
 		CheckSlot(AppState.VoiceSlot);
 		CheckSlot(AppState.ImageSlotNumber);
-		AppState.Navigation.SetSlot(AppState.ScrollState.SlotSources[AppState.VoiceSlot], AppState.ScrollState.SlotLabels[AppState.VoiceSlot]);
-		AppState.Images.SetSlot(AppState.ScrollState.SlotSources[AppState.ImageSlotNumber], AppState.ScrollState.SlotLabels[AppState.ImageSlotNumber]);
+		AppState.Navigation.SetSlot(AppState.Settings.SlotSources[AppState.VoiceSlot], AppState.Settings.SlotLabels[AppState.VoiceSlot]);
+		AppState.Images.SetSlot(AppState.Settings.SlotSources[AppState.ImageSlotNumber], AppState.Settings.SlotLabels[AppState.ImageSlotNumber]);
 	}
 }

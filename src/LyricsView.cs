@@ -213,30 +213,30 @@ public sealed class LyricsView : UserControl
 			}
 			if (this.ScrollEnabled)
 			{
-				int previousScroll = AppState.ScrollState.LastVersion;
+				int previousScroll = AppState.Settings.LastVersion;
 				if (Geometry.IsScrollToStartKey(e.KeyCode))
 				{
-					AppState.ScrollState.LastVersion = AppState.ScrollState.LastVersion + 50;
+					AppState.Settings.LastVersion = AppState.Settings.LastVersion + 50;
 				}
 				if (Geometry.IsScrollToEndKey(e.KeyCode))
 				{
-					AppState.ScrollState.LastVersion = AppState.ScrollState.LastVersion - 50;
+					AppState.Settings.LastVersion = AppState.Settings.LastVersion - 50;
 				}
 				// The shared scroll value is kept within -2000 to 0; for example 0 plus one 50
 				// step is clamped back to 0.
-				if (AppState.ScrollState.LastVersion > 0)
+				if (AppState.Settings.LastVersion > 0)
 				{
-					AppState.ScrollState.LastVersion = 0;
+					AppState.Settings.LastVersion = 0;
 				}
-				if (AppState.ScrollState.LastVersion < -2000)
+				if (AppState.Settings.LastVersion < -2000)
 				{
-					AppState.ScrollState.LastVersion = -2000;
+					AppState.Settings.LastVersion = -2000;
 				}
 				// The session is written only when clamping left a real change, so key presses at
 				// either limit cause no write.
-				if (previousScroll != AppState.ScrollState.LastVersion)
+				if (previousScroll != AppState.Settings.LastVersion)
 				{
-					AppState.Session.MusicVolume = AppState.ScrollState.LastVersion;
+					AppState.Session.MusicVolume = AppState.Settings.LastVersion;
 					AppState.Session.PlayMusic(this.dataPath);
 				}
 			}

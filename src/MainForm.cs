@@ -76,7 +76,7 @@ public sealed partial class MainForm : MainWindow
             AppState.Images.InitSound(this.Handle);
             AppState.Session.InitSound(this.Handle);
             AppState.SoundPlayer.InitSound(this.Handle);
-            AppState.Session.MusicVolume = AppState.ScrollState.LastVersion;
+            AppState.Session.MusicVolume = AppState.Settings.LastVersion;
         }
 
 
@@ -154,7 +154,7 @@ public sealed partial class MainForm : MainWindow
             this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(402));
             this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(6));
             this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(400));
-            if (AppState.ScrollState.TotalTime > 0)
+            if (AppState.Settings.TotalTime > 0)
             {
                 this.menuView.AddItemFromArray(Program.CommentaryLibrary.DescribeAllDefault(501));
             }

@@ -38,15 +38,15 @@ public class MainWindow : Form
 
     private void MainWindow_Load(object sender, System.EventArgs e)
     {
-        // Nothing on load can run without AppState.ScrollState, and later steps here dereference it.
-        if (AppState.ScrollState == null) { return; }
+        // Nothing on load can run without AppState.Settings, and later steps here dereference it.
+        if (AppState.Settings == null) { return; }
 
         if (CheckOnLoad)
         {
             // A successful resume or slot load relaunches the companion and closes this form, so
             // nothing else on load needs to run.
             if (TryResume(false)) { return; }
-            if (TryLoadSlot(false, AppState.ScrollState.SelectedProfile)) { return; }
+            if (TryLoadSlot(false, AppState.Settings.SelectedProfile)) { return; }
         }
 
         if (AppState.Messages != null)
@@ -58,10 +58,10 @@ public class MainWindow : Form
         latest = LatestSaveIndex();
 
         // Opens the newest replay only when its index differs from the one stored in
-        // AppState.ScrollState.TotalTime, so an unchanged newest replay is opened only once.
-        if ((AppState.ScrollState != null) && (AppState.ScrollState.TotalTime != latest))
+        // AppState.Settings.TotalTime, so an unchanged newest replay is opened only once.
+        if ((AppState.Settings != null) && (AppState.Settings.TotalTime != latest))
         {
-            AppState.ScrollState.TotalTime = latest;
+            AppState.Settings.TotalTime = latest;
             OpenLatestReplay();
         }
         RefreshState();
@@ -72,7 +72,7 @@ public class MainWindow : Form
         channel.StartServer(StringTable.arc(125169367));
         channel.sharedState.GetValues()[0] = (int)Handle;
 
-        AppState.ScrollState.SetCounter((int)Handle);
+        AppState.Settings.SetCounter((int)Handle);
     }
 
     public virtual void RefreshState()
@@ -194,28 +194,28 @@ public class MainWindow : Form
 
     public void StartGame()
     {
-        AppState.ScrollState.UserName = StringTable.arc(125169163);
-        AppState.Packets.SetProfile(AppState.ScrollState.SelectedProfile);
-        AppState.ScrollState.SaveSettings();
-        AppState.Packets.SendStoredValue(AppState.ScrollState.GetStoredCount());
+        AppState.Settings.UserName = StringTable.arc(125169163);
+        AppState.Packets.SetProfile(AppState.Settings.SelectedProfile);
+        AppState.Settings.SaveSettings();
+        AppState.Packets.SendStoredValue(AppState.Settings.GetStoredCount());
     }
 
     private void StartWithMode(int mode)
     {
         // A blank Field3Value means no game is started; one StartGame attempt is made, and the mode is not
         // started if Field3Value is still blank.
-        if (AppState.ScrollState.Field3Value == String.Empty)
+        if (AppState.Settings.Field3Value == String.Empty)
         {
             StartGame();
 
-            if (AppState.ScrollState.Field3Value == String.Empty)
+            if (AppState.Settings.Field3Value == String.Empty)
             {
                 MessageBox.Show(AppState.Messages.GetText(5, 8));
                 return;
             }
         }
-        AppState.Packets.StartSession(mode, AppState.ScrollState.SelectedProfile);
-        AppState.Packets.SendStoredValue(AppState.ScrollState.GetStoredCount());
+        AppState.Packets.StartSession(mode, AppState.Settings.SelectedProfile);
+        AppState.Packets.SendStoredValue(AppState.Settings.GetStoredCount());
         // Match events arrive only while pollTimer runs; EndSession stops it.
         pollTimer.Start();
     }
@@ -226,11 +226,11 @@ public class MainWindow : Form
         // packet calls BeginSession.
         ResetSession();
 
-        if (AppState.ScrollState.Field3Value == String.Empty)
+        if (AppState.Settings.Field3Value == String.Empty)
         {
             OnStartGameClick(null, null);
 
-            if (AppState.ScrollState.Field3Value == String.Empty)
+            if (AppState.Settings.Field3Value == String.Empty)
             {
                 MessageBox.Show(AppState.Messages.GetText(5, 8));
                 return;
@@ -288,11 +288,11 @@ public class MainWindow : Form
     {
         string playerName = String.Empty;
 
-        if (AppState.ScrollState.Field3Value == String.Empty)
+        if (AppState.Settings.Field3Value == String.Empty)
         {
             OnStartGameClick(null, null);
 
-            if (AppState.ScrollState.Field3Value == String.Empty)
+            if (AppState.Settings.Field3Value == String.Empty)
             {
                 MessageBox.Show(AppState.Messages.GetText(5, 8));
                 return false;
@@ -323,13 +323,13 @@ public class MainWindow : Form
 
     public void OnToggleFlagClick(object sender, System.EventArgs e)
     {
-        if (AppState.ScrollState.AutoRestore)
+        if (AppState.Settings.AutoRestore)
         {
-            AppState.ScrollState.AutoRestore = false;
+            AppState.Settings.AutoRestore = false;
         }
         else
         {
-            AppState.ScrollState.AutoRestore = true;
+            AppState.Settings.AutoRestore = true;
         }
         MessageBox.Show(AppState.Messages.GetText(7, 1));
     }
@@ -350,7 +350,7 @@ public class MainWindow : Form
 
         if (dialog.DialogResult == DialogResult.OK)
         {
-            AppState.ScrollState.SelectedProfile = dialog.SelectedItem;
+            AppState.Settings.SelectedProfile = dialog.SelectedItem;
 
             MessageBox.Show(AppState.Messages.GetText(1, 18));
         }
@@ -605,7 +605,7 @@ public class MainWindow : Form
 
             // Returns quietly when the save for the current UserName cannot be read; only a missing
             // resumable state shows a message, and only when showMessage is set.
-            if (!save.Read(DataFileNames.Viewer + StringTable.arc(125146899) + AppState.ScrollState.UserName))
+            if (!save.Read(DataFileNames.Viewer + StringTable.arc(125146899) + AppState.Settings.UserName))
             {
                 return false;
             }
@@ -691,7 +691,7 @@ public class MainWindow : Form
                 save.CopyFile(DataFileNames.Viewer + StringTable.arc(125169082), target);
                 save.MarkResumeSlot(AppState.BaseFolder, slot);
             
-                if (!LaunchViewerInFolder(target, AppState.ScrollState.SelectedProfile))
+                if (!LaunchViewerInFolder(target, AppState.Settings.SelectedProfile))
                 {
                     return false;
                 }
@@ -797,7 +797,7 @@ public class MainWindow : Form
 
     public void OpenLatestReplay()
     {
-        string path = AppState.PatchFolder + StringTable.arc(125146891) + AppState.ScrollState.TotalTime.ToString() + StringTable.arc(125169092);
+        string path = AppState.PatchFolder + StringTable.arc(125146891) + AppState.Settings.TotalTime.ToString() + StringTable.arc(125169092);
         if (File.Exists(path))
         {
             OpenFile(path);

@@ -47,15 +47,15 @@ static class Program
       AppState.StartFlag = true;
 
     }
-    // Either the start option or a positive scroll state sets the start flag.
-    if (AppState.ScrollState.LastStatus > 0)
+    // Either the start option or a positive LastStatus setting sets the start flag.
+    if (AppState.Settings.LastStatus > 0)
     {
       AppState.StartFlag = true;
     }
 
     Application.Run(new MainForm());
     // Runs only after the main form closes.
-    AppState.ScrollState.SaveSettings();
+    AppState.Settings.SaveSettings();
 
   }
   /// <summary>

@@ -27,15 +27,15 @@ public sealed class WebApiClient
         this.userId = ClientIdParts.idPartOne;
         this.sessionId = ClientIdParts.idPartTwo;
         this.deviceId = ClientIdParts.idPartThree;
-        this.nickname = AppState.ScrollState.UserName;
-        this.clubName = AppState.ScrollState.Field3Value;
-        this.resultCode = AppState.ScrollState.Rank;
-        this.levelText = AppState.ScrollState.Field6Value;
-        this.versionText = AppState.ScrollState.Field7Value;
-        this.tagText = AppState.ScrollState.Field5Value;
-        this.teamName = AppState.ScrollState.Field1Value;
-        this.region = AppState.ScrollState.Field2Value;
-        this.noteText = AppState.ScrollState.Field4Value;
+        this.nickname = AppState.Settings.UserName;
+        this.clubName = AppState.Settings.Field3Value;
+        this.resultCode = AppState.Settings.Rank;
+        this.levelText = AppState.Settings.Field6Value;
+        this.versionText = AppState.Settings.Field7Value;
+        this.tagText = AppState.Settings.Field5Value;
+        this.teamName = AppState.Settings.Field1Value;
+        this.region = AppState.Settings.Field2Value;
+        this.noteText = AppState.Settings.Field4Value;
         this.isLoaded = false;
     }
 

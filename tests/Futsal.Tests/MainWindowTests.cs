@@ -112,9 +112,9 @@ public class MainWindowTests
         {
             Choose(form, 400);
             Assert.Equal(MainForm.Screen2.システム設定, Screen(form));
-            bool before = AppState.ScrollState.AutoRestore;
+            bool before = AppState.Settings.AutoRestore;
             var dialogs = Ui.AnswerDialogs(form, string.Empty, () => Choose(form, 405));
-            Assert.Equal(!before, AppState.ScrollState.AutoRestore);
+            Assert.Equal(!before, AppState.Settings.AutoRestore);
             Assert.Contains(dialogs, text => text.Contains("自動再開を切り替えました。"));
             Choose(form, 100);
             Assert.Equal(MainForm.Screen2.TOPメニュー, Screen(form));

@@ -83,7 +83,7 @@ public class NetworkTests
                 PresetCodes.RecordUrl = "http://127.0.0.1:" + port + "/record";
                 using (MainForm form = MainWindowTests.Open())
                 {
-                    AppState.ScrollState.Field3Value = "FC Test";
+                    AppState.Settings.Field3Value = "FC Test";
                     MatchScreen match = Ui.Get<MatchScreen>(form, "matchScreen");
                     match.ResetMatchState();
                     Team[] teams = MatchTests.Teams(match);

@@ -18,8 +18,8 @@ public class StartupTests
 
         TestWorld.Start();
 
-        Assert.Equal("Futsal", AppState.ScrollState.SelectedProfile);
-        Assert.Equal(2, AppState.ScrollState.PlayCount);
+        Assert.Equal("Futsal", AppState.Settings.SelectedProfile);
+        Assert.Equal(2, AppState.Settings.PlayCount);
         Assert.EndsWith("\\data\\Futsal", AppState.ProfileFolder);
         Assert.Equal(AppState.ProfileFolder + "\\voice\\", AppState.Navigation.Folder);
         Assert.Equal(AppState.ProfileFolder + "\\image\\", AppState.Images.Folder);
@@ -91,15 +91,15 @@ public class StartupTests
     public void TheFirstRunAsksWhetherToRestoreAutomatically()
     {
         TestWorld.Start();
-        AppState.ScrollState.PlayCount = 0;
-        AppState.ScrollState.AutoRestore = false;
-        AppState.ScrollState.SaveSettings();
+        AppState.Settings.PlayCount = 0;
+        AppState.Settings.AutoRestore = false;
+        AppState.Settings.SaveSettings();
         bool started = false;
         var asked = Ui.AnswerDialogs(null, string.Empty, DialogResult.Yes, () => started = new Launcher().TryStart(2));
         Assert.True(started);
         Assert.Contains(asked, text => text.Contains("次から自動で再開しますか？"));
-        Assert.True(AppState.ScrollState.AutoRestore);
-        Assert.Equal(2, AppState.ScrollState.PlayCount);
+        Assert.True(AppState.Settings.AutoRestore);
+        Assert.Equal(2, AppState.Settings.PlayCount);
     }
 
     [Fact]
@@ -114,8 +114,8 @@ public class StartupTests
             Assert.Contains("ファイル分けしない", asked[0]);
             Assert.Contains("音声の設定", asked[0]);
             Assert.StartsWith("SelectionDialog", asked[2]);
-            Assert.Equal(AppState.SlotLayout, AppState.ScrollState.SlotSources[AppState.VoiceSlot]);
-            Assert.Equal("LayoutA", AppState.ScrollState.SlotLabels[AppState.VoiceSlot]);
+            Assert.Equal(AppState.SlotLayout, AppState.Settings.SlotSources[AppState.VoiceSlot]);
+            Assert.Equal("LayoutA", AppState.Settings.SlotLabels[AppState.VoiceSlot]);
             Assert.Equal(AppState.Navigation.Folder + "LayoutA\\", AppState.Navigation.KeyPrefix);
         });
     }
@@ -125,9 +125,9 @@ public class StartupTests
     {
         WithLayouts(() =>
         {
-            AppState.ScrollState.SlotSources[AppState.VoiceSlot] = AppState.SlotLayout;
-            AppState.ScrollState.SlotLabels[AppState.VoiceSlot] = "LayoutB";
-            AppState.ScrollState.SlotSources[AppState.ImageSlotNumber] = AppState.SlotTogether;
+            AppState.Settings.SlotSources[AppState.VoiceSlot] = AppState.SlotLayout;
+            AppState.Settings.SlotLabels[AppState.VoiceSlot] = "LayoutB";
+            AppState.Settings.SlotSources[AppState.ImageSlotNumber] = AppState.SlotTogether;
             new Launcher().RefreshSlots();
             Assert.Equal(AppState.Navigation.Folder + "LayoutB\\", AppState.Navigation.KeyPrefix);
             Assert.Equal(AppState.Images.Folder, AppState.Images.KeyPrefix);
