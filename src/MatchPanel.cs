@@ -147,7 +147,7 @@ public sealed partial class MatchPanel : MatchControl
 
     // The list commentary starts 3000 ms after the phase cue; a nonzero start also keeps
     // clickUpdate from rewinding the cues queued above.
-    vc += 3000;
+    vc += TimingConstants.MinDelayMs;
     clickUpdate(vc);
   }
 
@@ -225,7 +225,7 @@ public sealed partial class MatchPanel : MatchControl
     if (tnitem == 3)
     {
       Play(CueKind.実況, 3, 0, 0, tim_start);
-      tim_start += 3000;
+      tim_start += TimingConstants.MinDelayMs;
       Program.CommentaryLibrary.DescribeDefault(3, ref sbuf);
       dprop.sPropRes = sbuf;
 
@@ -236,7 +236,7 @@ public sealed partial class MatchPanel : MatchControl
         {
           if (ntx == 0) leadteam = ldata[ntx].teamno;
           Play(CueKind.実況2, ldata[ntx].teamno, 0, 0, tim_start);
-          tim_start += 3000;
+          tim_start += TimingConstants.MinDelayMs;
         }
       }
     }
@@ -244,7 +244,7 @@ public sealed partial class MatchPanel : MatchControl
     {
       // Group names are cue 10 plus the group index, for example group 2 uses cue 12.
       Play(CueKind.実況, 10 + memberpos, 0, 0, tim_start);
-      tim_start += 3000;
+      tim_start += TimingConstants.MinDelayMs;
       Program.CommentaryLibrary.DescribeDefault(10 + memberpos, ref sbuf);
       dprop.sPropRes = sbuf;
       for (ntx = 0; ntx < 4; ntx++)
@@ -257,11 +257,11 @@ public sealed partial class MatchPanel : MatchControl
           // ranking cue (50 + position) before the name.
           if (IsFinal == true) { Play(CueKind.実況, 50 + ntx, 0, 0, tim_start); tim_start += 1000; }
           Play(CueKind.実況2, ldata[ntx].teamno, 0, 0, tim_start);
-          tim_start += 3000;
+          tim_start += TimingConstants.MinDelayMs;
           Play(CueKind.実況, 30 + ldata[ntx].katiten, 0, 0, tim_start);
           tim_start += 2000;
           Play(CueKind.実況, 200 + ldata[ntx].sa, 0, 0, tim_start);
-          tim_start += 3000;
+          tim_start += TimingConstants.MinDelayMs;
         }
       }
     }
@@ -277,7 +277,7 @@ public sealed partial class MatchPanel : MatchControl
       {
         Play(CueKind.実況チーム, leadteam, 4, 4, tim_start);
       }
-      tim_start += 3000;
+      tim_start += TimingConstants.MinDelayMs;
     }
 
     // This closing system cue makes PlayNextCue send Right, so the screen moves to the next group

@@ -244,7 +244,7 @@ public sealed partial class MatchScreen : MatchControl
         {
             Play(CueKind.オープニング, 1, 6, 1, delay);
         }
-        delay += 3000;
+        delay += TimingConstants.MinDelayMs;
         Play(CueKind.オープニング, 2, teams[0].data.no, teams[1].data.no, delay);
         delay += 4000;
         int half = 0;
@@ -257,7 +257,7 @@ public sealed partial class MatchScreen : MatchControl
         for (int side = 0; side < 2; side++)
         {
             Play(CueKind.オープニング, 11, teams[side].data.no, -1, delay);
-            delay += 3000;
+            delay += TimingConstants.MinDelayMs;
             for (int i = 0; i < teams[side].players.Length; i++)
             {
                 int line = teams[side].players[i].Data.position;
@@ -276,10 +276,10 @@ public sealed partial class MatchScreen : MatchControl
                 Play(CueKind.オープニング, 12, 1, line, teams[side].players[i].Data.no, delay);
                 delay += 2000;
                 Play(CueKind.オープニング, 13, 1, line, teams[side].players[i].Data.no, delay);
-                delay += 3000;
+                delay += TimingConstants.MinDelayMs;
             }
         }
-        delay += 3000;
+        delay += TimingConstants.MinDelayMs;
         Play(CueKind.システム, 10, 0, 1, delay);
     }
 
@@ -317,7 +317,7 @@ public sealed partial class MatchScreen : MatchControl
         {
             Play(CueKind.オープニング, 1, 6, 1, delay);
         }
-        delay += 3000;
+        delay += TimingConstants.MinDelayMs;
         Play(CueKind.オープニング, 2, teams[0].data.no, teams[1].data.no, delay);
         delay += 4000;
         int half = 0;
@@ -358,7 +358,7 @@ public sealed partial class MatchScreen : MatchControl
         Play(CueKind.クリア, 0, 100);
         Play(CueKind.実況, 2, 6, 1, delay);
         Play(CueKind.アニメ, 10, delay);
-        delay += 3000;
+        delay += TimingConstants.MinDelayMs;
         Play(CueKind.実況, 21, 3, 1, teams[shootoutTurn].GetNextPlayer().Data.no, delay);
         delay += 4000;
         Play(CueKind.実況, 21, 4, 1, teams[keeperSide].FindByPosition(0).Data.no, delay);
@@ -1571,7 +1571,7 @@ public sealed partial class MatchScreen : MatchControl
                     {
                         Play(CueKind.実況, 12, 1, 1, 100);
                         lastCommentTick = Environment.TickCount;
-                        commentaryHoldUntil = lastCommentTick + 3000;
+                        commentaryHoldUntil = lastCommentTick + TimingConstants.MinDelayMs;
                     }
                     else
                     {
@@ -1580,7 +1580,7 @@ public sealed partial class MatchScreen : MatchControl
                         {
                             Play(CueKind.実況, 12, 3, 1, freePlayer.Data.no, 100);
                             lastCommentTick = Environment.TickCount;
-                            commentaryHoldUntil = lastCommentTick + 3000;
+                            commentaryHoldUntil = lastCommentTick + TimingConstants.MinDelayMs;
                         }
                     }
                 }
@@ -3263,7 +3263,7 @@ public sealed partial class MatchScreen : MatchControl
                 if (command == 11 || command == 51 || command == 150 || command == 151)
                 {
                     Play(CueKind.アニメ, 1, delay);
-                    delay += 3000;
+                    delay += TimingConstants.MinDelayMs;
                     if (command == 11 || command == 51)
                     {
                         Play(CueKind.実況, 5, command, 1, activeNo, delay);
@@ -3307,7 +3307,7 @@ public sealed partial class MatchScreen : MatchControl
                     if (actionPending)
                     {
                         Play(CueKind.アニメ, 2, delay);
-                        delay += 3000;
+                        delay += TimingConstants.MinDelayMs;
                         Play(CueKind.効果音, 9, delay);
                         delay += 200;
                         if (command == 52)
@@ -3576,11 +3576,11 @@ public sealed partial class MatchScreen : MatchControl
         time += 4000;
         Play(CueKind.アニメ, 11, time);
         Play(CueKind.実況, 5, moveId, 1, actorNo, time);
-        time += 3000;
+        time += TimingConstants.MinDelayMs;
         Play(CueKind.効果音, 8, 0, 0, time);
         time += 1000;
         Play(CueKind.実況, 5, moveId, 2, actorNo, time);
-        time += 3000;
+        time += TimingConstants.MinDelayMs;
         if (Roll(10) > 6)
         {
             Program.Ball.Assign(FindPlayer(opponentNo));
@@ -3599,7 +3599,7 @@ public sealed partial class MatchScreen : MatchControl
                 Play(CueKind.実況チーム, teams[side].data.no, 1, 1, time);
                 Program.Ball.Assign(FindPlayer(actorNo));
             }
-            time += 3000;
+            time += TimingConstants.MinDelayMs;
             Play(CueKind.システム, 11, time);
             CooldownPlayer(FindPlayer(opponentNo));
         }
@@ -4122,19 +4122,19 @@ public sealed partial class MatchScreen : MatchControl
         if (choice == 1)
         {
             PlayLogged(CueKind.実況, 4, 1, 1, passNo, delay);
-            delay += 3000;
+            delay += TimingConstants.MinDelayMs;
             PlayLogged(CueKind.システム, 2, 1, 0, 0, delay);
         }
         if (choice == 2)
         {
             PlayLogged(CueKind.実況, 4, 1, 2, activeNo, delay);
-            delay += 3000;
+            delay += TimingConstants.MinDelayMs;
             PlayLogged(CueKind.システム, 2, 2, 0, 0, delay);
         }
         if (choice == 3)
         {
             PlayLogged(CueKind.実況, 4, 1, 3, activeNo, delay);
-            delay += 3000;
+            delay += TimingConstants.MinDelayMs;
             PlayLogged(CueKind.システム, 2, 3, 0, 0, delay);
         }
         if (IsReadOnly)
@@ -4311,7 +4311,7 @@ public sealed partial class MatchScreen : MatchControl
             Play(CueKind.アニメ, 7, time);
             time += 1000;
             Play(CueKind.BGM, 4, time);
-            time += 3000;
+            time += TimingConstants.MinDelayMs;
             if (matchEventHandler != null)
             {
                 matchEventHandler(0, 13, scores);
